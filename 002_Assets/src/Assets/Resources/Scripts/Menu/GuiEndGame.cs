@@ -1,0 +1,138 @@
+using pumpkin.display;
+using pumpkin.swf;
+using pumpkin.text;
+using pumpkin.events;
+using Game;
+using UnityEngine;
+
+namespace Gui
+{
+	class GuiEndGame : GuiScreen
+	{
+		public const int NUM_PIECES=6;
+
+		TextField				m_record;
+		
+		public GuiEndGame(string nameClip, int x=0, int y=0) : base(nameClip) 
+		{
+			SetMainFrame(15);
+			
+			AddControl("button", "btnNext", "", "");
+			AddControl("button", "mcGuiBtnResume", "", "");
+			AddControl("button", "btnMainmenu", "", "");
+			
+			AddControl("text","mcTxtTitle", "", "STR_ENDGAME_TITLE");
+			
+			if(GuiGame.instance.game.level.gameWon){
+				AddControl("text","mcTxtNewrecord", "", "STR_ENDGAME_RECORD2");
+			}else{
+				AddControl("text","mcTxtNewrecord", "", "STR_ENDGAME_RECORD");
+			}
+			
+			m_record=GetChild<MovieClip>("mcTxtNewrecordNumber").getChildByName<TextField>("txtInfo");
+			m_record.text="";
+			if(!GuiGame.instance.game.level.gameWon){
+				m_record.text+=(GuiGame.instance.game.level.player as PlayerEndless).distanceTraveledMeters+" M";
+			}
+			
+			GetControl("mcGuiBtnResume").visible=GuiGame.instance.game.level.gameWon;
+			GetControl("btnMainmenu").visible=GuiGame.instance.game.level.gameWon;
+			GetControl("btnNext").visible=!GuiGame.instance.game.level.gameWon;
+			
+			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen", AudioManager.LAYER.SFX_IDLE);
+			
+			Init();
+		}
+		
+		protected void Init()
+		{
+			if(GuiGame.instance.game.level.gameWon){
+				if(Game.Stats.instance.GetRegister(Game.Stats.REGISTER_REQUIREMENTS_UNLOCKED)==Game.GameDemo.REQUIREMENTS_BOSS1_COMPLETED){
+					UnityEngine.Debug.Log("SECOND BOSS REQUIREMENTS RELEASED");
+					Game.Stats.instance.SetRegister(Game.Stats.REGISTER_REQUIREMENTS_UNLOCKED,Game.GameDemo.REQUIREMENTS_FINAL_BOSS_RELEASED);
+				}
+			}
+		}
+			
+		public override bool HandleKeyboardEvents()
+		{
+			bool b = base.HandleKeyboardEvents();
+			if(!b && m_state==SCREEN_STATE_IDLE && GetControl("btnNext").visible)
+			{
+				if(Input.GetKeyDown(KeyCode.Escape)){
+					OnClickControl(GetControl("btnNext"));
+					
+					b=true;
+				}
+			}
+			return b;
+		}
+
+        public override void OnPressSkipScreen()
+        {
+            base.OnPressSkipScreen();
+
+            if (GetControl("btnNext").visible)
+            {
+                OnClickControl(GetControl("btnNext"));
+            }
+        }
+		
+		protected override void OnOverControl(Gui.controls.GuiControl control)
+		{
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.LAYER.SFX_IDLE);
+			
+			switch (control.name) {
+			case "btnNext":
+				CreateToolTip(-35, 0, control, "STR_TOOLTIP_NEXT", 3, false);
+				break;
+			case "mcGuiBtnResume":
+				CreateToolTip(-45, 0, control, "STR_TOOLTIP_TRYAGAIN", 3, false);
+				break;
+			case "btnMainmenu":
+				CreateToolTip(35, 0, control, "STR_TOOLTIP_HOME", 4, false);
+				break;
+			}
+		}
+		
+		protected override void OnClickControl(Gui.controls.GuiControl control)
+		{
+			if(m_state==SCREEN_STATE_IDLE){
+				base.OnClickControl(control);
+				
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+				
+				switch (control.name) {
+				case "btnNext":
+					SetState(SCREEN_STATE_OUT);
+					break;
+				case "mcGuiBtnResume":
+					GameDemo.indexLevel=0;
+					GuiGame.instance.RemoveGame("SceneGame", 2);
+					break;
+				case "btnMainmenu":
+					GuiGame.instance.RemoveGame("SceneContent", 1);
+					break;
+				}
+			}
+		}
+	
+		public override void Update(float dt) {
+			base.Update(dt);
+		}
+		
+		protected override void OnLastFrame()
+		{
+			switch (m_lastControlClicked) {
+			case "btnNext":
+				GuiGame.instance.AddPopup(typeof(GuiEndlevel),"Swf/bh6_gui_elements.swf:mcGuiPopupsEndlevel"+GameDemo.settings.suffixHebrew);
+				break;
+			}
+		}
+
+		public override void Free()
+		{
+			base.Free();
+		}
+	}
+}

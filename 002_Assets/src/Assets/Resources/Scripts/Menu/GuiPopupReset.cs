@@ -1,0 +1,99 @@
+using pumpkin.display;
+using pumpkin.swf;
+using pumpkin.text;
+using pumpkin.events;
+using Game;
+using UnityEngine;
+
+namespace Gui
+{
+	class GuiPopupReset : GuiScreen
+	{
+		public delegate void CallbackFunction();
+
+		public CallbackFunction callbackConfirm;
+		public CallbackFunction callbackCancel;
+		
+		public GuiPopupReset(string nameClip, int x=0, int y=0) : base(nameClip) 
+		{
+			SetMainFrame(25);
+
+			AddControl("text","mcTextTitle", "", "STR_RESETDATA_TITLE");			
+			AddControl("button", "btnOk", "", "");
+			AddControl("button", "btnCancel", "", "");
+		}
+
+		public override void OnPressSkipScreen()
+		{
+			base.OnPressSkipScreen();
+
+			OnClickControl(GetControl("btnOk"));
+		}
+
+		public override bool HandleKeyboardEvents()
+		{
+			bool b = base.HandleKeyboardEvents();
+			if(!b && m_state==SCREEN_STATE_IDLE)
+			{
+				if(Input.GetKeyDown(KeyCode.Escape)){
+					OnClickControl(GetControl("btnCancel"));
+					b=true;
+				}
+			}
+			return b;
+		}
+		
+		protected override void OnOverControl(Gui.controls.GuiControl control)
+		{
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.LAYER.SFX_IDLE);
+			
+			switch (control.name) {
+			case "btnOk":
+				CreateToolTip(0, 35, control, "STR_TOOLTIP_YES", 2, false);
+				break;
+			case "btnCancel":
+				CreateToolTip(0, 35, control, "STR_TOOLTIP_NO", 2, false);
+				break;
+			}
+		}
+		
+		protected override void OnClickControl(Gui.controls.GuiControl control)
+		{
+			base.OnClickControl(control);
+			
+			switch (control.name) {
+			case "btnOk":
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+				SetState(SCREEN_STATE_OUT);
+				break;
+			case "btnCancel":
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+				SetState(SCREEN_STATE_OUT);
+				break;
+			}
+		}
+
+		protected override void OnLastFrame()
+		{
+			CallbackFunction callback=null;
+			if(m_lastControlClicked=="btnOk"){
+				callback=callbackConfirm;
+			}else if(m_lastControlClicked=="btnCancel"){
+				callback=callbackCancel;
+			}
+
+			screenParent.DropPopup();
+
+			if(callback!=null)
+				callback();
+		}
+		
+		public override void Free()
+		{
+			callbackConfirm=null;
+			callbackCancel=null;
+			
+			base.Free();
+		}
+	}
+}

@@ -1,0 +1,494 @@
+using Game;
+
+using UnityEngine;
+using pumpkin.display;
+using pumpkin.text;
+using pumpkin.events;
+using pumpkin.swf;
+using pumpkin.events;
+using string_table;
+using Gui.tween;
+using Gui.controls;
+
+namespace Gui {
+	class GuiPuzzle : GuiScreen {
+		public const int NUM_PIECES = 6;//posters pieces
+		public const int MAX_PAGES = 2;
+		public const int TWEEN_DURATION = 1000;
+
+		// external image
+		Sprite m_externalLogo = null;
+		Sprite m_externalPoster1 = null;
+		Sprite m_externalPoster2 = null;
+
+		protected string m_posterUrl1;
+		protected string m_posterTitle1;
+		protected string m_posterUrl2;
+		protected string m_posterTitle2;
+
+		MovieClip m_clipsContainer = null;
+		MovieClip m_clipPuzzle1 = null, m_clipPuzzle2 = null;
+		int m_obtainedPieces;
+
+		int m_page;//number of the puzzle page we are at
+		Tween m_tween;
+		public GuiPuzzle(string nameClip, int x=0, int y=0) : base(nameClip) {
+			SetMainFrame(15);
+
+			AddControl("text", "mcTextTitle", "", "STR_PUZZLE_1_TITLE");
+			AddControl("text", "mcTextInfo", "", "STR_PUZZLE_1_INFO");
+			AddControl("button", "btnDownload", "", "");
+			AddControl("button", "btnMainmenu", "", "");
+			AddControl("button", "btnBack", "", "");
+			AddControl("button", "mcGuiBtnBack", "", "");
+			AddControl("button", "mcGuiBtnNext", "", "");
+
+			AddControl("clip", "mcPuzzleAlert", "", "");
+
+			m_clipsContainer = GetChild<MovieClip>("mcGuiPoster") as MovieClip;
+			m_clipPuzzle1 = m_clipsContainer.getChildByName<MovieClip>("mcGuiPoster1");
+			m_clipPuzzle2 = m_clipsContainer.getChildByName<MovieClip>("mcGuiPoster2");
+
+			Init();
+
+			m_tween = new Tween(MoveControl, OnEndTween);
+
+			m_page = 1;
+
+			m_posterUrl1 = GameDemo.settings.posterWebsite1;
+			m_posterTitle1 = GuiManager.instance.GetText("STR_POSTER_TITLE_1");
+			m_posterUrl2 = GameDemo.settings.posterWebsite2;
+			m_posterTitle2 = GuiManager.instance.GetText("STR_POSTER_TITLE_1");
+
+
+			LoadExternalImages();
+
+			m_obtainedPieces = Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED_PROGRESS);
+
+			int size = 6;
+			bool poster2Unlocked = false;
+			for(int i = 0; i < size; i++) {
+				if((Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << (i + size))) > 0) {
+					poster2Unlocked = true;
+					break;
+				}
+			}
+			GetControl("mcPuzzleAlert").visible = poster2Unlocked;
+
+			if(Stats.instance.GetRegister(Stats.REG_TOTAL_ACHIEVEMENTS_UNLOCKED) >= 2 || poster2Unlocked) {
+				GetControl("mcGuiBtnBack").visible = false;
+			}
+			else {
+				m_clipPuzzle2.visible = false;
+				GetControl("mcGuiBtnBack").visible = false;
+				GetControl("mcGuiBtnNext").visible = false;
+			}
+
+			//busca el botón correcto que mostrar (al salir de la partida o del menú principal)
+			if(GuiGame.instance != null) {
+				GetControl<GuiButton>("btnMainmenu").visible = false;
+			}
+			else {
+				GetControl<GuiButton>("btnBack").visible = false;
+			}
+		}
+
+		void LoadExternalImages() {
+			m_externalLogo = null;
+			Texture2D txData = GuiManager.instance.loaderManager.GetTextureData("bighero_logo1");
+			if(txData != null) {
+				m_externalLogo = new Sprite();
+				m_externalLogo.graphics.drawRectUV(txData, new Rect(0,0,1,1), new Rect(0,0,txData.width,txData.height) );
+				(GetChild<MovieClip>("mcExternalLogo") as DisplayObjectContainer).addChild(m_externalLogo);
+			}
+
+			m_externalPoster1 = null;
+			txData = GuiManager.instance.loaderManager.GetTextureData("bighero_poster1");
+			if(txData != null) {
+				m_externalPoster1 = new Sprite();
+				m_externalPoster1.graphics.drawRectUV(txData, new Rect(0,0,1,1), new Rect(0,0,txData.width,txData.height) );
+				(m_clipPuzzle1.getChildByName<MovieClip>("mcExternalPoster") as DisplayObjectContainer).addChild(m_externalPoster1);
+			}
+
+			m_externalPoster2 = null;
+			txData = GuiManager.instance.loaderManager.GetTextureData("bighero_poster2");
+			if(txData != null) {
+				m_externalPoster2 = new Sprite();
+				m_externalPoster2.graphics.drawRectUV(txData, new Rect(0,0,1,1), new Rect(0,0,txData.width,txData.height) );
+				(m_clipPuzzle2.getChildByName<MovieClip>("mcExternalPoster2") as DisplayObjectContainer).addChild(m_externalPoster2);
+			}
+		}
+
+		public override bool HandleKeyboardEvents() {
+			base.HandleKeyboardEvents();
+
+			return true;
+		}
+
+		protected void Init() {
+			int obtainedPieces = 0;
+			for(int i = 1;i <= NUM_PIECES;i++) {
+				bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i)) > 0;
+
+				MovieClip pieceClip = m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Piece0" + i);
+				pieceClip.gotoAndStop(1);
+				pieceClip.visible = !obtained;
+
+				obtainedPieces += (obtained) ? 1 : 0;
+			}
+
+			GetControl("btnDownload").visible = (obtainedPieces == NUM_PIECES);
+
+			//mcProgressBar
+			if(obtainedPieces != NUM_PIECES) {
+				int valueSection = Mathf.FloorToInt(100 * Stats.instance.GetRegister(Stats.REG_POINTS_SPENT) / GameDemo.settings.dataPuzzle[obtainedPieces].requirement);
+				valueSection = (valueSection <= 0)? 1 : valueSection;
+				valueSection = (valueSection >= 100)? 100 : valueSection;
+				MovieClip mcProgressBar = m_clipPuzzle1.getChildByName<MovieClip>("mcProgressBar");
+				mcProgressBar.gotoAndStop(valueSection);
+			}
+			else {
+				this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
+				this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_2_INFO", "", false);
+
+				(m_clipPuzzle1.getChildByName<MovieClip>("mcProgressBar") as DisplayObject).visible = false;
+				(m_clipPuzzle1.getChildByName<MovieClip>("mcUnlockablePosterBar") as DisplayObject).visible = false;
+			}
+
+			m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Dissapear").visible = false;
+
+
+
+
+			//poster 2
+			int sizeachievements = 6;
+			for(int i = 1; i <= NUM_PIECES; i++) {
+				bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i + sizeachievements)) > 0;
+				MovieClip pieceClip = m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + i);
+				pieceClip.gotoAndStop(1);
+				pieceClip.visible = !obtained;
+			}
+
+			MovieClip mcProgressBar2 = m_clipPuzzle2.getChildByName<MovieClip>("mcProgressBar");
+			mcProgressBar2.visible = false;
+
+			m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Dissapear").visible = false;
+		}
+
+		public override void OnPressSkipScreen() {
+			base.OnPressSkipScreen();
+		
+			if(GuiGame.instance != null) {
+				OnClickControl(GetControl("btnBack"));
+			}
+			else {
+				OnClickControl(GetControl("btnMainmenu"));
+			}
+		}
+
+		protected override void OnOverControl(GuiControl control) {
+			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+
+			switch(control.name) {
+			case "btnMainmenu":
+				CreateToolTip(30.0f, 0.0f, control, "STR_TOOLTIP_HOME");
+				break;
+			case "btnBack":
+				CreateToolTip(30.0f, 0.0f, control, "STR_TOOLTIP_BACK");
+				break;
+			case "btnDownload":
+				CreateToolTip(30.0f, 0.0f, control, "STR_TOOLTIP_DOWNLOADPOSTER");
+				break;
+			}
+		}
+
+		protected override void OnClickControl(GuiControl control) {
+			if(m_state != 3) {
+				return;
+			}
+
+			base.OnClickControl(control);
+
+			int distance = 0;
+			switch(control.name) {
+			case "mcGuiBtnNext":
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+
+				if(m_tween.IsPlaying()) {
+					return;
+				}
+
+				distance = -755;
+				if(GameDemo.settings.suffixHebrew.Length > 0) {
+					distance = 755;
+				}
+
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Easing.QUAD_OUT);
+				m_tween.StartTween();
+
+				m_page++;
+
+				ControlPosterDownload();
+
+				if(m_page == 2) {
+					GetControl("mcGuiBtnBack").visible = true;
+					GetControl("mcGuiBtnNext").visible = false;
+				}
+				else {
+					GetControl("mcGuiBtnBack").visible = true;
+					GetControl("mcGuiBtnNext").visible = true;
+				}
+				break;
+			case "mcGuiBtnBack":
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+
+				if(m_tween.IsPlaying()) {
+					return;
+				}
+
+				distance = 755;
+				if(GameDemo.settings.suffixHebrew.Length > 0) {
+					distance = -755;
+				}
+
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Easing.QUAD_OUT);
+				m_tween.StartTween();
+
+				m_page--;
+
+				ControlPosterDownload();
+
+				if(m_page == 1) {
+					GetControl("mcGuiBtnBack").visible = false;
+					GetControl("mcGuiBtnNext").visible = true;
+				}
+				else {
+					GetControl("mcGuiBtnBack").visible = true;
+					GetControl("mcGuiBtnNext").visible = true;
+				}
+				break;
+			case "btnMainmenu":
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+
+				if(m_tween.IsPlaying()) {
+					return;
+				}
+				distance = 1; // Add a fake pixel to make the animation 
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Easing.QUAD_IN_OUT);
+				m_tween.StartTween();
+
+				SetState(GuiState.STATE_GOTO_OFF);
+				break;
+			case "btnDownload":
+				switch(m_page) {
+				case 1:
+					AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+
+					Application.ExternalEval("window.top.location.href = '"+ Application.dataPath + "/"+ m_posterUrl1 + "';");
+					break;
+				case 2:
+					AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+
+					Application.ExternalEval("window.top.location.href = '"+ Application.dataPath + "/"+ m_posterUrl2 + "';");
+					break;
+				}
+				break;
+			case "btnBack":
+				if(screenParent != null) {
+					if(screenParent is GuiEndlevel) {
+						(screenParent as GuiEndlevel).SetAlertVisible(false);
+					}
+					screenParent.DropPopup();
+				}
+				break;
+			}
+		}
+
+		public void ControlPosterDownload() {
+			int obtainedPieces = 0;
+
+			switch(m_page) {
+			case 1:
+				obtainedPieces = 0;
+				for(int i = 1;i <= NUM_PIECES;i++) {
+					bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i)) > 0;
+					obtainedPieces += (obtained) ? 1 : 0;
+				}
+				GetControl("btnDownload").visible = (obtainedPieces == NUM_PIECES);
+				if(GetControl("btnDownload").visible) {
+					this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
+					this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_2_INFO", "", false);
+				}
+				else {
+					this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_1_TITLE", "", false);
+					this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_1_INFO", "", false);
+				}
+				break;
+			case 2:
+				obtainedPieces = 0;
+				int size = 6;
+				for(int i = 1; i <= NUM_PIECES; i++) {
+					bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i + size)) > 0;
+					obtainedPieces += (obtained) ? 1 : 0;
+				}
+				GetControl("btnDownload").visible = (obtainedPieces == NUM_PIECES);
+				if(GetControl("btnDownload").visible) {
+					this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
+					this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_SECOND_INFO", "", false);
+				}
+				else {
+					this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_1_TITLE", "", false);
+					this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_SECOND_INFO", "", false);
+				}
+				break;
+			}
+		}
+
+		public void MoveControl() {
+			m_clipsContainer.x = m_tween.currentPosition;
+		}
+
+		public void OnEndTween() {
+			switch(m_page) {
+			case 1:
+				break;
+			case 2:
+				break;
+			}
+		}
+
+		public override void Update(float dt) {
+			if(m_state == 3 && m_obtainedPieces != 0) {
+				int newObtainedPieces = 0;
+
+				switch(m_page) {
+				case 1:
+					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED);
+
+					for(int i = 0;i < NUM_PIECES;i++) {
+						if((m_obtainedPieces & (1 << i)) > 0) {
+							newObtainedPieces |= (1 << (i + 1));
+
+							m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Piece0" + (i+1)).gotoAndStop(3);
+
+							m_obtainedPieces &= ~(1 << i);
+						}
+					}
+
+					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED, newObtainedPieces);
+					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED_PROGRESS, m_obtainedPieces);
+					break;
+				case 2:
+					int size = 6;
+					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED);
+
+					for(int i = 0; i < NUM_PIECES; i++) {
+						if((m_obtainedPieces & (1 << (i + size))) > 0) {
+							newObtainedPieces |= (1 << (i + 1 + size));
+
+							m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + (i + 1)).gotoAndStop(3);
+
+							m_obtainedPieces &= ~(1 << (i + size));
+						}
+					}
+
+					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED, newObtainedPieces);
+					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED_PROGRESS, m_obtainedPieces);
+
+					GetControl("mcPuzzleAlert").visible = false;
+					break;
+				}
+			}
+
+			if(m_state == GuiState.STATE_RUNNING) {
+				MovieClip mcGuiPoster01Piece01 = null;
+				MovieClip mcGuiPoster01Piece01_2 = null;
+				for(int i = 0; i < NUM_PIECES; i++) {
+					mcGuiPoster01Piece01 = m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Piece0" + (i + 1));
+
+					if(mcGuiPoster01Piece01.visible && mcGuiPoster01Piece01.currentFrame == 3) {
+						mcGuiPoster01Piece01_2 = mcGuiPoster01Piece01.getChildByName<MovieClip>("mcGuiPoster01Piece01");
+
+						// Last frame
+						if(mcGuiPoster01Piece01_2.currentFrame == mcGuiPoster01Piece01_2.totalFrames) {
+							mcGuiPoster01Piece01.visible = false;
+							if(i == NUM_PIECES-1) {
+								this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
+								this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_2_INFO", "", false);
+
+								(m_clipPuzzle1.getChildByName<MovieClip>("mcProgressBar") as DisplayObject).visible = false;
+								(m_clipPuzzle1.getChildByName<MovieClip>("mcUnlockablePosterBar") as DisplayObject).visible = false;
+
+								(m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Dissapear") as DisplayObject).visible = true;
+								
+								m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Dissapear").gotoAndPlay(1);
+								m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Dissapear").looping = false;
+
+								GetControl("btnDownload").visible = true;
+							}
+						}
+					}
+				}
+
+				for(int i = 0; i < NUM_PIECES; i++) {
+					mcGuiPoster01Piece01 = m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + (i + 1));
+
+					if(mcGuiPoster01Piece01.visible && mcGuiPoster01Piece01.currentFrame == 3) {
+						mcGuiPoster01Piece01_2 = mcGuiPoster01Piece01.getChildByName<MovieClip>("mcGuiPoster02Piece01");
+
+						// Last frame
+						if(mcGuiPoster01Piece01_2.currentFrame == mcGuiPoster01Piece01_2.totalFrames) {
+							mcGuiPoster01Piece01.visible = false;
+							if(i == NUM_PIECES - 1) {
+								this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
+								this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_SECOND_INFO", "", false);
+
+								(m_clipPuzzle2.getChildByName<MovieClip>("mcProgressBar") as DisplayObject).visible = false;
+
+								GetControl("btnDownload").visible = true;
+							}
+						}
+					}
+				}
+			}
+
+			if(m_tween != null) {
+				m_tween.Update(GuiManager.UI_TO_MSEC * Time.unscaledDeltaTime);
+			}
+
+			base.Update(dt);
+		}
+
+		protected override void OnLastFrame() {
+			GuiManager.instance.LoadScene("SceneContent", 1);
+		}
+
+		public override void Free() {
+			if(m_externalLogo != null) {
+				MovieClip m_logoMc = GetChild<MovieClip>("mcExternalLogo");
+				m_logoMc.removeChild(m_externalLogo);
+				m_externalLogo = null;
+			}
+
+			if(m_externalPoster1 != null) {
+				if(m_clipsContainer != null) {
+					m_clipPuzzle1.getChildByName<MovieClip>("mcExternalPoster").removeChild(m_externalPoster1);
+				}
+				m_externalPoster1 = null;
+			}
+
+			if(m_externalPoster2 != null) {
+				if(m_clipsContainer != null) {
+					m_clipPuzzle2.getChildByName<MovieClip>("mcExternalPoster2").removeChild(m_externalPoster2);
+				}
+				m_externalPoster2 = null;
+			}
+
+			if(m_tween != null) {
+				m_tween.Free();
+			}
+
+			base.Free();
+		}
+	}
+}
