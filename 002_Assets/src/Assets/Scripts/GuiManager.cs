@@ -35,6 +35,7 @@ namespace Gui
 
 		public static float	MAX_DELTA_TIME		= 20.0f;
 		public static float	globalFactorTime	= 1.0f;
+		public const float	UI_TO_MSEC			= 1000.0f;	// milliseconds per second
 
 		public List<Texture> resourceTextures = new List<Texture>();
 		public List<TextAsset> resourceTextAssets = new List<TextAsset>();

@@ -36,6 +36,7 @@ namespace Game
 		public const string SND_BTN_PLAY = "snd_bighero6_play";
 		public const string SND_BTN_OVER = "snd_bighero6_over";
 		public const string SND_BTN = "snd_bighero6_buttons";
+		public const int DEFAULT_FADE_TIME = 2;	// fade-in time that PlaySound uses unless told otherwise
 
 		private static AudioManager m_instance = null;
 
@@ -168,7 +169,7 @@ namespace Game
 		/// <param name="idSound">Sound's Id that it's defined in XML Sounds.Sound.name</param>
 		/// <param name="fadeTime">Time of fade-in</param>
 		/// <returns>Return a AudioSource</returns>
-		public AudioSource PlaySound(string idSound, int fadeTime = 2)
+		public AudioSource PlaySound(string idSound, int fadeTime = DEFAULT_FADE_TIME)
 		{
 			if (!m_dataSounds.ContainsKey(idSound))
 			{

@@ -76,7 +76,7 @@ namespace Gui.controls
 					child.gotoAndStop(2);
 					break;
 				
-				case STATE_CLICKED:
+				case STATE_DOWN:
 					child.gotoAndStop(3);
 					break;
 
@@ -132,7 +132,7 @@ namespace Gui.controls
 		protected void OnButtonDown(CEvent e) 
 		{
 			if(m_enabled && m_eventsEnabled)
-				SetState(m_isSelected ? STATE_SELECTED : STATE_CLICKED);			
+				SetState(m_isSelected ? STATE_SELECTED : STATE_DOWN);			
 		}
 		
 		// Button Mouse Leave
@@ -151,7 +151,7 @@ namespace Gui.controls
 		{
 			if(m_enabled && m_eventsEnabled)
 			{
-				if(m_state == STATE_CLICKED)
+				if(m_state == STATE_DOWN)
 				{
 					SetState(m_isSelected ? STATE_SELECTED : STATE_NORMAL);
 					m_checkOver = true;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.enemies;
 using Obnotia.Core;
-using Obnotia.LibUniSWF;
 using Obnotia.Utils;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using pumpkin.display;
 using pumpkin.text;
 using pumpkin.swf;
 using Gui.controls;
-using Utils;
 using Obnotia.Core;
 using UnityEngine;
 using Game;
@@ -17,6 +16,7 @@ namespace Gui
         protected MovieClip m_playerEnergyBar;
         protected MovieClip m_bossEnergyBar;  
 
+        public const int MAX_POWER_UPS = 4; // power-up slots stat01..stat04
         protected MovieClip[] m_iconsPowerups;
         protected MovieClip[] m_clipsPowerupFill;
 
@@ -95,9 +95,9 @@ namespace Gui
             SetBossHudVisible(false);
             SetBossHealth(1);
 
-            m_iconsPowerups = new MovieClip[(int)(UsePower.MAX_POWER_UPS)];
-            m_clipsPowerupFill = new MovieClip[(int)(UsePower.MAX_POWER_UPS)];
-            for (int i = (int)(UsePower.MAX_POWER_UPS) - 1; i >= 0; i--)
+            m_iconsPowerups = new MovieClip[(int)(MAX_POWER_UPS)];
+            m_clipsPowerupFill = new MovieClip[(int)(MAX_POWER_UPS)];
+            for (int i = (int)(MAX_POWER_UPS) - 1; i >= 0; i--)
             {
                 m_iconsPowerups[i] = GetChild<MovieClip>("stat0" + (i + 1));
                 m_iconsPowerups[i].gotoAndStop(1);
@@ -340,7 +340,7 @@ namespace Gui
 
         public void InitializePowerUps()
         {
-            int register = Stats.instance.GetRegister((int)(Stats.Register.COMIC_CHAPTERS));
+            int register = Stats.instance.GetRegister((int)(Stats.REG_OBJECTIVES_UNLOCKED));
             TextField txtKey = null;
             for (int i = 1; i <= 4; i++)
             {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Obnotia.Core;
 using Game.armory;
-using Game.engine;
 using Game.utils;
-using Game.visuals.effects;
 using Obnotia.Utils;
 
 namespace Game.enemies
@@ -31,7 +29,7 @@ namespace Game.enemies
         public EnemyBot( GameDemo game, PlayerEndless player, float x, float y, float z,
                           DataHazard data) : base( game, player, x, y, z, data)
         {
-            m_typeActor= (uint)SConstants.ACTOR_TYPE.BOT;
+            m_typeActor= GameDemo.TYPE_OBJ_ENEMY;
 
             m_boneTurbineLeft= m_clip.transform.Find( BONE_TURBINE_LEFT);
             if( m_boneTurbineLeft!= null)
@@ -49,8 +47,8 @@ namespace Game.enemies
         {
             base.InitCharacterStates();
 
-            AddState( (int)SConstants.ENEMIES_STATE.ATTACK, m_data.animBase+"_shoot", 0, true);
-            AddState( (int)SConstants.ENEMIES_STATE.APPEAR, m_data.animBase+"_appear", 0, false);
+            AddState( GameActor.ST_EVENT_0, m_data.animBase+"_shoot", 0, true);
+            AddState( GameActor.ST_INIT, m_data.animBase+"_appear", 0, false);
             AddState( ST_APPEAR_TO_STAND,                   m_data.animBase+"_appeartostand", 1, true);
             AddState( ST_STAND_BACK,                        m_data.animBase+"_standback", 0, false );
             AddState( ST_ATTACK_BACK,                       m_data.animBase+"_shootback", 0, true);
@@ -59,15 +57,15 @@ namespace Game.enemies
         //--------------------------------
         public virtual void SetInitAlignedMovement( Vector3 position)
         {
-            m_events.CancelEvent( (int)SConstants.ENEMIES_EVENTS.RANGE_COLLISION, false);
+            m_events.CancelEvent( EV_NEXT_SHOOT, false);
 
             if( position== m_position)
                 return;
 
             if( m_motion!= null) m_motion.Free();
-            m_stateRangeCollision= (int)SConstants.ENEMIES_RANGE_COLLISION.BACK;
+            m_stateRangeCollision= ST_COLLISION_ALIGNING;
 
-            GotoState( (int)SConstants.ENEMIES_STATE.APPEAR);
+            GotoState( GameActor.ST_INIT);
             if( position.x > m_position.x)
                 SetFlipX( true);
 
@@ -122,7 +120,7 @@ namespace Game.enemies
             predictionPos.z+= m_player.forwardSpeed * t;
 
             bull= m_weapon.ShootDirection( predictionPos- m_weapon.position, 0f);
-            bull.SetTargetsId((uint)SConstants.COLLISION_TYPE.PLAYER);
+            bull.SetTargetsId(GameDemo.TYPE_OBJ_PLAYER);
         }
 
 
@@ -132,9 +130,9 @@ namespace Game.enemies
             m_motion.SetAwaitingToDelete( true);
             if( m_movementLimitRight > m_movementLimitLeft)
                 SetHorizontalMovement( m_movementLimitLeft, m_movementLimitRight);                
-            m_stateRangeCollision= (int)SConstants.ENEMIES_RANGE_COLLISION.RIGHT;
+            m_stateRangeCollision= ST_COLLISION_FAR;
             GotoState( ST_APPEAR_TO_STAND);
-            m_events.ScheduleEvent( (int)SConstants.ENEMIES_EVENTS.RANGE_COLLISION, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));
+            m_events.ScheduleEvent( EV_NEXT_SHOOT, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));
         }
 
         //--------------------------------
@@ -145,9 +143,9 @@ namespace Game.enemies
                 SetFlipX( false);
                 return;
             }
-			if( m_state == (int)SConstants.ENEMIES_STATE.ATTACK || m_state == ST_ATTACK_BACK)
+			if( m_state == GameActor.ST_EVENT_0 || m_state == ST_ATTACK_BACK)
 			{
-                GotoState( (m_stateRangeCollision== (int)SConstants.ENEMIES_RANGE_COLLISION.BEHIND) ? ST_STAND_BACK : (int)SConstants.ENEMIES_STATE.STAND);
+                GotoState( (m_stateRangeCollision== ST_COLLISION_MIDDLE) ? ST_STAND_BACK : GameActor.ST_NORMAL);
 				return;
 			}
 			base.OnEndAnimation();
@@ -158,27 +156,27 @@ namespace Game.enemies
 		{
             switch( idEvent)
             {
-                case (int)SConstants.ENEMIES_EVENTS.RANGE_COLLISION:
-                    if( m_state== (int)SConstants.ENEMIES_STATE.STAND || m_state== ST_STAND_BACK)
+                case EV_NEXT_SHOOT:
+                    if( m_state== GameActor.ST_NORMAL || m_state== ST_STAND_BACK)
                     {
-                        GotoState( (m_state== (int)SConstants.ENEMIES_STATE.STAND) ? (int)SConstants.ENEMIES_STATE.ATTACK : ST_ATTACK_BACK);
+                        GotoState( (m_state== GameActor.ST_NORMAL) ? GameActor.ST_EVENT_0 : ST_ATTACK_BACK);
                         m_events.ScheduleEvent( EV_ATTACK, 266.7f);
                     }
                     else
-                        m_events.ScheduleEvent( (int)SConstants.ENEMIES_EVENTS.RANGE_COLLISION, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));
+                        m_events.ScheduleEvent( EV_NEXT_SHOOT, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));
                     break;
                 case EV_ATTACK:
                     ShootToPlayer();
                     AudioManager.instance.PlaySound("snd_bighero6_enemy_shoot", 2);
-                    if( m_stateRangeCollision== (int)SConstants.ENEMIES_RANGE_COLLISION.BEHIND || m_stateRangeCollision== (int)SConstants.ENEMIES_RANGE_COLLISION.RIGHT)
-                        m_events.ScheduleEvent( (int)SConstants.ENEMIES_EVENTS.RANGE_COLLISION, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));                        
+                    if( m_stateRangeCollision== ST_COLLISION_MIDDLE || m_stateRangeCollision== ST_COLLISION_FAR)
+                        m_events.ScheduleEvent( EV_NEXT_SHOOT, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));                        
                     break;
-                case (int)SConstants.ENEMIES_EVENTS.CHECK_RANGE:
+                case EV_FOLLOW_PLAYER:
                     base.OnEvent( idEvent, eventParams);
-                    if( m_stateRangeCollision== (int)SConstants.ENEMIES_RANGE_COLLISION.RIGHT)
+                    if( m_stateRangeCollision== ST_COLLISION_FAR)
                     {
-                        if( m_state== ST_STAND_BACK) GotoState( (int)SConstants.ENEMIES_STATE.STAND);
-                        m_events.ScheduleEvent( (int)SConstants.ENEMIES_EVENTS.RANGE_COLLISION, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));                        
+                        if( m_state== ST_STAND_BACK) GotoState( GameActor.ST_NORMAL);
+                        m_events.ScheduleEvent( EV_NEXT_SHOOT, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));                        
                     }                        
                     break;
                 default:
@@ -197,8 +195,8 @@ namespace Game.enemies
             SApplication.DestroyAndNull( ref m_efxTurbineRight);
 
             SetActorClip( m_skinPath+"_defeat");            
-            AddState( (int)SConstants.ENEMIES_STATE.DESTROYED, m_data.animBase+"_defeat", 0, true);
-            GotoState( (int)SConstants.ENEMIES_STATE.DESTROYED);
+            AddState( GameActor.ST_DESTROYED, m_data.animBase+"_defeat", 0, true);
+            GotoState( GameActor.ST_DESTROYED);
         }
 
         //--------------------------------
@@ -212,10 +210,10 @@ namespace Game.enemies
         //--------------------------------
         public override void Update(float dt)
         {            
-            if( m_stateRangeCollision== (int)SConstants.ENEMIES_RANGE_COLLISION.RIGHT)
+            if( m_stateRangeCollision== ST_COLLISION_FAR)
             {
                 base.Update( dt);
-                if( m_stateRangeCollision== (int)SConstants.ENEMIES_RANGE_COLLISION.BEHIND && m_state== (int)SConstants.ENEMIES_STATE.STAND)
+                if( m_stateRangeCollision== ST_COLLISION_MIDDLE && m_state== GameActor.ST_NORMAL)
                     GotoState( ST_STAND_BACK);
             }
             else

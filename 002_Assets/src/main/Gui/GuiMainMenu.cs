@@ -1,6 +1,5 @@
 using pumpkin.display;
 using pumpkin.events;
-using pumpkin.geom;
 using pumpkin.text;
 using UnityEngine;
 using Gui.controls;
@@ -58,7 +57,7 @@ namespace Gui
 
 		public override void OnEndTransitionScene()
 		{
-			SetState(GuiStates.PLAYANIM);
+			SetState(ST_TRANSITION_INIT);
 		}
 
 
@@ -95,12 +94,12 @@ namespace Gui
 			{
 			case "btnPlay":
                     Game.AudioManager.instance.PlaySound("snd_bighero6_play", AudioManager.SoundManagerType.BACKGROUND);
-				SetState(GuiStates.POPUP);
+				SetState(ST_TRANSITION_END);
 				break;
 
 			case "btnPoster":
                     Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.SoundManagerType.BACKGROUND);
-				SetState(GuiStates.POPUP);
+				SetState(ST_TRANSITION_END);
 				break;
 
 			case "btnReset":
@@ -112,7 +111,7 @@ namespace Gui
 
 			case "btnTrophies":
                     Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.SoundManagerType.BACKGROUND);
-				SetState(GuiStates.POPUP);
+				SetState(ST_TRANSITION_END);
 				break;
 
 			case "mcGuiBtnTrailer":
@@ -129,7 +128,7 @@ namespace Gui
 		protected void OnResetData()
 		{
             Stats.instance.CleanData();
-            SetState(GuiStates.POPUP);
+            SetState(ST_TRANSITION_END);
 		}
 		protected void OnCancelReset()
 		{
@@ -150,21 +149,21 @@ namespace Gui
 			case "btnPlay":
 				GameDemo.indexLevel = 0;
 				if (Stats.instance.GetRegister(0) > 0)
-					GuiManager.instance.LoadScene("SceneGui", GuiScreen.LEVEL_SELECT);
+					GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_UPGRADES);
 				else
-					GuiManager.instance.LoadScene("SceneGui", GuiScreen.PLAY);
+					GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_CUTSCENE1);
 				break;
 
 			case "btnPoster":
-				GuiManager.instance.LoadScene("SceneGui", GuiScreen.POSTER);
+				GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_PUZZLE);
 				break;
 
 			case "btnReset":
-				GuiManager.instance.LoadScene("SceneGui", GuiScreen.PLAY);
+				GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_CUTSCENE1);
 				break;
 
 			case "btnTrophies":
-				GuiManager.instance.LoadScene("SceneGui", GuiScreen.TROPHIES);
+				GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_TROPHIES);
 				break;
 			}
 		}

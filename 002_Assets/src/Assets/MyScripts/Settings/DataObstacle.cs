@@ -3,7 +3,6 @@ using System.Collections;
 using Obnotia.Utils;
 using System.Collections.Generic;
 using Game;
-using LibUniSWF;
 
 namespace Game
 {

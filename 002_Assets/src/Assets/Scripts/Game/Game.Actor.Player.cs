@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Obnotia.Graphics;
 using Obnotia.Core;
 using Obnotia.Utils;
 

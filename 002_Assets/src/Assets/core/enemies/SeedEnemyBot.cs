@@ -11,7 +11,7 @@ namespace Game.enemies
 	{
 		public SeedEnemyBot(GameDemo game, PlayerEndless player, float x, float y, float z,DataHazard data):base(game,player,x,y,z,data)
 		{
-			m_typeActor = GameActor.TYPE_ENEMY_BOT;
+			m_typeActor = GameDemo.TYPE_OBJ_ENEMY;
 		}
 		
 		public override GameActor Instantiate()

@@ -1,6 +1,5 @@
 using Obnotia.Core;
 using Obnotia.Utils;
-using Obnotia.Lib.LibUniSWF;
 using UnityEngine;
 
 namespace Game
@@ -25,9 +24,9 @@ namespace Game
 		public FriendFred(GameDemo game,PlayerEndless player,DataFriend data)
 			:base(game,player,data)
 		{
-			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Values.REG_SATELLITE_FRENZY) >= 2 ? GameDemo.settings.dataUpgrades[4].bonus[1]:1.0f);
+			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 2 ? GameDemo.settings.dataUpgrades[4].bonus[1]:1.0f);
 			m_boneAttack = SApplication.FindBone(m_clip,BONE_ATTACK);
-			m_damage = m_data.damage * (Stats.instance.GetRegister(Values.REG_SATELLITE_FRENZY) >= 1 ? GameDemo.settings.dataUpgrades[4].bonus[0]:1.0f);
+			m_damage = m_data.damage * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 1 ? GameDemo.settings.dataUpgrades[4].bonus[0]:1.0f);
 			m_fxAttack = null;
 			
 			m_events.ScheduleEvent(FriendPlayer.EV_HACK_APPEAR,1000.0f);
@@ -46,7 +45,7 @@ namespace Game
 		public override void ForceToDisappear()
 		{
 			AudioManager.instance.StopSound("snd_bighero6_flamefred_loop");
-			if( Stats.instance.GetRegister(Values.REG_SATELLITE_FRENZY) >= 3)
+			if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 3)
 				m_player.SetFistsOnFire(false);
 			SApplication.DestroyAndNull(ref m_fxAttack);
 			base.ForceToDisappear();
@@ -65,8 +64,8 @@ namespace Game
 				m_events.CancelEvent(EV_HACK_WARNING,false);
 				GotoState(GameActor.ST_EVENT_0);
 				m_game.AttachFx(ref m_fxAttack, FX_ATTACK, m_boneAttack, true);
-				AudioManager.instance.PlaySound("snd_bighero6_flamefred_loop",GameValues.CLIP_SOUND_LOOP);
-				if( Stats.instance.GetRegister(Values.REG_SATELLITE_FRENZY) >= 3)
+				AudioManager.instance.PlaySound("snd_bighero6_flamefred_loop",AudioManager.DEFAULT_FADE_TIME);
+				if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 3)
 					m_player.SetFistsOnFire(true);
 				break;
 			
@@ -89,7 +88,7 @@ namespace Game
 				break;
 			
 			case FriendPlayer.EV_LIFE_TIME:
-				if( Stats.instance.GetRegister(Values.REG_SATELLITE_FRENZY) >= 3)
+				if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 3)
 					m_player.SetFistsOnFire(false);
 				SApplication.DestroyAndNull(ref m_fxAttack);
 				GotoState(ST_ATTACK_END);
@@ -135,7 +134,7 @@ namespace Game
 				for( int i=0;i < m_game.actors.Count ; ++i)
 				{
 					if( !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0.0f)
-					if( m_game.actors[i].IsType(GameActor.TYPE_ENEMY) && m_game.actors[i].HitTestBaseCollision(this))
+					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY) && m_game.actors[i].HitTestBaseCollision(this))
 						m_game.actors[i].OnContinuousHit(this,m_damage);
 				}
 			}

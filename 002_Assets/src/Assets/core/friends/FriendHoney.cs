@@ -1,6 +1,5 @@
 using Obnotia.Core;
 using Obnotia.Utils;
-using Obnotia.Lib.LibUniSWF;
 using UnityEngine;
 
 namespace Game
@@ -20,7 +19,7 @@ namespace Game
 			:base(game,player,data)
 		{
 			m_regenerationRate = data.damage * GameActor.ANGULAR_SPEED;
-			if( Stats.instance.GetRegister(Values.REG_HONEY_FRENZY) >= 1)
+			if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_4) >= 1)
 				m_regenerationRate *= GameDemo.settings.dataUpgrades[6].bonus[0];
 		}
 		
@@ -53,9 +52,9 @@ namespace Game
 				m_player.healthRegeneration = m_regenerationRate;
 				GotoState(GameActor.ST_EVENT_0);
 				m_events.ScheduleEvent(EV_TO_HEAL_ANIMATION,TIME_TO_HEAL);			
-				AudioManager.instance.PlaySound("snd_bighero6_friend_heal",GameValues.CLIP_SOUND_LOOP);
+				AudioManager.instance.PlaySound("snd_bighero6_friend_heal",AudioManager.DEFAULT_FADE_TIME);
 				
-				if( Stats.instance.GetRegister(Values.REG_HONEY_FRENZY) >= 3)
+				if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_4) >= 3)
 				{
 					m_player.SetNonFrenzyShield(true);
 				}else
@@ -67,7 +66,7 @@ namespace Game
 			case EV_TO_HEAL_ANIMATION:
 				GotoState(GameActor.ST_EVENT_0);
 				m_events.ScheduleEvent(EV_TO_HEAL_ANIMATION,TIME_TO_HEAL);			
-				AudioManager.instance.PlaySound("snd_bighero6_friend_heal",GameValues.CLIP_SOUND_LOOP);
+				AudioManager.instance.PlaySound("snd_bighero6_friend_heal",AudioManager.DEFAULT_FADE_TIME);
 				
 				if( m_player.health == PlayerData.health)
 				{

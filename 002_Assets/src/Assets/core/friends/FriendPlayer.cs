@@ -1,7 +1,6 @@
 using System;
 using Obnotia.Core;
 using Obnotia.Utils;
-using Obnotia.Lib.LibUniSWF;
 using UnityEngine;
 
 
@@ -34,7 +33,7 @@ namespace Game
 		{
 			m_data = data;
 			m_player = player;
-			m_typeActor = GameActor.TYPE_FRIEND;
+			m_typeActor = GameDemo.TYPE_OBJ_FRIEND;
 			m_timeAction = m_data.timeAction;
 			
 			m_events = new SEventGenerator(this);
@@ -48,23 +47,23 @@ namespace Game
 			m_transform.localScale = m_transform.localScale * m_data.scale;
 			AudioManager.instance.PlaySound("snd_bighero6_friend_appear",2);
 			
-			int storageIndex = Stats.instance.GetRegister(Values.REG_BELL_PUZZLE);
+			int storageIndex = Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE);
 			if( storageIndex < GameDemo.settings.dataPuzzle.Count )
 			{
 				int requirement = GameDemo.settings.dataPuzzle[storageIndex].requirement;
-				int value = Stats.instance.GetRegister(Values.REG_PUZZLE_REQUIREMENT);
+				int value = Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE_COUNTER);
 				value ++;
 				if( value >= requirement )
 				{
-					int gotten = Stats.instance.GetRegister(Values.REG_PUZZLE_GOTTEN);
+					int gotten = Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW);
 					gotten |= (1 << storageIndex);
 					
-					Stats.instance.SetRegister(Values.REG_BELL_PUZZLE, 1+ storageIndex);
-					Stats.instance.SetRegister(Values.REG_PUZZLE_REQUIREMENT, 0);
-					Stats.instance.SetRegister(Values.REG_PUZZLE_GOTTEN, gotten);
+					Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE, 1+ storageIndex);
+					Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE_COUNTER, 0);
+					Stats.instance.SetRegister(Stats.REG_PIECES_TO_SHOW, gotten);
 					
 				}else
-					Stats.instance.SetRegister(Values.REG_PUZZLE_REQUIREMENT, value);
+					Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE_COUNTER, value);
 			}
 		}
 		

@@ -1,6 +1,5 @@
 using Obnotia.Core;
 using Obnotia.Utils;
-using Obnotia.Lib.LibUniSWF;
 using Game.armory;
 using UnityEngine;
 
@@ -15,9 +14,9 @@ namespace Game
 		public FriendTomago(GameDemo game,PlayerEndless player,DataFriend data)
 			:base(game,player,data)
 		{
-			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Values.REG_MUSTARD_FRENZY) >= 1 ? GameDemo.settings.dataUpgrades[5].bonus[0]:1.0f) * (Stats.instance.GetRegister(Values.REG_MUSTARD_FRENZY) >= 2 ? GameDemo.settings.dataUpgrades[5].bonus[1]:1.0f);
+			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 1 ? GameDemo.settings.dataUpgrades[5].bonus[0]:1.0f) * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 2 ? GameDemo.settings.dataUpgrades[5].bonus[1]:1.0f);
 			m_weapon = new WeaponMultidisc(game,player,this,m_data.weaponOffset,GameDemo.settings.dataWeapons[m_data.weaponId],2,"dummy_object");
-			m_weapon.SetTargets(GameActor.TYPE_ENEMY | GameActor.TYPE_ITEM);
+			m_weapon.SetTargets(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_ITEM);
 			
 		}
 		
@@ -56,7 +55,7 @@ namespace Game
 			case EV_TO_ATTACK:
 				m_weapon.ShootDirection(new Vector3(0,0,1),m_player.speedZ);
 				if( !AudioManager.instance.IsPlayingSound("snd_bighero6_friend_homming"))
-					AudioManager.instance.PlaySound("snd_bighero6_friend_homming",GameValues.CLIP_SOUND_LOOP);
+					AudioManager.instance.PlaySound("snd_bighero6_friend_homming",AudioManager.DEFAULT_FADE_TIME);
 				break;
 			
 			case FriendPlayer.EV_LIFE_TIME:

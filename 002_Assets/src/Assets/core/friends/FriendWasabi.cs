@@ -1,6 +1,5 @@
 using Obnotia.Core;
 using Obnotia.Utils;
-using Obnotia.Lib.LibUniSWF;
 using UnityEngine;
 
 namespace Game
@@ -21,7 +20,7 @@ namespace Game
 		public FriendWasabi(GameDemo game,PlayerEndless player,DataFriend data)
 			:base(game,player,data)
 		{
-			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Values.REG_BLUE_FRENZY) >= 1 ? GameDemo.settings.dataUpgrades[3].bonus[0]:1.0f);
+			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1) >= 1 ? GameDemo.settings.dataUpgrades[3].bonus[0]:1.0f);
 			m_fxAttackSlash = null;
 			m_boneWasabi = SApplication.FindBone(m_clip,BONE_WASABI);
 		}
@@ -74,12 +73,12 @@ namespace Game
 				for( int i=0;i < m_game.actors.Count ; ++i)
 				{
 					if( !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0.0f)
-					if( m_game.actors[i].IsType(GameActor.TYPE_ENEMY) && m_game.actors[i].HitTestBaseCollision(this) )
+					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY) && m_game.actors[i].HitTestBaseCollision(this) )
 					{
 						GotoState(GameActor.ST_EVENT_0);
 						m_game.AttachFx(ref m_fxAttackSlash,FX_WASABI_SLASH,m_boneWasabi,true);
 						if( !AudioManager.instance.IsPlayingSound("snd_bighero6_friend_blue_attack"))
-							AudioManager.instance.PlaySound("snd_bighero6_friend_blue_attack",GameValues.CLIP_SOUND_LOOP);
+							AudioManager.instance.PlaySound("snd_bighero6_friend_blue_attack",AudioManager.DEFAULT_FADE_TIME);
 						break;
 					}
 				}
@@ -90,14 +89,14 @@ namespace Game
 				for( int i=0;i < m_game.actors.Count ; ++i)
 				{
 					if( !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0.0f)
-					if( m_game.actors[i].IsType(GameActor.TYPE_ENEMY) && m_game.actors[i].HitTestBaseCollision(this) )
+					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY) && m_game.actors[i].HitTestBaseCollision(this) )
 					{
 						if(m_game.actors[i].OnHit(this,m_data.damage))
 						{
 							if( m_game.actors[i].health == 0.0f)
 							{
 								enemies.Enemy alien = (enemies.Enemy)m_game.actors[i];
-								if( Stats.instance.GetRegister(Values.REG_BLUE_FRENZY) >= 3 && SCommon.GetRandom(0,100) >= GameDemo.settings.dataUpgrades[3].bonus[2])
+								if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1) >= 3 && SCommon.GetRandom(0,100) >= GameDemo.settings.dataUpgrades[3].bonus[2])
 				                	alien.itemBonus = DataItem.ITEM_SHIELD;
 								alien.strHitEffect = FX_HIT_WASABI_SLASH;
 							}

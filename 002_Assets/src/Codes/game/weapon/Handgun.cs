@@ -23,8 +23,8 @@ namespace Game.armory
 			m_state = 1;
 			m_bulletRef = null;
 			m_leftHand = PlayerData.offsetArmRight != mountPosition;
-			m_range = m_data.range * (Stats.instance.GetRegister(UpgradeReg.BALLOON) >= 1 ? GameDemo.settings.dataUpgrades[1].bonus[0] : 1f);
-			m_initDamage = m_data.damage * (Stats.instance.GetRegister(UpgradeReg.BALLOON) >= 2 ? GameDemo.settings.dataUpgrades[1].bonus[1] : 1f) * (Stats.instance.GetRegister(UpgradeReg.BALLOON) >= 3 ? GameDemo.settings.dataUpgrades[1].bonus[2] : 1f);
+			m_range = m_data.range * (Stats.instance.GetRegister(Stats.REG_STRENGTH_UPGRADES) >= 1 ? GameDemo.settings.dataUpgrades[1].bonus[0] : 1f);
+			m_initDamage = m_data.damage * (Stats.instance.GetRegister(Stats.REG_STRENGTH_UPGRADES) >= 2 ? GameDemo.settings.dataUpgrades[1].bonus[1] : 1f) * (Stats.instance.GetRegister(Stats.REG_STRENGTH_UPGRADES) >= 3 ? GameDemo.settings.dataUpgrades[1].bonus[2] : 1f);
 			m_damage = m_initDamage;
 		}
 
@@ -49,7 +49,7 @@ namespace Game.armory
 			m_bulletRef.SetTargetsId(m_targets);
 
 			Transform aHand;
-			if (Stats.instance.GetRegister(UpgradeReg.FIREGUNS) >= 3 && m_fistsOnFire)
+			if (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 3 && m_fistsOnFire)
 			{
 				// fx are attached to fist bones. This must do that fire appear on the fist of the closed Baymax.
 				if (m_leftHand)

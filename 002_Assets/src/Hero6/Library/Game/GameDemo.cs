@@ -78,8 +78,8 @@ namespace Game {
             m_actors = new List<GameActor>();
             m_level = new LevelEndless(this);
             
-            if (Stats.instance.GetRegister(SRegister.LASTLEVEL) < indexLevel + 1) {
-                Stats.instance.SetRegister(SRegister.LASTLEVEL, indexLevel + 1);
+            if (Stats.instance.GetRegister(Stats.REG_MAX_LEVEL_PLAYED) < indexLevel + 1) {
+                Stats.instance.SetRegister(Stats.REG_MAX_LEVEL_PLAYED, indexLevel + 1);
             }
         }
 

@@ -5,11 +5,8 @@ namespace Game {
     using Gui;
     using System.Collections.Generic;
     using Game.enemies;
-    using Game.levels;
     using Game.armory;
     using Obnotia.Utils;
-    using Obnotia.Audio;
-    using pumpkin.geom;
     using Obnotia.Core;
 
     public class LevelEndless : Level {
@@ -65,7 +62,7 @@ namespace Game {
                 
                 // Wasabi and honey own a quota reduction upgrade.-
                 if (i == 0 || i == 3) {
-                    m_powerUpsQuota.Add((int)Mathf.Floor(q * (Stats.instance.GetRegister(SRegister.UPGRADE_WASABI + i) >= 2 ? GameDemo.settings.dataUpgrades[3 + i].bonus[1] : 1)));
+                    m_powerUpsQuota.Add((int)Mathf.Floor(q * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1 + i) >= 2 ? GameDemo.settings.dataUpgrades[3 + i].bonus[1] : 1)));
                 } else {
                     m_powerUpsQuota.Add(q);
                 }
@@ -84,7 +81,7 @@ namespace Game {
             m_camera.transform.LookAt(m_playerLookAtPosition);
 
             // Is there any boss already?-
-            m_isBossInScene = Stats.instance.GetRegister(SRegister.MISSION) == 2 || Stats.instance.GetRegister(SRegister.MISSION) == 5;
+            m_isBossInScene = Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 2 || Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 5;
             GameActor.SetBridgeMode(m_isBossInScene);
 
             // Setup terrain.-
@@ -95,21 +92,21 @@ namespace Game {
             m_nextIndexZonePredef = 0;
 
             // Presentation screens.-
-            if (Stats.instance.GetRegister(SRegister.MISSION) == 0) {
+            if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 0) {
                 GuiPopupObjectives.ID_OBJECTIVE = 100;
                 GuiGame.instance.AddPopup(typeof(GuiPopupObjectives), "Swf/bh6_gui_elements.swf:mcGuiPopupMissions"+ GameDemo.settings.suffixHebrew);
                
                 // Create player.-
                 m_player.SetActive(false);
                 Update(0);
-            } else if (Stats.instance.GetRegister(SRegister.MISSION) == 1) {
+            } else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 1) {
                 GuiPopupObjectives.ID_OBJECTIVE = 101;
                 GuiGame.instance.AddPopup(typeof(GuiPopupObjectives), "Swf/bh6_gui_elements.swf:mcGuiPopupMissionsBoss1" + GameDemo.settings.suffixHebrew);
 
                 // Create player.-
                 m_player.SetActive(false);
                 Update(0);
-            } else if (Stats.instance.GetRegister(SRegister.MISSION) == 4) {
+            } else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 4) {
                 GuiPopupObjectives.ID_OBJECTIVE = 102;
                 GuiGame.instance.AddPopup(typeof(GuiPopupObjectives), "Swf/bh6_gui_elements.swf:mcGuiPopupMissionsBoss2" + GameDemo.settings.suffixHebrew);
 
@@ -122,10 +119,10 @@ namespace Game {
 
             if (m_isBossInScene) {
                 string sound = "mus_bighero6_miniboss";
-                sound += Stats.instance.GetRegister(SRegister.MISSION)== 2 ? "1" : "2";
-                AudioManager.instance.PlaySound(sound, AudioManager.GROUP_MUSIC);
+                sound += Stats.instance.GetRegister(Stats.REG_BOSS_STATE)== 2 ? "1" : "2";
+                AudioManager.instance.PlaySound(sound, AudioManager.DEFAULT_FADE_TIME);
             } else {
-                AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.GROUP_MUSIC);
+                AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.DEFAULT_FADE_TIME);
             }
         }
 
@@ -149,7 +146,7 @@ namespace Game {
         }
 
         public FriendPlayer TryActivateFriend(int idFriend) {
-            if (m_state != STATE_PLAY) { return null; }
+            if (m_state != ST_FIGHTING) { return null; }
             if (!CheckFriendQuota(idFriend)) { return null; }
             m_starsCollection[idFriend] -= m_powerUpsQuota[idFriend];
             m_game.hud.SetPowerup(idFriend, 100 * (m_starsCollection[idFriend] / (m_powerUpsQuota[idFriend] * 1.0f)));
@@ -193,11 +190,11 @@ namespace Game {
             if (m_state != state) {
                 base.SetState(state);
 
-                if (m_state == STATE_INIT_TUTORIAL) {
+                if (m_state == ST_INTRO_FIGHT) {
                     GuiManager.instance.ResetMinFPS();
 
                     if (m_isBossInScene) {
-                        AudioManager.instance.PlaySound("snd_bh6_boss_warning_appear", AudioManager.GROUP_MUSIC);
+                        AudioManager.instance.PlaySound("snd_bh6_boss_warning_appear", AudioManager.DEFAULT_FADE_TIME);
                         ShowBossWarningMessage(OnEndClipEffect);
                     } else {
                         ClipEffect efx = m_game.SetClipEffect("Swf/bh6_gui_elements.swf:mcGuiMessages02" + GameDemo.settings.suffixHebrew, GameDemo.CLIP_EFX_CENTER, 10, OnEndClipEffect);
@@ -215,25 +212,25 @@ namespace Game {
         protected override void ShowMessage(int msg) {
             ClipEffect efx = null;
             switch (msg) {
-                case ID_MSG_NEW_RECORD_COIN:
+                case MSG_NEWRECORD_COIN:
                     efx = m_game.SetClipEffect("Swf/bh6_gui_elements.swf:mcGuiMessages04" + GameDemo.settings.suffixHebrew, GameDemo.CLIP_EFX_CENTER, 10);
                     if (efx != null) {
                         efx.AddGuiControl("text", "mcGuiMessage04", "gui_txt_screen_message04" + GameDemo.settings.suffixHebrew, "STR_NEWRECORD_COIN");
                     }
                     break;
-                case ID_MSG_NEW_RECORD_STAR:
+                case MSG_NEWRECORD_STAR:
                     efx = m_game.SetClipEffect("Swf/bh6_gui_elements.swf:mcGuiMessages04" + GameDemo.settings.suffixHebrew, GameDemo.CLIP_EFX_CENTER, 10);
                     if (efx != null) {
                         efx.AddGuiControl("text", "mcGuiMessage04", "gui_txt_screen_message04" + GameDemo.settings.suffixHebrew, "STR_NEWRECORD_STAR");
                     }
                     break;
-                case ID_MSG_NEW_RECORD_SAFE_RUN:
+                case MSG_NEWRECORD_HAZARD:
                     efx = m_game.SetClipEffect("Swf/bh6_gui_elements.swf:mcGuiMessages04" + GameDemo.settings.suffixHebrew, GameDemo.CLIP_EFX_CENTER, 10);
                     if (efx != null) {
                         efx.AddGuiControl("text", "mcGuiMessage04", "gui_txt_screen_message04" + GameDemo.settings.suffixHebrew, "STR_NEWRECORD_HAZARD");
                     }
                     break;
-                case ID_MSG_NEW_RECORD_DESTROYED_ENEMIES:
+                case MSG_NEWRECORD_ENEMY:
                     efx = m_game.SetClipEffect("Swf/bh6_gui_elements.swf:mcGuiMessages04" + GameDemo.settings.suffixHebrew, GameDemo.CLIP_EFX_CENTER, 10);
                     if (efx != null) {
                         efx.AddGuiControl("text", "mcGuiMessage04", "gui_txt_screen_message04" + GameDemo.settings.suffixHebrew, "STR_NEWRECORD_ENEMY");
@@ -243,12 +240,12 @@ namespace Game {
         }
 
         public void CreateTutorial(int idTutorial) {
-            if (idTutorial > 1 && (Stats.instance.GetRegister(SRegister.TUTORIAL) & 2) == 0) {
+            if (idTutorial > 1 && (Stats.instance.GetRegister(Stats.REG_TUTORIAL) & 2) == 0) {
                 Debug.Log("enters here?");
                 return;
             }
 
-            if ((Stats.instance.GetRegister(SRegister.TUTORIAL) & (1 << idTutorial)) == 0) {  // Tutorial has not been seen? Show it.-
+            if ((Stats.instance.GetRegister(Stats.REG_TUTORIAL) & (1 << idTutorial)) == 0) {  // Tutorial has not been seen? Show it.-
                 m_game.hud.AddPopup(typeof(GuiPopupTutorial), "Swf/bh6_gui_elements.swf:mcGuPopupsTutorial" + idTutorial + GameDemo.settings.suffixHebrew, 0, 0, null);
                 m_popupTutorial = m_game.hud.popup as GuiPopupTutorial;
                 m_popupTutorial.callbackDestroy = OnTutorialDestroyed;
@@ -288,7 +285,7 @@ namespace Game {
             string sound = "mus_bighero6_miniboss";
             sound = sound + fightLevel;
             if (!AudioManager.instance.IsPlayingSound(sound)) {
-                AudioManager.instance.PlaySound(sound, AudioManager.GROUP_MUSIC);
+                AudioManager.instance.PlaySound(sound, AudioManager.DEFAULT_FADE_TIME);
             }
 
             Vector3 bossPosition = m_player.position;
@@ -315,7 +312,7 @@ namespace Game {
 
         protected void InitFights() {
             if (m_isBossInScene) {
-                int fightLevel = Stats.instance.GetRegister(SRegister.MISSION) == 2 ? 1 : 2;
+                int fightLevel = Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 2 ? 1 : 2;
                 CreateBoss(fightLevel);
                 m_player.speedX *= 2;
                 m_player.speedZ *= 2 * PlayerData.speedFactor;
@@ -326,13 +323,13 @@ namespace Game {
             m_game.AttachFx(ref m_fxClouds, FX_CLOUDS, m_camera.transform);
             m_fxClouds.transform.position += (m_camera.transform.forward * 230);
             (m_player as PlayerEndless).OnStartCompetition();
-            SetState(STATE_PLAY);
+            SetState(ST_FIGHTING);
         }
 
         public void SetPlayerInScene() {
             m_player.SetActive(true);
             (m_player as PlayerEndless).SetPlayerAppear();
-            SetState(STATE_INIT_TUTORIAL);
+            SetState(ST_INTRO_FIGHT);
         }
 
         public void OnLowFPS() {
@@ -342,7 +339,7 @@ namespace Game {
         public void OnPlayerReachedTheBoss() {
             m_generator.SetPaused(true);
 
-            AudioManager.instance.PlaySound("snd_bh6_boss_warning_appear", AudioManager.GROUP_MUSIC);
+            AudioManager.instance.PlaySound("snd_bh6_boss_warning_appear", AudioManager.DEFAULT_FADE_TIME);
 
             CreateBoss(Obnotia.Utils.SCommon.GetRandom(1, 3));
             for (int i = m_game.actors.Count - 1; i >= 0; i--) {
@@ -360,8 +357,8 @@ namespace Game {
 
         public override void OnBossDefeated() {
             base.OnBossDefeated();
-            if (m_state == STATE_PLAY) {
-                AudioSource source = AudioManager.instance.PlaySound("mus_bighero6_gameplay2", AudioManager.GROUP_MUSIC);
+            if (m_state == ST_FIGHTING) {
+                AudioSource source = AudioManager.instance.PlaySound("mus_bighero6_gameplay2", AudioManager.DEFAULT_FADE_TIME);
                 if (source != null) {
                     m_timeToRestoreMusic = (source.clip.length - 1) * 1000;
                 }
@@ -384,11 +381,11 @@ namespace Game {
 
         protected override void OnInit() {
             m_game.hud.InitializePowerUps();
-            SetState(STATE_INIT);
+            SetState(ST_INIT);
         }
 
         protected void OnEndClipEffect(ClipEffect efx) {
-            if (m_state == STATE_INIT_TUTORIAL) {
+            if (m_state == ST_INTRO_FIGHT) {
                 InitFights();
                 CreateTutorial(1);
             }
@@ -439,11 +436,11 @@ namespace Game {
             m_playerLookAtPosition.y += m_playerLookAtOffsetY;
             m_camera.transform.LookAt(m_playerLookAtPosition);
 
-            if (m_state == STATE_PLAY) {
+            if (m_state == ST_FIGHTING) {
                 if (m_timeToRestoreMusic >= 0) {
                     m_timeToRestoreMusic -= dt;
                     if (m_timeToRestoreMusic < 0) {
-                        AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.GROUP_MUSIC);
+                        AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.DEFAULT_FADE_TIME);
                     }
                 }
 

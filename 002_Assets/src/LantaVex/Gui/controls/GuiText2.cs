@@ -1,7 +1,6 @@
 using System;
 
 using pumpkin.display;
-using pumpkin.geom;
 using pumpkin.events;
 using pumpkin.text;
 

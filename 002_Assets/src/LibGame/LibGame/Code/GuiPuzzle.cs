@@ -6,7 +6,6 @@ using pumpkin.text;
 using pumpkin.events;
 using pumpkin.swf;
 using pumpkin.events;
-using string_table;
 using Gui.tween;
 using Gui.controls;
 
@@ -63,19 +62,19 @@ namespace Gui {
 
 			LoadExternalImages();
 
-			m_obtainedPieces = Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED_PROGRESS);
+			m_obtainedPieces = Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW);
 
 			int size = 6;
 			bool poster2Unlocked = false;
 			for(int i = 0; i < size; i++) {
-				if((Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << (i + size))) > 0) {
+				if((Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << (i + size))) > 0) {
 					poster2Unlocked = true;
 					break;
 				}
 			}
 			GetControl("mcPuzzleAlert").visible = poster2Unlocked;
 
-			if(Stats.instance.GetRegister(Stats.REG_TOTAL_ACHIEVEMENTS_UNLOCKED) >= 2 || poster2Unlocked) {
+			if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) >= 2 || poster2Unlocked) {
 				GetControl("mcGuiBtnBack").visible = false;
 			}
 			else {
@@ -128,7 +127,7 @@ namespace Gui {
 		protected void Init() {
 			int obtainedPieces = 0;
 			for(int i = 1;i <= NUM_PIECES;i++) {
-				bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i)) > 0;
+				bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i)) > 0;
 
 				MovieClip pieceClip = m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Piece0" + i);
 				pieceClip.gotoAndStop(1);
@@ -141,7 +140,7 @@ namespace Gui {
 
 			//mcProgressBar
 			if(obtainedPieces != NUM_PIECES) {
-				int valueSection = Mathf.FloorToInt(100 * Stats.instance.GetRegister(Stats.REG_POINTS_SPENT) / GameDemo.settings.dataPuzzle[obtainedPieces].requirement);
+				int valueSection = Mathf.FloorToInt(100 * Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE_COUNTER) / GameDemo.settings.dataPuzzle[obtainedPieces].requirement);
 				valueSection = (valueSection <= 0)? 1 : valueSection;
 				valueSection = (valueSection >= 100)? 100 : valueSection;
 				MovieClip mcProgressBar = m_clipPuzzle1.getChildByName<MovieClip>("mcProgressBar");
@@ -163,7 +162,7 @@ namespace Gui {
 			//poster 2
 			int sizeachievements = 6;
 			for(int i = 1; i <= NUM_PIECES; i++) {
-				bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i + sizeachievements)) > 0;
+				bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i + sizeachievements)) > 0;
 				MovieClip pieceClip = m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + i);
 				pieceClip.gotoAndStop(1);
 				pieceClip.visible = !obtained;
@@ -223,7 +222,7 @@ namespace Gui {
 					distance = 755;
 				}
 
-				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Easing.QUAD_OUT);
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page++;
@@ -251,7 +250,7 @@ namespace Gui {
 					distance = -755;
 				}
 
-				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Easing.QUAD_OUT);
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page--;
@@ -274,10 +273,10 @@ namespace Gui {
 					return;
 				}
 				distance = 1; // Add a fake pixel to make the animation 
-				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Easing.QUAD_IN_OUT);
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_INOUT);
 				m_tween.StartTween();
 
-				SetState(GuiState.STATE_GOTO_OFF);
+				SetState(ST_TRANSITION_END);
 				break;
 			case "btnDownload":
 				switch(m_page) {
@@ -311,7 +310,7 @@ namespace Gui {
 			case 1:
 				obtainedPieces = 0;
 				for(int i = 1;i <= NUM_PIECES;i++) {
-					bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i)) > 0;
+					bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i)) > 0;
 					obtainedPieces += (obtained) ? 1 : 0;
 				}
 				GetControl("btnDownload").visible = (obtainedPieces == NUM_PIECES);
@@ -328,7 +327,7 @@ namespace Gui {
 				obtainedPieces = 0;
 				int size = 6;
 				for(int i = 1; i <= NUM_PIECES; i++) {
-					bool obtained = (Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED) & (1 << i + size)) > 0;
+					bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i + size)) > 0;
 					obtainedPieces += (obtained) ? 1 : 0;
 				}
 				GetControl("btnDownload").visible = (obtainedPieces == NUM_PIECES);
@@ -363,7 +362,7 @@ namespace Gui {
 
 				switch(m_page) {
 				case 1:
-					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED);
+					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES);
 
 					for(int i = 0;i < NUM_PIECES;i++) {
 						if((m_obtainedPieces & (1 << i)) > 0) {
@@ -375,12 +374,12 @@ namespace Gui {
 						}
 					}
 
-					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED, newObtainedPieces);
-					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED_PROGRESS, m_obtainedPieces);
+					Stats.instance.SetRegister(Stats.REG_PUZZLE_PIECES, newObtainedPieces);
+					Stats.instance.SetRegister(Stats.REG_PIECES_TO_SHOW, m_obtainedPieces);
 					break;
 				case 2:
 					int size = 6;
-					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_POSTER1_COLLECTED);
+					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES);
 
 					for(int i = 0; i < NUM_PIECES; i++) {
 						if((m_obtainedPieces & (1 << (i + size))) > 0) {
@@ -392,15 +391,15 @@ namespace Gui {
 						}
 					}
 
-					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED, newObtainedPieces);
-					Stats.instance.SetRegister(Stats.REG_POSTER1_COLLECTED_PROGRESS, m_obtainedPieces);
+					Stats.instance.SetRegister(Stats.REG_PUZZLE_PIECES, newObtainedPieces);
+					Stats.instance.SetRegister(Stats.REG_PIECES_TO_SHOW, m_obtainedPieces);
 
 					GetControl("mcPuzzleAlert").visible = false;
 					break;
 				}
 			}
 
-			if(m_state == GuiState.STATE_RUNNING) {
+			if(m_state == ST_MAINFRAME) {
 				MovieClip mcGuiPoster01Piece01 = null;
 				MovieClip mcGuiPoster01Piece01_2 = null;
 				for(int i = 0; i < NUM_PIECES; i++) {

@@ -6,7 +6,6 @@ using pumpkin.text;
 using pumpkin.events;
 using pumpkin.swf;
 using pumpkin.events;
-using string_table;
 using Gui.tween;
 using Gui.controls;
 
@@ -54,7 +53,7 @@ namespace Gui {
 		}
 
 		protected void Init() {
-			int achievements = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENTS_UNLOCKED);
+			int achievements = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_OBTAINED);
 			for(int i = 1;i <= NUM_TROPHY_PANELS;i++) {
 				SetTrophy(i, achievements);
 			}
@@ -82,14 +81,14 @@ namespace Gui {
 
 			if(!unlocked) {
 				MovieClip mcProgressBar = tt.getChildByName<MovieClip>("mcProgressBar");
-				mcProgressBar.gotoAndStop(Stats.instance.GetRegister(Stats.REG_ACHIEVEMENTS_SCORE + i - 1) * 100 / GameDemo.settings.dataAchievements[i - 1].maxValueRequired);
+				mcProgressBar.gotoAndStop(Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_1 + i - 1) * 100 / GameDemo.settings.dataAchievements[i - 1].maxValueRequired);
 			}
 		}
 
 		public override bool HandleKeyboardEvents() {
 			bool handled = base.HandleKeyboardEvents();
 
-			if(!handled && m_state == GuiState.STATE_RUNNING) {
+			if(!handled && m_state == ST_MAINFRAME) {
 				if(Input.GetKeyDown(KeyCode.Escape)) {
 					OnClickControl(GetControl("btnMainmenu"));
 					handled = true;
@@ -140,10 +139,10 @@ namespace Gui {
 					return;
 				}
 				distance = 1; // Add a fake pixel to make the animation 
-				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Easing.QUAD_IN_OUT);
+				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_INOUT);
 				m_tween.StartTween();
 
-				SetState(GuiState.STATE_GOTO_OFF);
+				SetState(ST_TRANSITION_END);
 				break;
 			case "mcGuiBtnUp":
 				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
@@ -153,7 +152,7 @@ namespace Gui {
 				}
 
 				distance = 300;
-				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Easing.QUAD_OUT);
+				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page--;
@@ -175,7 +174,7 @@ namespace Gui {
 				}
 
 				distance = -300;
-				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Easing.QUAD_OUT);
+				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page++;

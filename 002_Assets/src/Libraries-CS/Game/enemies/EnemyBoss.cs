@@ -4,11 +4,7 @@ namespace Game.enemies
     using System.Collections.Generic;
     using Game;
     using Game.armory;
-    using Game.data;
-    using Game.geom;
     using Game.utils;
-    using Obnotia.Base;
-    using Obnotia.Base.Events;
     using Obnotia.Core;
     using UnityEngine;
     using Obnotia.Utils;
@@ -123,6 +119,8 @@ namespace Game.enemies
         protected float m_timeCurrentStateAction;
         protected BossData m_bossData;
         protected float m_extraFollowPlayerDistance;
+
+        public int fightLevel { get { return this.m_fightLevel; } }
 
         public EnemyBoss(GameDemo game, PlayerEndless player, float x, float y, float z, int indexBoss) : base(game, player, x, y, z, BossData.dataList[indexBoss].hazardData)
         {

@@ -175,7 +175,7 @@ namespace Gui
 		public override bool HandleKeyboardEvents() 
 		{
 			bool ret = base.HandleKeyboardEvents();
-			if(!ret && m_state == OPENED)
+			if(!ret && m_state == ST_MAINFRAME)
 			{
 				// holders event
 				if(Input.GetKeyDown(KeyCode.Escape))
@@ -213,7 +213,7 @@ namespace Gui
 
 		protected override void OnClickControl(GuiControl control)
 		{
-			if(m_state == OPENED)
+			if(m_state == ST_MAINFRAME)
 			{
 				// call the default behavior
 				base.OnClickControl(control);
@@ -224,7 +224,7 @@ namespace Gui
 					case "btnCancel": 	
 					case "btnNext": 	
 						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
-						SetState(CLOSING);
+						SetState(ST_TRANSITION_END);
 						break;
 					
 					// character powers

@@ -47,9 +47,9 @@ namespace Gui
 		protected void Init()
 		{
 			if(GuiGame.instance.game.level.gameWon){
-				if(Game.Stats.instance.GetRegister(Game.Stats.REGISTER_REQUIREMENTS_UNLOCKED)==Game.GameDemo.REQUIREMENTS_BOSS1_COMPLETED){
+				if(Game.Stats.instance.GetRegister(Game.Stats.REG_BOSS_STATE)==Game.Stats.BOSS_STATE_FIRST_BOSS_DEFEATED){
 					UnityEngine.Debug.Log("SECOND BOSS REQUIREMENTS RELEASED");
-					Game.Stats.instance.SetRegister(Game.Stats.REGISTER_REQUIREMENTS_UNLOCKED,Game.GameDemo.REQUIREMENTS_FINAL_BOSS_RELEASED);
+					Game.Stats.instance.SetRegister(Game.Stats.REG_BOSS_STATE,Game.Stats.BOSS_STATE_TO_SECOND_BOSS);
 				}
 			}
 		}
@@ -57,7 +57,7 @@ namespace Gui
 		public override bool HandleKeyboardEvents()
 		{
 			bool b = base.HandleKeyboardEvents();
-			if(!b && m_state==SCREEN_STATE_IDLE && GetControl("btnNext").visible)
+			if(!b && m_state==ST_MAINFRAME && GetControl("btnNext").visible)
 			{
 				if(Input.GetKeyDown(KeyCode.Escape)){
 					OnClickControl(GetControl("btnNext"));
@@ -97,14 +97,14 @@ namespace Gui
 		
 		protected override void OnClickControl(Gui.controls.GuiControl control)
 		{
-			if(m_state==SCREEN_STATE_IDLE){
+			if(m_state==ST_MAINFRAME){
 				base.OnClickControl(control);
 				
 				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
 				
 				switch (control.name) {
 				case "btnNext":
-					SetState(SCREEN_STATE_OUT);
+					SetState(ST_TRANSITION_END);
 					break;
 				case "mcGuiBtnResume":
 					GameDemo.indexLevel=0;

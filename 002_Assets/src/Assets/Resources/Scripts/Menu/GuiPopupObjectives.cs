@@ -79,13 +79,13 @@ namespace Gui
 			
 			m_effectsTimer=0;
 			
-			int missionCompleted=Game.Stats.instance.GetRegister(Game.Stats.REGISTER_MISSION_COMPLETED);
+			int missionCompleted=Game.Stats.instance.GetRegister(Game.Stats.REG_OBJECTIVES_UNLOCKED);
 			if(GuiGame.instance.game!=null){
 				m_effectsOn=(missionCompleted!=GuiGame.instance.game.level.objectives);
 				
 				if(m_effectsOn){
 					m_effects=(missionCompleted^GuiGame.instance.game.level.objectives);
-					Game.Stats.instance.SetRegister(Game.Stats.REGISTER_MISSION_COMPLETED, GuiGame.instance.game.level.objectives);
+					Game.Stats.instance.SetRegister(Game.Stats.REG_OBJECTIVES_UNLOCKED, GuiGame.instance.game.level.objectives);
 				}
 			}
 			
@@ -96,7 +96,7 @@ namespace Gui
 		
 		protected void Init()
 		{
-			int missionCompleted=Game.Stats.instance.GetRegister(Game.Stats.REGISTER_MISSION_COMPLETED);
+			int missionCompleted=Game.Stats.instance.GetRegister(Game.Stats.REG_OBJECTIVES_UNLOCKED);
 			
 			for(int i=1;i<=m_numObjectives;i++)
 			{
@@ -187,7 +187,7 @@ namespace Gui
 					}
 				}
 				
-				if(m_state==GuiScreen.SCREEN_STATE_IDLE){
+				if(m_state==GuiScreen.ST_MAINFRAME){
 					if(m_effectsOn && m_effectsTimer==0){
 						StartEffects();
 						Game.AudioManager.instance.PlaySound("snd_bighero6_clearmission", AudioManager.LAYER.SFX_IDLE);
@@ -206,7 +206,7 @@ namespace Gui
 		public override bool HandleKeyboardEvents()
 		{
 			bool b = base.HandleKeyboardEvents();
-			if(!b && m_state==SCREEN_STATE_IDLE)
+			if(!b && m_state==ST_MAINFRAME)
 			{
 				if(Input.GetKeyDown(KeyCode.Escape)){
 					OnClickControl(GetControl("btnNext"));
@@ -233,13 +233,13 @@ namespace Gui
 		
 		protected override void OnClickControl(Gui.controls.GuiControl control)
 		{
-			if(m_state==SCREEN_STATE_IDLE){
+			if(m_state==ST_MAINFRAME){
 				base.OnClickControl(control);
 				
 				switch (control.name) {
 				case "btnNext":
 					Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
-					SetState(SCREEN_STATE_OUT);
+					SetState(ST_TRANSITION_END);
 					break;
 				}
 			}

@@ -33,7 +33,7 @@ namespace Gui
 		public override bool HandleKeyboardEvents()
 		{
 			bool b = base.HandleKeyboardEvents();
-			if(!b && m_state==SCREEN_STATE_IDLE)
+			if(!b && m_state==ST_MAINFRAME)
 			{
 				if(Input.GetKeyDown(KeyCode.Escape)){
 					OnClickControl(GetControl("btnCancel"));
@@ -64,11 +64,11 @@ namespace Gui
 			switch (control.name) {
 			case "btnOk":
 				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
-				SetState(SCREEN_STATE_OUT);
+				SetState(ST_TRANSITION_END);
 				break;
 			case "btnCancel":
 				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
-				SetState(SCREEN_STATE_OUT);
+				SetState(ST_TRANSITION_END);
 				break;
 			}
 		}

@@ -40,7 +40,7 @@ namespace Gui
 			switch (control.name) {
 			case "btnContinue":
 				GameDemo.indexLevel=0;
-				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName());
+				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), GuiManager.SC_GAME);
 				break;
 			}
 		}

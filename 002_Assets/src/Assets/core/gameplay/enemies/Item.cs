@@ -29,7 +29,7 @@ namespace Game
 		base(game,player,x,y,z,data.skinPath)
 		{
 			m_data = data;
-			m_typeActor = GameActor.TYPE_ITEM;
+			m_typeActor = GameDemo.TYPE_OBJ_ITEM;
 			m_boundsBodyDepth.Set(0,0,data.width,data.depth);
 			m_clip.transform.localScale = m_clip.transform.localScale * m_data.scale;
 			
@@ -75,7 +75,7 @@ namespace Game
 		
 		public override bool OnHit(GameActor abusive,float damage)
 		{
-			if( abusive.IsType(GameActor.TYPE_BULLET))
+			if( abusive.IsType(GameDemo.TYPE_OBJ_BULLET))
 			{
 				armory.Bullet bullet = (armory.Bullet)abusive;
 				if( bullet.weaponSource.owner is FriendPlayer)
@@ -83,7 +83,7 @@ namespace Game
 					m_health = 0.0f;
 					
 					float distance = m_data.value;
-					if( m_data.id == 0 && Stats.instance.GetRegister(Values.REG_MUSTARD_FRENZY) >= 3)
+					if( m_data.id == 0 && Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 3)
 					{
 						distance *= GameDemo.settings.dataUpgrades[5].bonus[2];
 					}
@@ -91,7 +91,7 @@ namespace Game
 					if( m_player.OnItemGrabbed(m_data.id,distance,false))
 					{
 						if( m_data.id == 0)
-							AudioManager.instance.PlaySound("snd_bighero6_coins",GameValues.CLIP_SOUND_LOOP);
+							AudioManager.instance.PlaySound("snd_bighero6_coins",AudioManager.DEFAULT_FADE_TIME);
 						if( m_data.strHitEfffect.Length>0)
 							 m_game.PlayFx(m_data.strHitEfffect,m_transform.position, m_transform.rotation);
 						m_state = ST_TRANSITION_END;
@@ -136,7 +136,7 @@ namespace Game
 					if(m_player.OnItemGrabbed(m_data.id,m_data.value,true))
 					{
 						if( m_data.id == 0)
-							AudioManager.instance.PlaySound("snd_bighero6_coins",GameValues.CLIP_SOUND_LOOP);
+							AudioManager.instance.PlaySound("snd_bighero6_coins",AudioManager.DEFAULT_FADE_TIME);
 						
 						if( m_data.strHitEfffect.Length>0)
 							m_game.AttachFx(ref m_fxItemGrabbed,m_data.strHitEfffect,m_player.boneSpine,true);

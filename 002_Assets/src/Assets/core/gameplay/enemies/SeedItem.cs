@@ -13,7 +13,7 @@ namespace Game
 		base(game,player,x,y,z,"")
 		{
 			m_data = data;
-			m_typeActor = GameActor.TYPE_ITEM;
+			m_typeActor = GameDemo.TYPE_OBJ_ITEM;
 		}
 
 		public override GameActor Instantiate()

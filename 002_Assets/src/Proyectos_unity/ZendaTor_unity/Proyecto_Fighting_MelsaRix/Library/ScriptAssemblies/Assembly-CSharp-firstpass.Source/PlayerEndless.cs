@@ -367,7 +367,7 @@ namespace Game {
             m_game.AttachFx(ref m_fxHandLeft, "player/aniPlayerHandL", m_boneHandLeft, true);
             m_game.AttachFx(ref m_fxHandRight, "player/aniPlayerHandR", m_boneHandRight, true);
             m_waitingBoss = ((Stats.instance.GetRegister(30) == 6));
-            m_audioSource = AudioManager.instance.PlaySound("snd_bighero6_wind_loop", AudioType.WORLD);
+            m_audioSource = AudioManager.instance.PlaySound("snd_bighero6_wind_loop", AudioManager.DEFAULT_FADE_TIME);
             if ((m_audioSource != null)) {
                 m_audioSource.pitch = 0f;
             }
@@ -409,7 +409,7 @@ namespace Game {
             }
             if (((healthFactor <= 0.19f) 
                         && (m_events.GetRemainingTime(EV_SOUND_WARNING_HEALTH) == 0f))) {
-                AudioManager.instance.PlaySound("snd_bighero6_player_warning", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_player_warning", AudioManager.DEFAULT_FADE_TIME);
                 m_events.ScheduleEvent(EV_SOUND_WARNING_HEALTH, TIME_SOUND_WARNING_HEALTH);
             }
             else {
@@ -492,7 +492,7 @@ namespace Game {
                     }
                 }
                 AudioManager.instance.StopSound("snd_bighero6_power_mode_loop");
-                AudioManager.instance.PlaySound("snd_bighero6_powermode_off", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_powermode_off", AudioManager.DEFAULT_FADE_TIME);
             }
         }
         
@@ -523,7 +523,7 @@ namespace Game {
             if (value) {
                 m_game.AttachFx(ref m_fxNonFrenzyShield, FX_NONFRENZY_SHIELD, m_boneSpine, true);
                 if ((AudioManager.instance.IsPlayingSound("snd_bighero6_honey_shield_loop") == false)) {
-                    AudioManager.instance.PlaySound("snd_bighero6_honey_shield_loop", AudioType.WORLD);
+                    AudioManager.instance.PlaySound("snd_bighero6_honey_shield_loop", AudioManager.DEFAULT_FADE_TIME);
                 }
             }
             else {
@@ -534,7 +534,7 @@ namespace Game {
         }
         
         protected void StartFrenzyMode(float timeFrenzy, bool isBonus = false) {
-            AudioManager.instance.PlaySound("snd_bighero6_power_buildup", AudioType.WORLD);
+            AudioManager.instance.PlaySound("snd_bighero6_power_buildup", AudioManager.DEFAULT_FADE_TIME);
             GotoState(ST_FRENZY_START);
             m_shieldEnabled = true;
             m_game.AttachFx(ref m_fxTransitionFrenzy, isBonus ? FX_BOOST_INTRO : FX_FRENZY_INTRO, m_boneSpine, false);
@@ -584,7 +584,7 @@ namespace Game {
             }
             if ((Input.GetKeyDown(GameDemo.settings.idKeyMoveLeft) || Input.GetKeyDown(GameDemo.settings.idKeyMoveRight))) {
                 if ((AudioManager.instance.IsPlayingSound("snd_bighero6_turn") == false)) {
-                    AudioManager.instance.PlaySound("snd_bighero6_turn", AudioType.WORLD);
+                    AudioManager.instance.PlaySound("snd_bighero6_turn", AudioManager.DEFAULT_FADE_TIME);
                 }
             }
             else {
@@ -622,7 +622,7 @@ namespace Game {
                     m_currentFriend = (m_level as LevelEndless).TryActivateFriend(0);
                     if ((m_currentFriend != null)) {
                         m_currentFriend.AttachToBone(m_bonePowerupRight);
-                        Game.Gui.GuiHud.instance.ShowPopupPowerup(1, true);
+                        Gui.GuiHud.instance.ShowPopupPowerup(1, true);
                         GameObject fx = m_game.PlayFx("effects/baymax_wasabi_charge", m_boneSpine.position, default(Quaternion));
                         fx.transform.parent = m_boneSpine;
                     }
@@ -632,7 +632,7 @@ namespace Game {
                         m_currentFriend = (m_level as LevelEndless).TryActivateFriend(1);
                         if ((m_currentFriend != null)) {
                             m_currentFriend.AttachToBone(m_bonePowerupRight);
-                            Game.Gui.GuiHud.instance.ShowPopupPowerup(2, true);
+                            Gui.GuiHud.instance.ShowPopupPowerup(2, true);
                             GameObject fx = m_game.PlayFx("effects/baymax_fred_charge", m_boneSpine.position, default(Quaternion));
                             fx.transform.parent = m_boneSpine;
                         }
@@ -642,7 +642,7 @@ namespace Game {
                             m_currentFriend = (m_level as LevelEndless).TryActivateFriend(2);
                             if ((m_currentFriend != null)) {
                                 m_currentFriend.AttachToBone(m_bonePowerupLeft);
-                                Game.Gui.GuiHud.instance.ShowPopupPowerup(3, true);
+                                Gui.GuiHud.instance.ShowPopupPowerup(3, true);
                                 GameObject fx = m_game.PlayFx("effects/baymax_tomago_charge", m_boneSpine.position, default(Quaternion));
                                 fx.transform.parent = m_boneSpine;
                             }
@@ -652,7 +652,7 @@ namespace Game {
                                 m_currentFriend = (m_level as LevelEndless).TryActivateFriend(3);
                                 if ((m_currentFriend != null)) {
                                     m_currentFriend.AttachToBone(m_bonePowerupLeft);
-                                    Game.Gui.GuiHud.instance.ShowPopupPowerup(4, true);
+                                    Gui.GuiHud.instance.ShowPopupPowerup(4, true);
                                     GameObject fx = m_game.PlayFx("effects/baymax_honeylemon_charge", m_boneSpine.position, default(Quaternion));
                                     fx.transform.parent = m_boneSpine;
                                 }
@@ -684,7 +684,7 @@ namespace Game {
         
         public void OnFriendActionWarning(FriendPlayer friend) {
             if ((m_currentFriend == friend)) {
-                AudioManager.instance.PlaySound("snd_bighero6_power_warning", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_power_warning", AudioManager.DEFAULT_FADE_TIME);
                 string fxToPlay = "effects/";
                 switch (m_currentFriend.GetId()) {
                 case 0:
@@ -828,7 +828,7 @@ namespace Game {
                 if ((m_fxFireHandsRight != null)) {
                     m_fxFireHandsRight.SetActive(false);
                 }
-                AudioManager.instance.PlaySound("snd_bighero6_shoot_basic", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_shoot_basic", AudioManager.DEFAULT_FADE_TIME);
                 break;
             case EV_ATTACK_LEFT:
                 m_weapons[1].Shoot();
@@ -837,7 +837,7 @@ namespace Game {
                 if ((m_fxFireHandsLeft != null)) {
                     m_fxFireHandsLeft.SetActive(false);
                 }
-                AudioManager.instance.PlaySound("snd_bighero6_shoot_basic", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_shoot_basic", AudioManager.DEFAULT_FADE_TIME);
                 break;
             case EV_FRENZY_MODE:
                 this.SetInFrenzyMode(false, false);
@@ -847,7 +847,7 @@ namespace Game {
                 break;
             case EV_BOOST_WARNING:
             case EV_FRENZY_WARNING:
-                AudioManager.instance.PlaySound("snd_bighero6_power_warning", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_power_warning", AudioManager.DEFAULT_FADE_TIME);
                 GameObject fx = SApplication.Instantiate((idEvent == EV_BOOST_WARNING) ? FX_BOOST_WARNING : FX_FRENZY_WARNING, 
                             m_boneSpine.position);
                 fx.transform.parent = m_boneSpine;
@@ -856,21 +856,21 @@ namespace Game {
                 m_level.OnEndLevel((m_health > 0));
                 break;
             case EV_PLAY_SOUND_GOUP:
-                AudioManager.instance.PlaySound("snd_bighero6_die_goup", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_die_goup", AudioManager.DEFAULT_FADE_TIME);
                 break;
             case EV_DASH_COOLDOWN:
                 m_dashEnabled = true;
                 break;
             case EV_FRENZY_INTRO:
             case EV_BOOST_INTRO:
-                AudioManager.instance.PlaySound("snd_bighero6_energy_burst", AudioType.WORLD);
-                AudioManager.instance.PlaySound("snd_bighero6_powermode_off", AudioType.WORLD);
-                AudioManager.instance.PlaySound("vo_bh6_hiro_full_thrust", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_energy_burst", AudioManager.DEFAULT_FADE_TIME);
+                AudioManager.instance.PlaySound("snd_bighero6_powermode_off", AudioManager.DEFAULT_FADE_TIME);
+                AudioManager.instance.PlaySound("vo_bh6_hiro_full_thrust", AudioManager.DEFAULT_FADE_TIME);
                 Time.timeScale = 1f;
                 m_factorSpeed = (GameDemo.settings.playerFrenzySpeedFactor * ((Stats.instance.GetRegister(3) >= 3) ? GameDemo.settings.dataUpgrades[0].bonus[2] : 1f));
                 m_game.AttachFx(ref m_fxShield, idEvent == EV_BOOST_INTRO ? FX_BOOST_MODE : FX_SHIELD, m_boneSpine, false);
                 if ((AudioManager.instance.IsPlayingSound("snd_bighero6_power_mode_loop") == false)) {
-                    AudioManager.instance.PlaySound("snd_bighero6_power_mode_loop", AudioType.WORLD);
+                    AudioManager.instance.PlaySound("snd_bighero6_power_mode_loop", AudioManager.DEFAULT_FADE_TIME);
                 }
                 break;
             case EV_DISAPPEARS_OBJECTS:
@@ -888,12 +888,12 @@ namespace Game {
                 break;
             case EV_SOUND_WARNING_HEALTH:
                 if (((m_health / m_initHealth) <= 0.19f)) {
-                    AudioManager.instance.PlaySound("snd_bighero6_player_warning", AudioType.WORLD);
+                    AudioManager.instance.PlaySound("snd_bighero6_player_warning", AudioManager.DEFAULT_FADE_TIME);
                     m_events.ScheduleEvent(EV_SOUND_WARNING_HEALTH, TIME_SOUND_WARNING_HEALTH);
                 }
                 break;
             case EV_VO_SWEET:
-                AudioManager.instance.PlaySound("vo_bh6_baymax_sweet", AudioType.WORLD);
+                AudioManager.instance.PlaySound("vo_bh6_baymax_sweet", AudioManager.DEFAULT_FADE_TIME);
                 break;
             }
         }
@@ -912,7 +912,7 @@ namespace Game {
             if ((m_weapons[0] == weapon)) {
                 m_fxHandRight.SetActive(true);
                 m_weapons[0].SetMountOffset(PlayerData.offsetArmRight);
-                AudioManager.instance.PlaySound("snd_bighero6_shoot_basic_rearm", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_shoot_basic_rearm", AudioManager.DEFAULT_FADE_TIME);
                 if ((m_fxFireHandsRight != null)) {
                     m_fxFireHandsRight.SetActive(true);
                 }
@@ -921,7 +921,7 @@ namespace Game {
                 if ((m_weapons[1] == weapon)) {
                     m_fxHandLeft.SetActive(true);
                     m_weapons[1].SetMountOffset(PlayerData.offsetArmLeft);
-                    AudioManager.instance.PlaySound("snd_bighero6_shoot_basic_rearm", AudioType.WORLD);
+                    AudioManager.instance.PlaySound("snd_bighero6_shoot_basic_rearm", AudioManager.DEFAULT_FADE_TIME);
                     if ((m_fxFireHandsLeft != null)) {
                         m_fxFireHandsLeft.SetActive(true);
                     }
@@ -968,7 +968,7 @@ namespace Game {
                 else {
                     (m_level as LevelEndless).DoCameraShake(1);
                 }
-                AudioManager.instance.PlaySound((abusive.IsType(16)) ? "snd_bighero6_player_hit_bullet" : "snd_bighero6_player_hit", AudioType.WORLD);
+                AudioManager.instance.PlaySound((abusive.IsType(16)) ? "snd_bighero6_player_hit_bullet" : "snd_bighero6_player_hit", AudioManager.DEFAULT_FADE_TIME);
             }
             if (isInvulnerable) {
                 GotoState(6);
@@ -980,7 +980,7 @@ namespace Game {
                 if ((m_currentFriend != null)) {
                     m_currentFriend.ForceToDisappear();
                 }
-                AudioManager.instance.PlaySound("snd_bighero6_die", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_die", AudioManager.DEFAULT_FADE_TIME);
                 m_game.AttachFx(ref m_fxHit, FX_HIT_PLAYER_FINISHER, m_boneHead, true);
                 GotoState(m_level.newDistanceRecord ? 103 : 59);
                 m_events.ScheduleEvent(EV_HACK_DEFEAT, (m_clip.animation[m_animations[m_state].animation].length * 1000f));
@@ -999,7 +999,7 @@ namespace Game {
             }
             else {
                 if ((SCommon.GetRandom(0, ST_FRENZY) < EV_DISAPPEARS_OBJECTS)) {
-                    AudioManager.instance.PlaySound("vo_bh6_hiro_steady_big_guy_001", AudioType.WORLD);
+                    AudioManager.instance.PlaySound("vo_bh6_hiro_steady_big_guy_001", AudioManager.DEFAULT_FADE_TIME);
                 }
                 m_game.AttachFx(ref m_fxHit, FX_HIT_PLAYER, m_boneHead, true);
                 GotoState(6);
@@ -1014,7 +1014,7 @@ namespace Game {
             case 2:
             case 3:
             case 4:
-                AudioManager.instance.PlaySound("snd_bighero6_power_coin", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_power_coin", AudioManager.DEFAULT_FADE_TIME);
                 m_game.level.totalStars = (m_game.level.totalStars + ((int)(value)));
                 (m_level as LevelEndless).AddFriendQuota((type - 1), ((int)(value)));
                 break;
@@ -1025,7 +1025,7 @@ namespace Game {
                                 - (GameDemo.settings.playerFrenzyQuota));
                     SetInFrenzyMode(true);
                 }
-                AudioManager.instance.PlaySound("snd_bighero6_shield", AudioType.WORLD);
+                AudioManager.instance.PlaySound("snd_bighero6_shield", AudioManager.DEFAULT_FADE_TIME);
                 break;
             case 0:
                 m_coins += ((int)(value));

@@ -1,0 +1,58 @@
+// Stands in for Unity's Application (web player): the data folder, the loaded level, LoadLevel (done at the end
+// of the frame by EnginePlumbing), level streaming as the player reports it, and ExternalEval, which prints
+// "ExternalEval: <js>" on standard output instead of running the page's JavaScript.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        static string s_dataPath;
+
+        // <repo>/002_Assets/src/Assets: the repo is found by walking up from the current folder, then from the program's.
+        public static string dataPath { get { return s_dataPath ??= FindDataPath(); } }
+        public static string loadedLevelName { get; internal set; } = "";
+        public static int loadedLevel { get; internal set; }
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static void LoadLevel(string name)
+        {
+            EnginePlumbing.s_pendingLevel = name;
+        }
+
+        public static bool CanStreamedLevelBeLoaded(string levelName)
+        {
+            return EnginePlumbing.BuildIndex(levelName) >= 0 && GetStreamProgressForLevel(levelName) >= 1f;
+        }
+
+        // 0 for a level that is not in the build.
+        public static float GetStreamProgressForLevel(string levelName)
+        {
+            if (EnginePlumbing.BuildIndex(levelName) < 0)
+                return 0f;
+            return EnginePlumbing.StreamProgress == null ? 1f : EnginePlumbing.StreamProgress(levelName);
+        }
+
+        public static void ExternalEval(string script)
+        {
+            Console.WriteLine("ExternalEval: " + script);
+        }
+
+        static string FindDataPath()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                    if (Directory.Exists(Path.Combine(dir.FullName, "002_Assets", "src", "Assets")))
+                        return Path.Combine(dir.FullName, "002_Assets", "src", "Assets").Replace('\\', '/');
+            throw new DirectoryNotFoundException("002_Assets/src/Assets not found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
+        }
+
+        internal static void Reset()
+        {
+            loadedLevelName = "";
+            loadedLevel = 0;
+            targetFrameRate = -1;
+        }
+    }
+}

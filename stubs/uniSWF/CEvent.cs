@@ -1,0 +1,14 @@
+// Stand-in for uniSWF's pumpkin.events.CEvent: the event object handed to listeners.
+namespace pumpkin.events
+{
+	public class CEvent
+	{
+		public string type;
+		public object target;
+
+		public CEvent(string type)
+		{
+			this.type = type;
+		}
+	}
+}
