@@ -156,7 +156,7 @@ namespace Game
 		public Quaternion GetVirtualRotation(float rx, float ry, float rz)
 		{
 			float slope = m_isBridgeMode ? AMPLITUDE_BRIDGE * ANGULAR_SPEED * Mathf.Cos(m_position.z * ANGULAR_SPEED) : 0f;
-			return Quaternion.Euler(rx - Mathf.Atan(slope) * 57.29578f, ry, rz);
+			return Quaternion.Euler(new Vector3(rx - Mathf.Atan(slope) * 57.29578f, ry, rz));
 		}
 
 		//----------

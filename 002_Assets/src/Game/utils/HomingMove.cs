@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Obnotia.Utils;
 using Obnotia.Modules;
 using Obnotia.Core;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Obnotia.Utils;
 using Obnotia.Modules;
 using Obnotia.Core;

@@ -204,7 +204,7 @@ namespace Gui
 		/// </summary>
 		/// <param name="control"> Botón que ha lanzado el evento </param>
 		protected override void OnOverControl(GuiControl control) {
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 
 			switch (control.name) {
 			case "btnCancel":
@@ -230,11 +230,11 @@ namespace Gui
 
 			switch (control.name) {
 			case "btnCancel":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				GuiManager.instance.LoadScene("SceneMinigame", 3);
 				break;
 			case "btnNext":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				if (m_idCutscene == ID_CUTSCENE1) {
 					if (m_page < m_totalDialogs) {
 						m_page ++;
@@ -255,7 +255,7 @@ namespace Gui
 				}
 				break;
 			case "btnBack":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				if (m_idCutscene == ID_CUTSCENE1) {
 					if (m_page > 1) {
 						m_page --;

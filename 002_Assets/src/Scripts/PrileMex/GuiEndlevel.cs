@@ -30,7 +30,7 @@ namespace Gui
 			SetMainFrame(25);
 
 			// Reproducimos chiptune de "Victoria"
-			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen3", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen3", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 
 			AddControl("button", "mcGuiBtnTrophies", "", "");
 			AddControl("button", "mcGuiBtnPoster"  , "", "");
@@ -246,7 +246,7 @@ namespace Gui
 
 			if (canBuy == true) {
 				// Lanzamos la voz de aviso en caso de ser cierto
-				Game.AudioManager.instance.PlaySound("vo_bh6_hiro_upgrades", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("vo_bh6_hiro_upgrades", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 			}
 
 			return canBuy;
@@ -257,7 +257,7 @@ namespace Gui
 		/// </summary>
 		/// <param name="control"> Botón que ha lanzado el evento </param>
 		protected override void OnOverControl(GuiControl control) {
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 			
 			switch (control.name) {
 			case "mcGuiBtnMainmenu":
@@ -292,24 +292,24 @@ namespace Gui
 
 			switch (control.name) {
 			case "mcGuiBtnMainmenu":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				GuiGame.instance.RemoveGame("SceneContent", 1);
 				break;
 			case "mcGuiBtnResume":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				GameDemo.indexLevel = 0;
 				GuiGame.instance.RemoveGame("SceneGame", 2);
 				break;
 			case "mcGuiBtnPoster":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				AddPopup(typeof(GuiPuzzle), "Swf/bh6_gui_elements.swf:mcGuiScreensUnlockeableposter" + GameDemo.settings.suffixHebrew);
 				break;
 			case "mcGuiBtnShop":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				GuiGame.instance.RemoveGame("SceneGui", 9);
 				break;
 			case "mcGuiBtnTrophies":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				AddPopup(typeof(GuiTrophies), "Swf/bh6_gui_elements.swf:mcGuiScreensTrophies" + GameDemo.settings.suffixHebrew);
 				break;
 			case "mcGuiBtnTrailer":

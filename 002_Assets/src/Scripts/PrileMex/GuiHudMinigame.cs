@@ -245,7 +245,7 @@ namespace Gui
 		/// </summary>
 		/// <param name="control"> Botón que ha lanzado el evento </param>
 		protected override void OnOverControl(GuiControl control) {
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 
 			switch (control.name) {
 			case "btnSkip":
@@ -268,7 +268,7 @@ namespace Gui
 
 			switch (control.name) {
 			case "btnSkip":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.TRACKS.TRACK_AMBIENCE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
 				GameDemo.indexLevel = 0;
 				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), 2);
 				break;

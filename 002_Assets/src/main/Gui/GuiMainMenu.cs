@@ -16,7 +16,7 @@ namespace Gui
 		public GuiMainMenu (string nameClip) : base (nameClip)
 		{
 			SetMainFrame(15);
-			Game.AudioManager.instance.PlaySound( "mus_bighero6_titlecard", AudioManager.SoundManagerType.BACKGROUND);
+			Game.AudioManager.instance.PlaySound( "mus_bighero6_titlecard", AudioManager.DEFAULT_FADE_TIME);
 
 
 			AddControl("button", "btnPlay");
@@ -63,7 +63,7 @@ namespace Gui
 
 		protected override void OnOverControl (GuiControl control)
 		{
-            Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.SoundManagerType.BACKGROUND);
+            Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
             
 			switch(control.name)
 			{
@@ -93,24 +93,24 @@ namespace Gui
 			switch(control.name)
 			{
 			case "btnPlay":
-                    Game.AudioManager.instance.PlaySound("snd_bighero6_play", AudioManager.SoundManagerType.BACKGROUND);
+                    Game.AudioManager.instance.PlaySound("snd_bighero6_play", AudioManager.DEFAULT_FADE_TIME);
 				SetState(ST_TRANSITION_END);
 				break;
 
 			case "btnPoster":
-                    Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.SoundManagerType.BACKGROUND);
+                    Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				SetState(ST_TRANSITION_END);
 				break;
 
 			case "btnReset":
-                    Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.SoundManagerType.BACKGROUND);
+                    Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				AddPopup(typeof(GuiPopupReset), "Swf/bh6_gui_content.swf:mcGuiPopupReset" + GameDemo.settings.suffixHebrew, 0, 0, null);
                 ((GuiPopupReset)m_popup).callbackConfirm = OnResetData;
                 ((GuiPopupReset)m_popup).callbackCancel = OnCancelReset;
 				break;
 
 			case "btnTrophies":
-                    Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.SoundManagerType.BACKGROUND);
+                    Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				SetState(ST_TRANSITION_END);
 				break;
 

@@ -120,8 +120,6 @@ namespace Game.enemies
         protected BossData m_bossData;
         protected float m_extraFollowPlayerDistance;
 
-        public int fightLevel { get { return this.m_fightLevel; } }
-
         public EnemyBoss(GameDemo game, PlayerEndless player, float x, float y, float z, int indexBoss) : base(game, player, x, y, z, BossData.dataList[indexBoss].hazardData)
         {
             this.m_typeActor |= 0x40;

@@ -3,12 +3,11 @@ using UnityEngine;
 namespace Obnotia.Utils
 {
     /// <summary>
-    /// A sound of the SoundManager: its AudioSource and volume fades (in game time)
+    /// A sound of the SoundManager: its AudioSource (audio) and volume fades (in game time)
     /// </summary>
     public class SoundBehaivour : MonoBehaviour
     {
         public bool isMusic = false;
-        public AudioSource audio = null;
 
         /// <summary>
         /// Volume to restore the sound to

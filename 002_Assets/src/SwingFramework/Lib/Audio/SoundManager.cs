@@ -90,10 +90,9 @@ namespace Obnotia.Utils
         {
             GameObject holder = new GameObject(clip.name);
             holder.transform.parent = transform;
+            holder.AddComponent<AudioSource>().clip = clip;
             SoundBehaivour sound = holder.AddComponent<SoundBehaivour>();
             sound.isMusic = isMusic;
-            sound.audio = holder.AddComponent<AudioSource>();
-            sound.audio.clip = clip;
             sound.audio.Play();
             sounds.Add(sound);
             return sound;

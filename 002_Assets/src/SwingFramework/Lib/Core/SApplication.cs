@@ -77,11 +77,11 @@ namespace Obnotia.Core
         }
 
         /// <summary>
-        /// Checks if a scene is included in the build (loaded or still streaming)
+        /// Checks if a scene is included in the build (streamed or streaming: a scene out of the build has no progress)
         /// </summary>
         public static bool CheckSceneInBuild(string sceneName)
         {
-            return Application.CanStreamedLevelBeLoaded(sceneName) || Application.GetStreamProgressForLevel(sceneName) > 0f;
+            return Application.GetStreamProgressForLevel(sceneName) > 0f;
         }
     }
 }

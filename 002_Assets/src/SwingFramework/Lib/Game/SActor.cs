@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Obnotia.Core;
 
 namespace Obnotia.Game
 {
@@ -77,10 +78,12 @@ namespace Obnotia.Game
             }
         }
 
+        /// <summary>
+        /// Frees the actor and destroys its clip (with the objects attached to it)
+        /// </summary>
         public virtual void Free()
         {
-            m_clip = null;
-            m_autoSignalStates = null;
+            SApplication.DestroyAndNull(ref m_clip);
         }
     }
 }

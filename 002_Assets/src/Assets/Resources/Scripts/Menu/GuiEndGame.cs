@@ -39,7 +39,7 @@ namespace Gui
 			GetControl("btnMainmenu").visible=GuiGame.instance.game.level.gameWon;
 			GetControl("btnNext").visible=!GuiGame.instance.game.level.gameWon;
 			
-			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen", AudioManager.LAYER.SFX_IDLE);
+			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen", AudioManager.DEFAULT_FADE_TIME);
 			
 			Init();
 		}
@@ -80,7 +80,7 @@ namespace Gui
 		
 		protected override void OnOverControl(Gui.controls.GuiControl control)
 		{
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.LAYER.SFX_IDLE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			
 			switch (control.name) {
 			case "btnNext":
@@ -100,7 +100,7 @@ namespace Gui
 			if(m_state==ST_MAINFRAME){
 				base.OnClickControl(control);
 				
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				
 				switch (control.name) {
 				case "btnNext":

@@ -190,7 +190,7 @@ namespace Gui
 				if(m_state==GuiScreen.ST_MAINFRAME){
 					if(m_effectsOn && m_effectsTimer==0){
 						StartEffects();
-						Game.AudioManager.instance.PlaySound("snd_bighero6_clearmission", AudioManager.LAYER.SFX_IDLE);
+						Game.AudioManager.instance.PlaySound("snd_bighero6_clearmission", AudioManager.DEFAULT_FADE_TIME);
 					}
 				}
 			}else{
@@ -225,7 +225,7 @@ namespace Gui
 		
 		protected override void OnOverControl(Gui.controls.GuiControl control)
 		{
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.LAYER.SFX_IDLE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			
 			if(control.name=="btnNext")
 				CreateToolTip(0, 30, control, "STR_TOOLTIP_NEXT", 2, false);
@@ -238,7 +238,7 @@ namespace Gui
 				
 				switch (control.name) {
 				case "btnNext":
-					Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+					Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 					SetState(ST_TRANSITION_END);
 					break;
 				}

@@ -45,7 +45,7 @@ namespace Gui
 		
 		protected override void OnOverControl(Gui.controls.GuiControl control)
 		{
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.LAYER.SFX_IDLE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			
 			switch (control.name) {
 			case "btnOk":
@@ -63,11 +63,11 @@ namespace Gui
 			
 			switch (control.name) {
 			case "btnOk":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				SetState(ST_TRANSITION_END);
 				break;
 			case "btnCancel":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.LAYER.SFX_IDLE);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				SetState(ST_TRANSITION_END);
 				break;
 			}

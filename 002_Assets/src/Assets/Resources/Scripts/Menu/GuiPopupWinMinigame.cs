@@ -27,7 +27,7 @@ namespace Gui
 
 		protected override void OnOverControl(Gui.controls.GuiControl control)
 		{
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.LAYER.SFX_IDLE);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 		
 			if(control.name=="btnContinue")
 				CreateToolTip(0, 50, control, "STR_TOOLTIP_NEXT", 2, false);
