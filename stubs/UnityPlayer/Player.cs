@@ -121,6 +121,23 @@ namespace UnityPlayer
             return found;
         }
 
+        // The mouse moves over the first visible GUI object of that instance name and stays there (until the next
+        // Hover or Click), then runs a frame; false when there is none.
+        public bool Hover(string instanceName)
+        {
+            bool found = true;
+            try
+            {
+                found = UniSwfPlumbing.Hover(instanceName);
+            }
+            catch (Exception e)
+            {
+                Report(e);
+            }
+            Frame();
+            return found;
+        }
+
         // Mouse down on the object (found by name, children too) where the main camera shows it, drag to the screen
         // point (pixels, origin bottom left) over a few frames, mouse up; false when there is no such object.
         public bool Drag(string objectName, float x, float y)

@@ -8,7 +8,7 @@ namespace UnityPlayer
     public static class Program
     {
         const string Usage = "usage: UnityPlayer [SceneName] [--prefs FILE] [--stream SECONDS]\n"
-            + "commands: wait SECONDS | key NAME | hold NAME | release NAME | click NAME | drag OBJECT X Y | add TYPE OBJECT | show | objects | quit";
+            + "commands: wait SECONDS | key NAME | hold NAME | release NAME | click NAME | hover NAME | drag OBJECT X Y | add TYPE OBJECT | show | objects | quit";
 
         public static int Main(string[] args)
         {
@@ -74,6 +74,10 @@ namespace UnityPlayer
                     case "click":
                         if (!player.Click(rest))
                             Console.WriteLine("click: no visible, clickable '" + rest + "'");
+                        break;
+                    case "hover":
+                        if (!player.Hover(rest))
+                            Console.WriteLine("hover: no visible, clickable '" + rest + "'");
                         break;
                     case "drag":
                         if (words.Length < 4)

@@ -1,10 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Obnotia.Core;
+using Obnotia.Game;
 
 namespace Game
 {
-	public class GameActor
+	public class GameActor : SActor
 	{
 		// states shared by every actor
 		public const int ST_NORMAL = 1;
@@ -12,31 +12,13 @@ namespace Game
 		public const int ST_DESTROYED = 7;
 		public const int ST_EVENT_0 = 10;
 
-		public const int ALWAYS = -1;					// next state: the animation repeats
-
 		public const float ANGULAR_SPEED = 0.001f;		// per ms, and per unit of z along the bridge
 		public const float AMPLITUDE_BRIDGE = 500f;		// height of the bridge's wave
-
-		protected class StateAnimation
-		{
-			public string animation;
-			public int nextState;
-			public bool notifyEnd;
-
-			public StateAnimation(string anim, int next, bool notify)
-			{
-				animation = anim;
-				nextState = next;
-				notifyEnd = notify;
-			}
-		}
 
 		private static bool m_isBridgeMode = false;
 
 		protected GameDemo m_game;
 		protected uint m_typeActor;
-		protected GameObject m_clip;
-		protected Transform m_transform;
 		protected string m_skinPath;
 		protected Vector3 m_position;
 		protected Vector3 m_virtualPosition;
@@ -49,27 +31,11 @@ namespace Game
 		protected bool m_isCollisionEnabled;
 		protected bool m_isInCompetition;
 		protected bool m_isRangeControlled;
-		protected int m_state;
-		protected Dictionary<int, StateAnimation> m_animations;
-		protected float m_globalAnimationSpeed;
 
 		private bool m_isAwaitingDeletion;
 		private bool m_isActive;
-		private float m_animationTime;
-		private float m_animationLength;
-		private bool m_isAnimationEnded;
 
 		//----------
-
-		public GameObject clip
-		{
-			get { return m_clip; }
-			set
-			{
-				m_clip = value;
-				m_transform = (m_clip != null) ? m_clip.transform : null;
-			}
-		}
 
 		public float x
 		{
@@ -100,7 +66,7 @@ namespace Game
 
 		//----------
 
-		public GameActor(GameDemo game, float x, float y, float z, string skinPath = "")
+		public GameActor(GameDemo game, float x, float y, float z, string skinPath = "") : base(null)
 		{
 			m_game = game;
 			m_typeActor = 0;
@@ -115,9 +81,6 @@ namespace Game
 			m_isRangeControlled = true;
 			m_isAwaitingDeletion = false;
 			m_isActive = true;
-			m_state = 0;
-			m_animations = new Dictionary<int, StateAnimation>();
-			m_globalAnimationSpeed = 1f;
 
 			if (skinPath != "")
 				clip = SApplication.Instantiate(skinPath, m_virtualPosition);
@@ -179,11 +142,11 @@ namespace Game
 			m_speedZ = speed.z;
 		}
 
-		public void SetActive(bool active)
+		public override void SetActive(bool active)
 		{
 			m_isActive = active;
 			if (m_clip != null)
-				m_clip.SetActive(active);
+				base.SetActive(active);
 		}
 
 		public bool IsActive()
@@ -234,78 +197,19 @@ namespace Game
 			m_isInCompetition = false;
 		}
 
-		//---------- states: each one plays an animation; at its end it may notify OnEndAnimation and go to the next state
-
-		public void AddState(int state, string anim, int nextState, bool notifyEnd = false)
-		{
-			m_animations[state] = new StateAnimation(anim, nextState, notifyEnd);
-		}
-
-		protected virtual bool GotoState(int state)
-		{
-			StateAnimation stateAnimation;
-			if (!m_animations.TryGetValue(state, out stateAnimation))
-				return false;
-
-			m_state = state;
-			m_animationTime = 0f;
-			m_animationLength = 0f;
-			m_isAnimationEnded = false;
-
-			if (m_clip != null && m_clip.animation != null)
-			{
-				AnimationState animState = m_clip.animation[stateAnimation.animation];
-				if (animState != null)
-					m_animationLength = animState.length * 1000f;
-				m_clip.animation.Stop();
-				m_clip.animation.Play(stateAnimation.animation);
-			}
-			return true;
-		}
-
-		protected virtual void OnEndAnimation()
-		{
-		}
-
-		private void UpdateAnimation(float dt)
-		{
-			StateAnimation stateAnimation;
-			if (m_isAnimationEnded || !m_animations.TryGetValue(m_state, out stateAnimation))
-				return;
-
-			m_animationTime += dt * m_globalAnimationSpeed;
-			if (m_animationTime < m_animationLength)
-				return;
-
-			m_isAnimationEnded = true;
-			int state = m_state;
-			if (stateAnimation.notifyEnd)
-				OnEndAnimation();
-
-			// OnEndAnimation may have chosen another state
-			if (m_state != state || !m_isAnimationEnded)
-				return;
-
-			if (stateAnimation.nextState == ALWAYS)
-				GotoState(state);
-			else if (stateAnimation.nextState != 0)
-				GotoState(stateAnimation.nextState);
-		}
-
 		//----------
 
-		public virtual void Update(float dt)
+		public override void Update(float dt)
 		{
-			UpdateAnimation(dt);
+			base.Update(dt);
 
 			if (m_transform != null)
 				m_transform.position = m_virtualPosition;
 		}
 
-		public virtual void Free()
+		public override void Free()
 		{
-			SApplication.DestroyAndNull(ref m_clip);
-			m_transform = null;
+			base.Free();
 			m_game = null;
 		}
 	}

@@ -5,22 +5,45 @@ using Obnotia.Core;
 namespace Obnotia.Game
 {
     /// <summary>
-    /// Actor of a game: a clip (GameObject) with states that play animations of the clip
+    /// Actor of a game: a clip (GameObject) with states; each state plays an animation of the clip and, at its end,
+    /// may notify OnEndAnimation() and go to its next state
     /// </summary>
     public class SActor
     {
-        protected GameObject m_clip;
-        protected int m_state = 0;
+        public const int ALWAYS = -1;					// next state: the animation repeats
 
-        // animation of each state whose end is signaled (OnEndAnimation)
-        private Dictionary<int, string> m_autoSignalStates = new Dictionary<int, string>();
-        // animation playing whose end is awaited, null if none
-        private string m_signalAnimation = null;
+        protected class StateAnimation
+        {
+            public string animation;
+            public int nextState;
+            public bool notifyEnd;
+
+            public StateAnimation(string anim, int next, bool notify)
+            {
+                animation = anim;
+                nextState = next;
+                notifyEnd = notify;
+            }
+        }
+
+        protected GameObject m_clip;
+        protected Transform m_transform;
+        protected int m_state = 0;
+        protected Dictionary<int, StateAnimation> m_animations = new Dictionary<int, StateAnimation>();
+        protected float m_globalAnimationSpeed = 1f;
+
+        private float m_animationTime;
+        private float m_animationLength;
+        private bool m_isAnimationEnded;
 
         public GameObject clip
         {
             get { return m_clip; }
-            set { m_clip = value; }
+            set
+            {
+                m_clip = value;
+                m_transform = (m_clip != null) ? m_clip.transform : null;
+            }
         }
 
         /// <summary>
@@ -29,7 +52,17 @@ namespace Obnotia.Game
         /// <param name="clip">Clip of the actor, it can be set later</param>
         public SActor(GameObject clip)
         {
-            m_clip = clip;
+            this.clip = clip;
+        }
+
+        /// <summary>
+        /// Adds a state that plays an animation; it can be added before the clip exists
+        /// </summary>
+        /// <param name="nextState">State at the end of the animation: ALWAYS repeats it, 0 stays</param>
+        /// <param name="notifyEnd">Calls OnEndAnimation() at the end of the animation</param>
+        public void AddState(int state, string anim, int nextState, bool notifyEnd = false)
+        {
+            m_animations[state] = new StateAnimation(anim, nextState, notifyEnd);
         }
 
         /// <summary>
@@ -37,7 +70,7 @@ namespace Obnotia.Game
         /// </summary>
         protected void AddAutoSignalState(int state, string animation)
         {
-            m_autoSignalStates[state] = animation;
+            AddState(state, animation, 0, true);
         }
 
         /// <summary>
@@ -46,13 +79,23 @@ namespace Obnotia.Game
         /// <returns>false if the state has not been added</returns>
         protected virtual bool GotoState(int state)
         {
-            string animation;
-            if (!m_autoSignalStates.TryGetValue(state, out animation))
+            StateAnimation stateAnimation;
+            if (!m_animations.TryGetValue(state, out stateAnimation))
                 return false;
 
             m_state = state;
-            m_clip.animation.Play(animation);
-            m_signalAnimation = animation;
+            m_animationTime = 0f;
+            m_animationLength = 0f;
+            m_isAnimationEnded = false;
+
+            if (m_clip != null && m_clip.animation != null)
+            {
+                AnimationState animState = m_clip.animation[stateAnimation.animation];
+                if (animState != null)
+                    m_animationLength = animState.length * 1000f;
+                m_clip.animation.Stop();
+                m_clip.animation.Play(stateAnimation.animation);
+            }
             return true;
         }
 
@@ -71,11 +114,27 @@ namespace Obnotia.Game
         /// <param name="dt">Elapsed time in milliseconds</param>
         public virtual void Update(float dt)
         {
-            if (m_signalAnimation != null && !m_clip.animation.IsPlaying(m_signalAnimation))
-            {
-                m_signalAnimation = null;
+            StateAnimation stateAnimation;
+            if (m_isAnimationEnded || !m_animations.TryGetValue(m_state, out stateAnimation))
+                return;
+
+            m_animationTime += dt * m_globalAnimationSpeed;
+            if (m_animationTime < m_animationLength)
+                return;
+
+            m_isAnimationEnded = true;
+            int state = m_state;
+            if (stateAnimation.notifyEnd)
                 OnEndAnimation();
-            }
+
+            // OnEndAnimation may have chosen another state
+            if (m_state != state || !m_isAnimationEnded)
+                return;
+
+            if (stateAnimation.nextState == ALWAYS)
+                GotoState(state);
+            else if (stateAnimation.nextState != 0)
+                GotoState(stateAnimation.nextState);
         }
 
         /// <summary>
@@ -84,6 +143,7 @@ namespace Obnotia.Game
         public virtual void Free()
         {
             SApplication.DestroyAndNull(ref m_clip);
+            m_transform = null;
         }
     }
 }

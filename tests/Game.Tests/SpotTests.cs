@@ -1,0 +1,42 @@
+using System.IO;
+using Game;
+using Obnotia.Core;
+using UnityEngine;
+using UnityPlayer;
+using Player = UnityPlayer.Player;
+using Xunit;
+
+namespace Tests
+{
+    public class SpotTests
+    {
+        // issue 11: a Spot takes its markers from the scene's "spots/<id>" holder and moves its camera holder through
+        // the state machine: a zoom-out asked for while zooming in waits in the queue until the zoom-in ends
+        [Fact]
+        public void SpotReadsItsMarkersAndQueuesCameraMoves()
+        {
+            using (Player player = new Player("SceneContent", Path.GetTempFileName()))
+            {
+                GameObject spots = SApplication.Instantiate("spots", new Vector3(10f, 0f, 5f));    // the scene's spots model
+                spots.name = "spots";
+                Spot spot = new Spot(1, 2);
+                Animation cam = spot.clip.animation;
+                Assert.Equal(new Vector3(10f, 0f, 5f), spot.GetMarker(Spot.PLAYER));
+                Assert.Equal(2, spot.enemyColor);
+
+                spot.OnZoomIn();
+                Assert.True(cam.IsPlaying("cam_pos01toin"));
+                spot.OnZoomOut();
+                spot.Update(500f);
+                Assert.True(cam.IsPlaying("cam_pos01toin"));
+                spot.Update(500f);
+                Assert.True(cam.IsPlaying("cam_intopos01"));
+                spot.Update(1000f);
+                spot.OnChangeView();
+                Assert.True(cam.IsPlaying("cam_pos01to02"));
+                spot.Free();
+                Assert.Null(spot.clip);
+            }
+        }
+    }
+}
