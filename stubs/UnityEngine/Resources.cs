@@ -7,6 +7,7 @@
 // no messages and are not found by GameObject.Find; Object.Instantiate puts a clone in the scene.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -89,7 +90,7 @@ namespace UnityEngine
             if (type == typeof(TextAsset))
                 return null;
             if (type == typeof(Object) || type == typeof(GameObject))
-                return new GameObject(name, true) { m_placeholder = true };
+                return PlaceChildren(new GameObject(name, true) { m_placeholder = true }, path);
             if (typeof(Component).IsAssignableFrom(type))
                 return ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
             if (typeof(Texture).IsAssignableFrom(type))
@@ -99,6 +100,21 @@ namespace UnityEngine
             Object asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             return asset;
+        }
+
+        // A blank model has its bones at its origin, except the children that Resources/models.txt places ("model/path
+        // child/path x y z" a line, local position): the points where the code measures a model (a terrain piece's end).
+        static GameObject PlaceChildren(GameObject model, string path)
+        {
+            string file = Path.Combine(Application.dataPath, "Resources", "models.txt");
+            foreach (string line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+            {
+                string[] part = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (part.Length == 5 && string.Equals(part[0], path, StringComparison.OrdinalIgnoreCase))
+                    model.transform.Find(part[1]).localPosition = new Vector3(float.Parse(part[2], CultureInfo.InvariantCulture),
+                        float.Parse(part[3], CultureInfo.InvariantCulture), float.Parse(part[4], CultureInfo.InvariantCulture));
+            }
+            return model;
         }
 
         internal static void Reset()

@@ -1,16 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Game;
 using Game.armory;
 using Game.enemies;
 using Gui;
+using UnityEngine;
 using UnityPlayer;
-using Player = UnityPlayer.Player;
 using Xunit;
+using Player = UnityPlayer.Player;
 
 namespace Tests
 {
+    // issue 4: the actors (GameActor, Weapon, Bullet, Handgun) in a running SceneGame
     public class ActorTests
     {
         static object F(object o, string name)
@@ -23,38 +27,129 @@ namespace Tests
             throw new Exception(name);
         }
 
-        [Fact]
-        public void Explore()
+        static int State(GameActor actor) { return (int)F(actor, "m_state"); }
+
+        static bool WaitFor(Player player, Func<bool> done, float seconds)
         {
-            var log = new System.Text.StringBuilder();
+            for (int i = (int)(seconds / Player.FrameTime); i > 0 && !done(); i--)
+                player.Frame();
+            return done();
+        }
+
+        // A first run on fresh progress: the missions popup is closed, the player appears and the fight starts.
+        static GameDemo Run(Player player)
+        {
+            player.Wait(3f);
+            Assert.True(player.Click("btnNext"));
+            GameDemo game = GuiGame.instance.game;
+            Assert.True(WaitFor(player, () => game.level.isGameInProgress, 5f));
+            return game;
+        }
+
+        static Enemy AddEnemy(GameDemo game, int hazard, float x, float z)
+        {
+            Enemy enemy = new Enemy(game, (PlayerEndless)game.level.player, x, game.level.player.y, z, GameDemo.settings.dataHazards[hazard]);
+            game.AddActor(enemy);
+            return enemy;
+        }
+
+        static Handgun RightFist(PlayerEndless hiro) { return ((List<Handgun>)F(hiro, "m_weapons"))[0]; }
+
+        // The player's appear state (4) plays a one-shot animation and notifies its end: OnEndAnimation sends him to stand (1).
+        [Fact]
+        public void PlayerAppearsThenStandsWhenTheAnimationEnds()
+        {
             using (Player player = new Player("SceneGame", Path.GetTempFileName()))
             {
                 player.Wait(3f);
-                log.AppendLine("click " + player.Click("btnNext"));
-                GameDemo game = GuiGame.instance.game;
-                for (int i = 0; i < 10; i++)
-                {
-                    player.Wait(0.5f);
-                    log.AppendLine("t" + i + " lvl state " + F(game.level, "m_state") + " hudpopup " + game.hud.popup + " player state " + F(game.level.player, "m_state") + " z " + game.level.player.z + " actors " + game.actors.Count + " screen " + player.CurrentScreen);
-                }
-                var gun = (Handgun)((System.Collections.IList)F(game.level.player, "m_weapons"))[0];
-                PlayerEndless pl = (PlayerEndless)game.level.player;
-                Enemy enemy = new Enemy(game, pl, gun.x, pl.y, pl.z + 150f, GameDemo.settings.dataHazards[1]);
-                game.AddActor(enemy);
-                int returned = 0;
-                gun.OnBulletReturned += w => returned++;
-                log.AppendLine("range " + F(gun, "m_range") + " gun " + gun.position + " bounds " + gun.boundsBodyDepth + " enemy " + enemy.position + " " + enemy.boundsBodyDepth + " h " + enemy.health + " speedZ " + pl.speedZ);
-                player.Hold("space");
-                for (int i = 0; i < 60; i++)
-                {
-                    Bullet b = (Bullet)F(gun, "m_bulletRef");
-                    log.AppendLine("f" + i + " gun st " + F(gun, "m_state") + " gun " + gun.position + " pl st " + F(pl, "m_state") + " bullet " + (b == null ? "-" : b.position + " " + b.boundsBodyDepth + " del " + b.isAwaitingDeletion) + " enemy " + enemy.position + " h " + enemy.health + " ret " + returned);
-                    if (i == 0) player.Release("space"); else player.Frame();
-                }
-                foreach (var a in game.actors) log.AppendLine(a.GetType().Name + " " + a.position + " h " + a.health);
-                log.AppendLine(string.Join("\n", player.Errors));
+                player.Click("btnNext");
+                PlayerEndless hiro = (PlayerEndless)GuiGame.instance.game.level.player;
+                Assert.True(WaitFor(player, () => State(hiro) == 4, 3f));
+                player.Wait(Animation.BlankLength - 0.1f);      // the model is a blank placeholder: its animations last BlankLength
+                Assert.Equal(4, State(hiro));
+                player.Wait(0.2f);
+                Assert.Equal(1, State(hiro));
             }
-            File.WriteAllText("/tmp/actortests.log", log.ToString());
+        }
+
+        // The player's bounds miss the enemy beside his lane and meet the one in it (both are hurt).
+        [Fact]
+        public void PlayerCollidesOnlyWithTheEnemyInItsLane()
+        {
+            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            {
+                GameDemo game = Run(player);
+                PlayerEndless hiro = (PlayerEndless)game.level.player;
+                DataHazard turbine = GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE];
+                Enemy beside = AddEnemy(game, DataHazard.HAZARD_TURBINE, hiro.x + 40f, hiro.z + 150f);
+                Enemy inLane = AddEnemy(game, DataHazard.HAZARD_TURBINE, hiro.x, hiro.z + 250f);
+                Assert.True(WaitFor(player, () => hiro.z > inLane.z + 50f, 3f));
+                Assert.Equal(0f, inLane.health);
+                Assert.Equal(turbine.health, beside.health);
+                Assert.Equal(PlayerData.health - turbine.damage, hiro.GetHealth());
+            }
+        }
+
+        // Space fires the right fist: it flies out, hits the enemy in front once (the way back passes it again),
+        // comes back to the hand (OnBulletReturned) and is ready again.
+        [Fact]
+        public void HandgunShotHitsTheEnemyInFrontAndTheFistComesBack()
+        {
+            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            {
+                GameDemo game = Run(player);
+                PlayerEndless hiro = (PlayerEndless)game.level.player;
+                Handgun fist = RightFist(hiro);
+                int returned = 0;
+                fist.OnBulletReturned += weapon => returned++;
+                Enemy enemy = AddEnemy(game, DataHazard.HAZARD_TURBINE, fist.x, hiro.z + 200f);
+                player.Key("space");
+                Assert.True(WaitFor(player, () => !fist.IsReady(), 1f));
+                Bullet shot = game.actors.OfType<Bullet>().Single(b => b.weaponSource == fist);
+                Assert.True(WaitFor(player, () => returned == 1, 2f));
+                Assert.Equal(GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE].health - fist.damage, enemy.health);
+                Assert.True(shot.isAwaitingDeletion);
+                Assert.True(fist.IsReady());
+            }
+        }
+
+        // A fist that defeats its target does not turn back there: it flies on to its range, then comes back.
+        [Fact]
+        public void FistThatDefeatsItsTargetFliesOnToItsRange()
+        {
+            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            {
+                GameDemo game = Run(player);
+                PlayerEndless hiro = (PlayerEndless)game.level.player;
+                Handgun fist = RightFist(hiro);
+                int returned = 0;
+                fist.OnBulletReturned += weapon => returned++;
+                Enemy enemy = AddEnemy(game, DataHazard.HAZARD_METAL, fist.x, hiro.z + 200f);
+                Assert.True(GameDemo.settings.dataHazards[DataHazard.HAZARD_METAL].health <= fist.damage);
+                player.Key("space");
+                Assert.True(WaitFor(player, () => !fist.IsReady(), 1f));
+                Bullet shot = game.actors.OfType<Bullet>().Single(b => b.weaponSource == fist);
+                float farthest = 0f;
+                Assert.True(WaitFor(player, () => { farthest = Math.Max(farthest, shot.z - fist.z); return returned == 1; }, 3f));
+                Assert.Equal(0f, enemy.health);
+                Assert.True(farthest >= (float)F(fist, "m_range"));
+            }
+        }
+
+        // A bullet hits only actors of its target mask: a bot's shot (player only) passes the enemy in between.
+        [Fact]
+        public void EnemyShotPassesOtherEnemiesAndHitsThePlayer()
+        {
+            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            {
+                GameDemo game = Run(player);
+                PlayerEndless hiro = (PlayerEndless)game.level.player;
+                Enemy shooter = AddEnemy(game, DataHazard.HAZARD_SHOOTER, hiro.x, hiro.z + 600f);
+                Enemy between = AddEnemy(game, DataHazard.HAZARD_TURBINE, hiro.x, hiro.z + 400f);
+                shooter.OnEvent(2);     // Enemy.EV_NEXT_SHOOT: fires now
+                Assert.True(WaitFor(player, () => hiro.GetHealth() < PlayerData.health, 2f));
+                Assert.Equal(GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE].health, between.health);
+            }
         }
     }
 }

@@ -27,20 +27,30 @@ namespace Tests
         public void Explore()
         {
             var log = new System.Text.StringBuilder();
-            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            string prefs = Path.GetTempFileName();
+            using (Player player = new Player("SceneContent", prefs))
+            {
+                player.Wait(1f);
+                Stats.instance.SetRegister(29, 1);
+                Stats.instance.SetRegister(15, 1);
+                Stats.instance.SetRegister(13, 50);
+            }
+            using (Player player = new Player("SceneGame", prefs))
             {
                 player.Wait(2f);
                 player.Click("btnNext");
                 player.Wait(4f);
                 GameDemo game = GuiGame.instance.game;
-                var pl = game.level.player;
-                var weapons = (System.Collections.IList)F(pl, "m_weapons");
-                Action<string> dump = s => log.AppendLine(s + " pstate " + F(pl, "m_state") + " w0 " + F(weapons[0], "m_state") + " w1 " + F(weapons[1], "m_state") + " z " + pl.z);
-                dump("start");
-                player.Key("space");
-                for (int i = 0; i < 30; i++) { player.Wait(0.1f); dump("t" + i); }
-                player.Key("space");
-                for (int i = 0; i < 30; i++) { player.Wait(0.1f); dump("u" + i); }
+                var lvl = game.level;
+                lvl.player.isInvulnerable = true;
+                for (int i = 0; i < 120; i++)
+                {
+                    player.Wait(0.5f);
+                    string show = player.Show();
+                    int k = show.IndexOf("[mcGuiMessages04]");
+                    int t = show.IndexOf("[mcGuPopupsNewtrophy");
+                    log.AppendLine("t" + i + " d " + ((PlayerEndless)lvl.player).distanceTraveledMeters + " coins " + lvl.totalCoins + " rec " + lvl.newCoinRecord + "/" + lvl.newDistanceRecord + " msg " + (k >= 0 ? show.Substring(k, 200).Replace("\n", "|") : "") + " trophy " + (t >= 0 ? show.Substring(t, 60) : "") + " spz " + lvl.player.speedZ);
+                }
                 log.AppendLine(string.Join("\n", player.Errors));
             }
             File.WriteAllText("/tmp/run/scratch.log", log.ToString());

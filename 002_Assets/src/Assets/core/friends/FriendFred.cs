@@ -134,7 +134,7 @@ namespace Game
 				for( int i=0;i < m_game.actors.Count ; ++i)
 				{
 					if( !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0.0f)
-					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY) && m_game.actors[i].HitTestBaseCollision(this))
+					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE) && m_game.actors[i].HitTestBaseCollision(this))
 						m_game.actors[i].OnContinuousHit(this,m_damage);
 				}
 			}

@@ -16,7 +16,7 @@ namespace Game
 		{
 			m_timeAction = m_data.timeAction * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 1 ? GameDemo.settings.dataUpgrades[5].bonus[0]:1.0f) * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 2 ? GameDemo.settings.dataUpgrades[5].bonus[1]:1.0f);
 			m_weapon = new WeaponMultidisc(game,player,this,m_data.weaponOffset,GameDemo.settings.dataWeapons[m_data.weaponId],2,"dummy_object");
-			m_weapon.SetTargets(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_ITEM);
+			m_weapon.SetTargets(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE | GameDemo.TYPE_OBJ_ITEM);
 			
 		}
 		

@@ -73,7 +73,7 @@ namespace Game
 				for( int i=0;i < m_game.actors.Count ; ++i)
 				{
 					if( !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0.0f)
-					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY) && m_game.actors[i].HitTestBaseCollision(this) )
+					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE) && m_game.actors[i].HitTestBaseCollision(this) )
 					{
 						GotoState(GameActor.ST_EVENT_0);
 						m_game.AttachFx(ref m_fxAttackSlash,FX_WASABI_SLASH,m_boneWasabi,true);
@@ -89,7 +89,7 @@ namespace Game
 				for( int i=0;i < m_game.actors.Count ; ++i)
 				{
 					if( !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0.0f)
-					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY) && m_game.actors[i].HitTestBaseCollision(this) )
+					if( m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE) && m_game.actors[i].HitTestBaseCollision(this) )
 					{
 						if(m_game.actors[i].OnHit(this,m_data.damage))
 						{
