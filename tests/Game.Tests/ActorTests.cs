@@ -72,7 +72,8 @@ namespace Tests
             }
         }
 
-        // The player's bounds miss the enemy beside his lane and meet the one in it (both are hurt).
+        // The player's bounds miss the enemy beside his lane and meet the one in it (both are hurt); his hit state
+        // plays its animation once and goes on to its next state, stand.
         [Fact]
         public void PlayerCollidesOnlyWithTheEnemyInItsLane()
         {
@@ -87,6 +88,8 @@ namespace Tests
                 Assert.Equal(0f, inLane.health);
                 Assert.Equal(turbine.health, beside.health);
                 Assert.Equal(PlayerData.health - turbine.damage, hiro.GetHealth());
+                Assert.Equal(6, State(hiro));
+                Assert.True(WaitFor(player, () => State(hiro) == 1, Animation.BlankLength));
             }
         }
 

@@ -49,7 +49,7 @@ namespace Tests
                     string show = player.Show();
                     int k = show.IndexOf("[mcGuiMessages04]");
                     int t = show.IndexOf("[mcGuPopupsNewtrophy");
-                    log.AppendLine("t" + i + " d " + ((PlayerEndless)lvl.player).distanceTraveledMeters + " coins " + lvl.totalCoins + " rec " + lvl.newCoinRecord + "/" + lvl.newDistanceRecord + " msg " + (k >= 0 ? show.Substring(k, 200).Replace("\n", "|") : "") + " trophy " + (t >= 0 ? show.Substring(t, 60) : "") + " spz " + lvl.player.speedZ);
+                    log.AppendLine("t" + i + " d " + ((PlayerEndless)lvl.player).distanceTraveledMeters + " coins " + lvl.totalCoins + " rec " + lvl.newCoinRecord + "/" + lvl.newDistanceRecord + " msg " + (k >= 0 ? show.Substring(k, Math.Min(200, show.Length - k)).Replace("\n", "|") : "") + " trophy " + (t >= 0 ? show.Substring(t, Math.Min(60, show.Length - t)) : "") + " spz " + lvl.player.speedZ);
                 }
                 log.AppendLine(string.Join("\n", player.Errors));
             }

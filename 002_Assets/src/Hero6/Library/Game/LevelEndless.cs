@@ -177,6 +177,7 @@ namespace Game {
             if (friend != null) {
                 m_game.AddActor(friend);
                 GuiHud.instance.SetActivePowerup(idFriend, true);
+                summons = m_summons;
             }
 
             return friend;
