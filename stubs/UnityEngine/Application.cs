@@ -13,7 +13,6 @@ namespace UnityEngine
         // <repo>/002_Assets/src/Assets: the repo is found by walking up from the current folder, then from the program's.
         public static string dataPath { get { return s_dataPath ??= FindDataPath(); } }
         public static string loadedLevelName { get; internal set; } = "";
-        public static int loadedLevel { get; internal set; }
         public static int targetFrameRate { get; set; } = -1;
 
         public static void LoadLevel(string name)
@@ -23,7 +22,7 @@ namespace UnityEngine
 
         public static bool CanStreamedLevelBeLoaded(string levelName)
         {
-            return EnginePlumbing.BuildIndex(levelName) >= 0 && GetStreamProgressForLevel(levelName) >= 1f;
+            return GetStreamProgressForLevel(levelName) >= 1f;
         }
 
         // 0 for a level that is not in the build.
@@ -51,7 +50,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             loadedLevelName = "";
-            loadedLevel = 0;
             targetFrameRate = -1;
         }
     }

@@ -1,4 +1,4 @@
-// Stands in for Unity's AudioSource, AudioClip and AudioListener: they keep their values and play no sound.
+// Stands in for Unity's AudioSource and AudioClip: they keep their values and play no sound.
 // A source "plays" its clip for the clip's length (in real time, as audio ignores Time.timeScale, divided by the
 // pitch) unless it loops; isPlaying tells so.
 using System;
@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         public const float BlankLength = 1f;     // a blank placeholder clip (the repo has no audio)
 
-        public float length { get; internal set; } = BlankLength;
+        public float length { get; } = BlankLength;
     }
 
     public class AudioSource : Behaviour
@@ -38,18 +38,6 @@ namespace UnityEngine
         public void Stop()
         {
             m_playing = false;
-        }
-    }
-
-    public static class AudioListener
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-
-        internal static void Reset()
-        {
-            volume = 1f;
-            pause = false;
         }
     }
 }

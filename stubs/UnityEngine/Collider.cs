@@ -1,12 +1,7 @@
-// Stands in for Unity's Collider and BoxCollider (a DragBehaviour requires one); no physics is simulated.
+// Stands in for Unity's BoxCollider (a DragBehaviour requires one); no physics is simulated.
 namespace UnityEngine
 {
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
-
-    public class BoxCollider : Collider
+    public class BoxCollider : Component
     {
     }
 }

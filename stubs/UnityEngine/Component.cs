@@ -1,26 +1,18 @@
 // Stands in for Unity's Component, Behaviour and MonoBehaviour: the parts of a GameObject. MonoBehaviours receive
 // Unity's messages (Awake, Start, Update, LateUpdate, OnGUI, ...) from the frame loop (EnginePlumbing), looked up by
 // name by reflection on their public and private methods, as Unity does.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
     {
         internal GameObject m_gameObject;
-        internal bool m_pendingDestroy;
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public Animation animation { get { return m_gameObject.animation; } }
         public AudioSource audio { get { return m_gameObject.audio; } }
         public Renderer renderer { get { return m_gameObject.renderer; } }
 
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 
         internal override string GetName() { return (object)m_gameObject != null ? m_gameObject.name : base.GetName(); }
         internal override void SetName(string value)
@@ -36,7 +28,6 @@ namespace UnityEngine
         {
             Component copy = (Component)CloneObject();
             copy.m_gameObject = null;
-            copy.m_pendingDestroy = false;
             copy.OnCloned();
             return copy;
         }

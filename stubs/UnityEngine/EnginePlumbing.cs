@@ -1,7 +1,7 @@
 // Stand-in plumbing for the player, not Unity API: the scene's object lists and the frame loop that the player
-// stand-in (stubs/UnityPlayer) drives, the scene swap of Application.LoadLevel, and the feed of keys, mouse and
-// screen size. Unity's messages go to MonoBehaviours by reflection on their (public or private) instance methods
-// of Unity's names, as Unity does. An exception thrown by a message is reported (ExceptionHandler, by default
+// stand-in (stubs/UnityPlayer) drives, the scene swap of Application.LoadLevel, and the feed of keys and mouse.
+// Unity's messages go to MonoBehaviours by reflection on their (public or private) instance methods of Unity's
+// names, as Unity does. An exception thrown by a message is reported (ExceptionHandler, by default
 // Debug.LogException) and the frame goes on, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -25,8 +25,8 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_objects = new List<GameObject>();      // scene objects, in creation order
         internal static readonly List<Component> s_components = new List<Component>();     // their components, in creation order
         internal static string s_pendingLevel;
-        static readonly List<Object> s_pendingDestroy = new List<Object>();
-        static readonly Dictionary<(Type, string, bool), MethodInfo> s_messages = new Dictionary<(Type, string, bool), MethodInfo>();
+        static readonly List<GameObject> s_pendingDestroy = new List<GameObject>();
+        static readonly Dictionary<(Type, string), MethodInfo> s_messages = new Dictionary<(Type, string), MethodInfo>();
         static float s_fixedTime;
 
         // Forgets every scene object (they become "== null"), loaded asset, time, input and setting; tests run several players in one process.
@@ -53,14 +53,12 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             GUI.Reset();
             RenderSettings.Reset();
-            AudioListener.Reset();
         }
 
         // Builds the first scene (no OnLevelWasLoaded, as at Unity's start).
         public static void StartScene(string sceneName)
         {
             Application.loadedLevelName = sceneName;
-            Application.loadedLevel = Math.Max(0, BuildIndex(sceneName));
             SceneBuilder?.Invoke(sceneName);
         }
 
@@ -71,15 +69,15 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             StartPending();
             for (s_fixedTime += Time.deltaTime; s_fixedTime >= FixedStep; s_fixedTime -= FixedStep)
-                SendToAll("FixedUpdate", null, true);
-            SendToAll("Update", null, true);
+                SendToAll("FixedUpdate", true);
+            SendToAll("Update", true);
             foreach (Component component in s_components.ToArray())
                 if (component is Animation animation && animation.enabled && IsAlive(animation) && animation.gameObject.activeInHierarchy)
                     animation.Advance(Time.deltaTime);
-            SendToAll("LateUpdate", null, true);
-            SendToAll("OnPreRender", null, true);
-            SendToAll("OnGUI", null, true);
-            SendToAll("OnPostRender", null, true);
+            SendToAll("LateUpdate", true);
+            SendToAll("OnPreRender", true);
+            SendToAll("OnGUI", true);
+            SendToAll("OnPostRender", true);
             DestroyPending();
             if (s_pendingLevel != null)
                 LoadPendingLevel();
@@ -92,10 +90,6 @@ namespace UnityEngine
         // Screen pixels, origin at the bottom left (as Input.mousePosition).
         public static void SetMousePosition(float x, float y) { Input.mousePosition = new Vector3(x, y, 0f); }
 
-        public static void SetMouseButton(int button, bool down) { Input.SetMouseButton(button, down); }
-
-        public static void SetScreenSize(int width, int height) { Screen.SetResolution(width, height, Screen.fullScreen); }
-
         // Calls the method of that name (e.g. OnMouseDown, OnMouseDrag, OnMouseUp) on the object's MonoBehaviours.
         public static void SendMessage(GameObject target, string methodName)
         {
@@ -103,20 +97,13 @@ namespace UnityEngine
                 return;
             foreach (Component component in target.m_components.ToArray())
                 if (component is MonoBehaviour behaviour && IsAlive(behaviour))
-                    Send(behaviour, methodName, null);
+                    Send(behaviour, methodName);
         }
 
         // The scene's root objects, in creation order (active or not).
         public static GameObject[] GetRootObjects()
         {
             return s_objects.FindAll(go => go.transform.m_parent == null).ToArray();
-        }
-
-        // The application quits: OnApplicationQuit, and PlayerPrefs are saved (as Unity does).
-        public static void Quit()
-        {
-            SendToAll("OnApplicationQuit", null, false);
-            PlayerPrefs.Save();
         }
 
         internal static int BuildIndex(string sceneName)
@@ -127,33 +114,33 @@ namespace UnityEngine
         static bool IsAlive(Component component)
         {
             GameObject go = component.m_gameObject;
-            return !component.m_destroyed && !component.m_pendingDestroy && !go.m_pendingDestroy && !go.m_isAsset;
+            return !component.m_destroyed && !go.m_pendingDestroy && !go.m_isAsset;
         }
 
-        // The method of that name with no parameter, or with one when the message carries an argument.
-        static MethodInfo FindMessage(Type type, string name, bool withArgument)
+        // The method of that name with no parameter.
+        static MethodInfo FindMessage(Type type, string name)
         {
             MethodInfo method;
-            if (s_messages.TryGetValue((type, name, withArgument), out method))
+            if (s_messages.TryGetValue((type, name), out method))
                 return method;
             for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length <= (withArgument ? 1 : 0))
+                    if (m.Name == name && m.GetParameters().Length == 0)
                     {
                         method = m;
                         break;
                     }
-            return s_messages[(type, name, withArgument)] = method;
+            return s_messages[(type, name)] = method;
         }
 
-        static void Send(MonoBehaviour behaviour, string name, object argument)
+        static void Send(MonoBehaviour behaviour, string name)
         {
-            MethodInfo method = FindMessage(behaviour.GetType(), name, argument != null);
+            MethodInfo method = FindMessage(behaviour.GetType(), name);
             if (method == null)
                 return;
             try
             {
-                method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { argument });
+                method.Invoke(behaviour, null);
             }
             catch (TargetInvocationException e)
             {
@@ -165,12 +152,12 @@ namespace UnityEngine
         }
 
         // To the live behaviours of active objects; running: only enabled ones that have started.
-        static void SendToAll(string name, object argument, bool running)
+        static void SendToAll(string name, bool running)
         {
             foreach (Component component in s_components.ToArray())
                 if (component is MonoBehaviour behaviour && IsAlive(behaviour) && behaviour.m_awoken && behaviour.gameObject.activeInHierarchy
                     && (!running || (behaviour.enabled && behaviour.m_started)))
-                    Send(behaviour, name, argument);
+                    Send(behaviour, name);
         }
 
         // Awake, once, when the component is in the scene on an active object.
@@ -179,7 +166,7 @@ namespace UnityEngine
             if (component is MonoBehaviour behaviour && !behaviour.m_awoken && IsAlive(behaviour) && behaviour.gameObject.activeInHierarchy)
             {
                 behaviour.m_awoken = true;
-                Send(behaviour, "Awake", null);
+                Send(behaviour, "Awake");
             }
         }
 
@@ -204,24 +191,19 @@ namespace UnityEngine
                         && IsAlive(behaviour) && behaviour.gameObject.activeInHierarchy)
                     {
                         behaviour.m_started = started = true;
-                        Send(behaviour, "Start", null);
+                        Send(behaviour, "Start");
                     }
             }
         }
 
+        // The game destroys GameObjects only.
         internal static void Destroy(Object obj)
         {
-            if ((object)obj == null || obj.m_destroyed || obj is Transform)
+            GameObject go = (GameObject)obj;
+            if ((object)go == null || go.m_destroyed)
                 return;
-            if (obj is GameObject go)
-            {
-                if (go.m_isAsset)
-                    return;
-                MarkPending(go);
-            }
-            else if (obj is Component component)
-                component.m_pendingDestroy = true;
-            s_pendingDestroy.Add(obj);
+            MarkPending(go);
+            s_pendingDestroy.Add(go);
         }
 
         static void MarkPending(GameObject go)
@@ -235,29 +217,19 @@ namespace UnityEngine
         {
             while (s_pendingDestroy.Count > 0)
             {
-                Object[] batch = s_pendingDestroy.ToArray();
+                GameObject[] batch = s_pendingDestroy.ToArray();
                 s_pendingDestroy.Clear();
-                foreach (Object obj in batch)
-                    DestroyNow(obj);
+                foreach (GameObject go in batch)
+                    DestroyNow(go);
             }
         }
 
-        static void DestroyNow(Object obj)
+        static void DestroyNow(GameObject go)
         {
-            if (obj.m_destroyed)
+            if (go.m_destroyed)
                 return;
-            if (obj is GameObject go)
-            {
-                go.transform.m_parent?.m_children.Remove(go.transform);
-                DestroyTree(go);
-            }
-            else if (obj is Component component)
-            {
-                DestroyComponent(component);
-                component.m_gameObject.m_components.Remove(component);
-            }
-            else
-                obj.m_destroyed = true;
+            go.transform.m_parent?.m_children.Remove(go.transform);
+            DestroyTree(go);
         }
 
         static void DestroyTree(GameObject go)
@@ -275,13 +247,13 @@ namespace UnityEngine
             if (component.m_destroyed)
                 return;
             if (component is MonoBehaviour behaviour && behaviour.m_awoken)
-                Send(behaviour, "OnDestroy", null);
+                Send(behaviour, "OnDestroy");
             component.m_destroyed = true;
             s_components.Remove(component);
         }
 
         // Application.LoadLevel: the old scene's roots go (but DontDestroyOnLoad ones), the player builds the new
-        // scene, then every behaviour gets OnLevelWasLoaded(index).
+        // scene, then every behaviour gets OnLevelWasLoaded.
         static void LoadPendingLevel()
         {
             string sceneName = s_pendingLevel;
@@ -297,9 +269,8 @@ namespace UnityEngine
                     DestroyNow(root);
             DestroyPending();
             Application.loadedLevelName = sceneName;
-            Application.loadedLevel = index;
             SceneBuilder?.Invoke(sceneName);
-            SendToAll("OnLevelWasLoaded", index, false);
+            SendToAll("OnLevelWasLoaded", false);
         }
     }
 }

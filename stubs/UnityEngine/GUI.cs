@@ -20,14 +20,14 @@ namespace UnityEngine
 
     public class GUISkin : Object
     {
-        public GUIStyle box { get; set; } = new GUIStyle();
-        public GUIStyle label { get; set; } = new GUIStyle();
+        public GUIStyle box { get; } = new GUIStyle();
+        public GUIStyle label { get; } = new GUIStyle();
     }
 
     public class GUIStyle
     {
         public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
     }
 
     public class GUIStyleState
@@ -39,7 +39,5 @@ namespace UnityEngine
     public class GUIContent
     {
         public static readonly GUIContent none = new GUIContent();
-
-        public string text { get; set; } = "";
     }
 }

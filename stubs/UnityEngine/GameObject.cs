@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool m_pendingDestroy;
         readonly Transform m_transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -87,28 +86,18 @@ namespace UnityEngine
         public Component GetComponent(string type)
         {
             foreach (Component component in m_components)
-                if (component.GetType().Name == type || component.GetType().FullName == type)
+                if (component.GetType().Name == type)
                     return component;
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component component in m_components)
-                if (component is T t)
-                    found.Add(t);
-            return found.ToArray();
-        }
-
-        // "name" finds any active object so named; "a/b/c" finds b/c under an active object named a ("/a/b": a is a root).
+        // "name" finds any active object so named; "a/b/c" finds b/c under an active object named a.
         public static GameObject Find(string name)
         {
-            bool rootOnly = name.StartsWith("/");
-            string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+            string[] parts = name.Split(new[] { '/' }, 2);
             foreach (GameObject go in EnginePlumbing.s_objects.ToArray())
             {
-                if (go.name != parts[0] || !go.activeInHierarchy || (rootOnly && go.m_transform.m_parent != null))
+                if (go.name != parts[0] || !go.activeInHierarchy)
                     continue;
                 Transform found = parts.Length == 1 ? go.m_transform : go.m_transform.Find(parts[1]);
                 if (found != null && found.gameObject.activeInHierarchy)

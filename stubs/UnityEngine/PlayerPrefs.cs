@@ -1,4 +1,4 @@
-// Stands in for Unity's PlayerPrefs: int, float and string values by key, kept in a JSON file (filePath, which
+// Stands in for Unity's PlayerPrefs: int and string values by key, kept in a JSON file (filePath, which
 // the player sets from --prefs; by default a file in the user's home folder). The file is read on first use;
 // Save writes it (the player also saves when it quits, as Unity does), so the values survive a restart.
 using System;
@@ -14,7 +14,6 @@ namespace UnityEngine
         class Values
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -44,25 +43,14 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { DeleteKey(key); values.ints[key] = value; }
-        public static void SetFloat(string key, float value) { DeleteKey(key); values.floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); values.strings[key] = value; }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { int v; return values.ints.TryGetValue(key, out v) ? v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { float v; return values.floats.TryGetValue(key, out v) ? v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { string v; return values.strings.TryGetValue(key, out v) ? v : defaultValue; }
-
-        public static bool HasKey(string key)
-        {
-            return values.ints.ContainsKey(key) || values.floats.ContainsKey(key) || values.strings.ContainsKey(key);
-        }
 
         public static void DeleteKey(string key)
         {
             values.ints.Remove(key);
-            values.floats.Remove(key);
             values.strings.Remove(key);
         }
 

@@ -1,7 +1,7 @@
 // Stands in for Unity's RenderSettings and FogMode: the scene's fog, ambient light and sky, kept, not rendered.
 namespace UnityEngine
 {
-    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+    public enum FogMode { Exponential = 2, ExponentialSquared = 3 }
 
     public static class RenderSettings
     {

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -14,7 +13,7 @@ namespace UnityEngine
         public static int width { get; internal set; } = 1024;
         public static int height { get; internal set; } = 768;
         public static bool fullScreen { get; set; }
-        public static Resolution currentResolution { get; internal set; } = new Resolution { width = 1024, height = 768, refreshRate = 60 };
+        public static Resolution currentResolution { get; internal set; } = new Resolution { width = 1024, height = 768 };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -26,7 +25,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             SetResolution(1024, 768, false);
-            currentResolution = new Resolution { width = 1024, height = 768, refreshRate = 60 };
+            currentResolution = new Resolution { width = 1024, height = 768 };
         }
     }
 }

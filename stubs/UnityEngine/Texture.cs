@@ -1,5 +1,5 @@
-// Stands in for Unity's Texture and Texture2D: a size and pixels that are kept, never drawn. LoadImage (and
-// WWW.texture) read the size from a PNG header.
+// Stands in for Unity's Texture and Texture2D: a size, never drawn (SetPixel keeps nothing). LoadImage (for
+// WWW.texture) reads the size from a PNG header.
 namespace UnityEngine
 {
     public class Texture : Object
@@ -10,16 +10,13 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color[] m_pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
         }
 
-        public void SetPixel(int x, int y, Color color) { (m_pixels ??= new Color[width * height])[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return m_pixels == null ? default(Color) : m_pixels[y * width + x]; }
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
 
         // Takes the size of PNG data; other data leaves Unity's 8x8 "missing image" texture and gives false.
@@ -28,7 +25,6 @@ namespace UnityEngine
             bool png = data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
             width = png ? BigEndian(data, 16) : 8;
             height = png ? BigEndian(data, 20) : 8;
-            m_pixels = null;
             return png;
         }
 

@@ -8,8 +8,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float frameLength)
@@ -18,13 +16,11 @@ namespace UnityEngine
             deltaTime = frameLength * timeScale;
             time += deltaTime;
             unscaledTime += frameLength;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
-            frameCount = 0;
             timeScale = 1f;
         }
     }

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient s_http = new HttpClient();
 
@@ -21,11 +21,8 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
             {
                 string path = Uri.UnescapeDataString(url.Substring("file://".Length));
@@ -54,7 +51,6 @@ namespace UnityEngine
                         if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
                         {
                             // a content header (Content-Type...)
-                            request.Content ??= new ByteArrayContent(new byte[0]);
                             request.Content.Headers.Remove(header.Key);
                             request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
                         }
@@ -67,8 +63,6 @@ namespace UnityEngine
                 return (null, e.Message);
             }
         }
-
-        public string url { get; }
 
         public bool isDone
         {
@@ -83,7 +77,6 @@ namespace UnityEngine
             }
         }
 
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone ? m_error : null; } }
         public byte[] bytes { get { return isDone ? m_bytes : null; } }
 
@@ -112,7 +105,5 @@ namespace UnityEngine
                 return texture;
             }
         }
-
-        public void Dispose() { }
     }
 }

@@ -28,7 +28,6 @@ namespace UnityPlayer
         readonly LogWriter m_log;
         readonly string m_firstScene;
         readonly float m_streamSeconds;
-        bool m_quit;
 
         // Starts the player on a scene. prefsFile null: PlayerPrefs in the user's home folder. streamSeconds > 0: the
         // other scenes stream in over that many seconds. echo: the game's output also goes to the console.
@@ -147,7 +146,6 @@ namespace UnityPlayer
                 return false;
             Vector3 from = Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : Input.mousePosition;
             EnginePlumbing.SetMousePosition(from.x, from.y);
-            EnginePlumbing.SetMouseButton(0, true);
             EnginePlumbing.SendMessage(target, "OnMouseDown");
             Frame();
             for (int i = 1; i <= DragFrames; i++)
@@ -156,7 +154,6 @@ namespace UnityPlayer
                 EnginePlumbing.SendMessage(target, "OnMouseDrag");
                 Frame();
             }
-            EnginePlumbing.SetMouseButton(0, false);
             EnginePlumbing.SendMessage(target, "OnMouseUp");
             Frame();
             return true;
@@ -192,18 +189,10 @@ namespace UnityPlayer
             return text.ToString();
         }
 
-        // The application quits (OnApplicationQuit, PlayerPrefs saved).
-        public void Quit()
-        {
-            if (!m_quit)
-                EnginePlumbing.Quit();
-            m_quit = true;
-        }
-
-        // Quits and gives the console back.
+        // The application quits (PlayerPrefs are saved, as Unity does) and gives the console back.
         public void Dispose()
         {
-            Quit();
+            PlayerPrefs.Save();
             if (s_current == this)
                 Console.SetOut(s_stdout);
         }

@@ -4,7 +4,6 @@ namespace pumpkin.events
 	public class CEvent
 	{
 		public string type;
-		public object target;
 
 		public CEvent(string type)
 		{

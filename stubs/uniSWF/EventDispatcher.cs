@@ -24,7 +24,6 @@ namespace pumpkin.events
 			{
 				return;
 			}
-			e.target = this;
 			foreach (EventDispatcherCallback listener in m_listeners[e.type].ToArray())
 			{
 				listener(e);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Game;
 using Game.armory;
 using Game.enemies;
@@ -11,40 +10,14 @@ using UnityEngine;
 using UnityPlayer;
 using Xunit;
 using Player = UnityPlayer.Player;
+using static Tests.Play;
 
 namespace Tests
 {
     // issue 4: the actors (GameActor, Weapon, Bullet, Handgun) in a running SceneGame
     public class ActorTests
     {
-        static object F(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) return f.GetValue(o);
-            }
-            throw new Exception(name);
-        }
-
-        static int State(GameActor actor) { return (int)F(actor, "m_state"); }
-
-        static bool WaitFor(Player player, Func<bool> done, float seconds)
-        {
-            for (int i = (int)(seconds / Player.FrameTime); i > 0 && !done(); i--)
-                player.Frame();
-            return done();
-        }
-
-        // A first run on fresh progress: the missions popup is closed, the player appears and the fight starts.
-        static GameDemo Run(Player player)
-        {
-            player.Wait(3f);
-            Assert.True(player.Click("btnNext"));
-            GameDemo game = GuiGame.instance.game;
-            Assert.True(WaitFor(player, () => game.level.isGameInProgress, 5f));
-            return game;
-        }
+        static int State(GameActor actor) { return Field<int>(actor, "m_state"); }
 
         static Enemy AddEnemy(GameDemo game, int hazard, float x, float z)
         {
@@ -53,9 +26,10 @@ namespace Tests
             return enemy;
         }
 
-        static Handgun RightFist(PlayerEndless hiro) { return ((List<Handgun>)F(hiro, "m_weapons"))[0]; }
+        static Handgun RightFist(PlayerEndless hiro) { return Field<List<Handgun>>(hiro, "m_weapons")[0]; }
 
-        // The player's appear state (4) plays a one-shot animation and notifies its end: OnEndAnimation sends him to stand (1).
+        // Job (state machine): the player's appear state (4) plays a one-shot animation and notifies its end:
+        // OnEndAnimation sends him to stand (1).
         [Fact]
         public void PlayerAppearsThenStandsWhenTheAnimationEnds()
         {
@@ -64,7 +38,7 @@ namespace Tests
                 player.Wait(3f);
                 player.Click("btnNext");
                 PlayerEndless hiro = (PlayerEndless)GuiGame.instance.game.level.player;
-                Assert.True(WaitFor(player, () => State(hiro) == 4, 3f));
+                Assert.True(Until(player, () => State(hiro) == 4, 3f));
                 player.Wait(Animation.BlankLength - 0.1f);      // the model is a blank placeholder: its animations last BlankLength
                 Assert.Equal(4, State(hiro));
                 player.Wait(0.2f);
@@ -72,57 +46,57 @@ namespace Tests
             }
         }
 
-        // The player's bounds miss the enemy beside his lane and meet the one in it (both are hurt); his hit state
-        // plays its animation once and goes on to its next state, stand.
+        // Job (bounds): the player's bounds miss the enemy beside his lane and meet the one in it (both are hurt); his
+        // hit state plays its animation once and goes on to its next state, stand.
         [Fact]
         public void PlayerCollidesOnlyWithTheEnemyInItsLane()
         {
-            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            using (Player player = Run(Path.GetTempFileName()))
             {
-                GameDemo game = Run(player);
+                GameDemo game = GuiGame.instance.game;
                 PlayerEndless hiro = (PlayerEndless)game.level.player;
                 DataHazard turbine = GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE];
                 Enemy beside = AddEnemy(game, DataHazard.HAZARD_TURBINE, hiro.x + 40f, hiro.z + 150f);
                 Enemy inLane = AddEnemy(game, DataHazard.HAZARD_TURBINE, hiro.x, hiro.z + 250f);
-                Assert.True(WaitFor(player, () => hiro.z > inLane.z + 50f, 3f));
+                Assert.True(Until(player, () => hiro.z > inLane.z + 50f, 3f));
                 Assert.Equal(0f, inLane.health);
                 Assert.Equal(turbine.health, beside.health);
                 Assert.Equal(PlayerData.health - turbine.damage, hiro.GetHealth());
                 Assert.Equal(6, State(hiro));
-                Assert.True(WaitFor(player, () => State(hiro) == 1, Animation.BlankLength));
+                Assert.True(Until(player, () => State(hiro) == 1, Animation.BlankLength));
             }
         }
 
-        // Space fires the right fist: it flies out, hits the enemy in front once (the way back passes it again),
-        // comes back to the hand (OnBulletReturned) and is ready again.
+        // Job (Handgun): Space fires the right fist: it flies out, hits the enemy in front once (the way back passes it
+        // again), comes back to the hand (OnBulletReturned) and is ready again.
         [Fact]
         public void HandgunShotHitsTheEnemyInFrontAndTheFistComesBack()
         {
-            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            using (Player player = Run(Path.GetTempFileName()))
             {
-                GameDemo game = Run(player);
+                GameDemo game = GuiGame.instance.game;
                 PlayerEndless hiro = (PlayerEndless)game.level.player;
                 Handgun fist = RightFist(hiro);
                 int returned = 0;
                 fist.OnBulletReturned += weapon => returned++;
                 Enemy enemy = AddEnemy(game, DataHazard.HAZARD_TURBINE, fist.x, hiro.z + 200f);
                 player.Key("space");
-                Assert.True(WaitFor(player, () => !fist.IsReady(), 1f));
+                Assert.True(Until(player, () => !fist.IsReady(), 1f));
                 Bullet shot = game.actors.OfType<Bullet>().Single(b => b.weaponSource == fist);
-                Assert.True(WaitFor(player, () => returned == 1, 2f));
+                Assert.True(Until(player, () => returned == 1, 2f));
                 Assert.Equal(GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE].health - fist.damage, enemy.health);
                 Assert.True(shot.isAwaitingDeletion);
                 Assert.True(fist.IsReady());
             }
         }
 
-        // A fist that defeats its target does not turn back there: it flies on to its range, then comes back.
+        // Rule: a fist that defeats its target does not turn back there: it flies on to its range, then comes back.
         [Fact]
         public void FistThatDefeatsItsTargetFliesOnToItsRange()
         {
-            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            using (Player player = Run(Path.GetTempFileName()))
             {
-                GameDemo game = Run(player);
+                GameDemo game = GuiGame.instance.game;
                 PlayerEndless hiro = (PlayerEndless)game.level.player;
                 Handgun fist = RightFist(hiro);
                 int returned = 0;
@@ -130,27 +104,27 @@ namespace Tests
                 Enemy enemy = AddEnemy(game, DataHazard.HAZARD_METAL, fist.x, hiro.z + 200f);
                 Assert.True(GameDemo.settings.dataHazards[DataHazard.HAZARD_METAL].health <= fist.damage);
                 player.Key("space");
-                Assert.True(WaitFor(player, () => !fist.IsReady(), 1f));
+                Assert.True(Until(player, () => !fist.IsReady(), 1f));
                 Bullet shot = game.actors.OfType<Bullet>().Single(b => b.weaponSource == fist);
                 float farthest = 0f;
-                Assert.True(WaitFor(player, () => { farthest = Math.Max(farthest, shot.z - fist.z); return returned == 1; }, 3f));
+                Assert.True(Until(player, () => { farthest = Math.Max(farthest, shot.z - fist.z); return returned == 1; }, 3f));
                 Assert.Equal(0f, enemy.health);
-                Assert.True(farthest >= (float)F(fist, "m_range"));
+                Assert.True(farthest >= Field<float>(fist, "m_range"));
             }
         }
 
-        // A bullet hits only actors of its target mask: a bot's shot (player only) passes the enemy in between.
+        // Rule: a bullet hits only actors of its target mask: a bot's shot (player only) passes the enemy in between.
         [Fact]
         public void EnemyShotPassesOtherEnemiesAndHitsThePlayer()
         {
-            using (Player player = new Player("SceneGame", Path.GetTempFileName()))
+            using (Player player = Run(Path.GetTempFileName()))
             {
-                GameDemo game = Run(player);
+                GameDemo game = GuiGame.instance.game;
                 PlayerEndless hiro = (PlayerEndless)game.level.player;
                 Enemy shooter = AddEnemy(game, DataHazard.HAZARD_SHOOTER, hiro.x, hiro.z + 600f);
                 Enemy between = AddEnemy(game, DataHazard.HAZARD_TURBINE, hiro.x, hiro.z + 400f);
                 shooter.OnEvent(2);     // Enemy.EV_NEXT_SHOOT: fires now
-                Assert.True(WaitFor(player, () => hiro.GetHealth() < PlayerData.health, 2f));
+                Assert.True(Until(player, () => hiro.GetHealth() < PlayerData.health, 2f));
                 Assert.Equal(GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE].health, between.health);
             }
         }

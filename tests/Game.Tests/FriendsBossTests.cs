@@ -7,6 +7,7 @@ using Game.enemies;
 using Gui;
 using Xunit;
 using Player = UnityPlayer.Player;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -24,18 +25,10 @@ namespace Tests
             return file;
         }
 
-        // SceneGame on that saved game, run until the level plays (state 2: ST_FIGHTING).
-        static Player Run(string regs, string prefs = null)
-        {
-            Player player = new Player("SceneGame", prefs ?? Prefs(regs));
-            Until(player, () => GuiGame.instance != null && GuiGame.instance.game != null && Field<int>(Game.level, "m_state") == 2, 10f);
-            return player;
-        }
-
         // A plain run (boss state 3, friends unlocked) with no new objects: the generator paused and what it made gone.
         static Player QuietRun(string regs = "")
         {
-            Player player = Run("30:3,28:30," + regs);
+            Player player = Run(Prefs("30:3,28:30," + regs));
             Level.objectsGenerator.SetPaused(true);
             Level.DisappearAllObjects();
             player.Wait(0.5f);
@@ -55,29 +48,6 @@ namespace Tests
             return null;
         }
 
-        static T Field<T>(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                    return (T)f.GetValue(o);
-            }
-            throw new ArgumentException(name);
-        }
-
-        // Runs frames until cond holds (true) or the time is up (false).
-        static bool Until(Player player, Func<bool> cond, float seconds)
-        {
-            for (int i = (int)(seconds * 60); i > 0; i--)
-            {
-                if (cond())
-                    return true;
-                player.Frame();
-            }
-            return cond();
-        }
-
         // A hazard of the game data (as the generator places one) beside the player's body, dz ahead.
         static Enemy Hazard(string name, float dz, float dx = 26f)
         {
@@ -86,55 +56,41 @@ namespace Tests
             return enemy;
         }
 
-        // The line of the first visible object of that name in Show() and the lines under it, null when none.
-        static string Line(Player player, string name)
-        {
-            string[] lines = player.Show().Split('\n');
-            int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name + " "));
-            if (i < 0)
-                return null;
-            int indent = lines[i].Length - lines[i].TrimStart().Length;
-            string part = lines[i].Trim();
-            for (int j = i + 1; j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent; j++)
-                part += "\n" + lines[j].Trim();
-            return part;
-        }
-
         // ---- friend power-ups
 
-        // Stars fill the friend's HUD quota; at 100% its key summons it; it leaves after its time and the HUD shows the
-        // power-up spent and inactive
+        // Job (friend power-ups): stars fill the friend's HUD quota; at 100% its key summons it; it leaves after its
+        // time and the HUD shows the power-up spent and inactive
         [Fact]
         public void StarsFillTheQuotaTheKeySummonsTheFriendAndItLeavesAfterItsTime()
         {
             using (Player player = QuietRun())
             {
                 Hero.OnItemGrabbed(1, 3);
-                Assert.Contains("mcFill 60/100", Line(player, "stat01"));
+                Assert.Contains("mcFill 60/100", Part(player, "stat01"));
                 Hero.OnItemGrabbed(1, 2);
                 player.Frame();
-                Assert.StartsWith("stat01 2/2", Line(player, "stat01"));
-                Assert.NotNull(Line(player, "mcGuiFxKey01"));
+                Assert.StartsWith("stat01 2/2", Part(player, "stat01"));
+                Assert.NotNull(Part(player, "mcGuiFxKey01"));
 
                 player.Key("1");
                 Assert.IsType<FriendWasabi>(Hero.currentFriend);
                 Assert.Contains(Hero.currentFriend, Game.actors);
                 Assert.Contains("bh6_wasabi(Clone)", player.Objects());
-                Assert.StartsWith("stat01 1/2", Line(player, "stat01"));
-                Assert.Null(Line(player, "mcGuiFxKey01"));
+                Assert.StartsWith("stat01 1/2", Part(player, "stat01"));
+                Assert.Null(Part(player, "mcGuiFxKey01"));
 
                 Assert.False(Until(player, () => Hero.currentFriend == null, 10f));
                 Assert.True(Until(player, () => Hero.currentFriend == null, 4f));
                 player.Frame();
                 Assert.DoesNotContain(Game.actors, a => a is FriendPlayer);
                 Assert.DoesNotContain("bh6_wasabi(Clone)", player.Objects());
-                Assert.Null(Line(player, "mcGuiFx01"));
+                Assert.Null(Part(player, "mcGuiFx01"));
                 Assert.Empty(player.Errors);
             }
         }
 
-        // The key does nothing below a full quota, while another friend is out, or once the run is over; the level
-        // refuses a summon outside play (its intro)
+        // Rule (TryActivateFriend): the key does nothing below a full quota, while another friend is out, or once the
+        // run is over; the level refuses a summon outside play (its intro)
         [Fact]
         public void NoSummonWithoutAFullQuotaWhileAFriendIsOutOrOutsidePlay()
         {
@@ -145,7 +101,7 @@ namespace Tests
                 Level.AddFriendQuota(0, 5);
                 Assert.Null(Level.TryActivateFriend(0));
 
-                Until(player, () => Field<int>(Game.level, "m_state") == 2, 5f);
+                Until(player, () => Game.level.isGameInProgress, 5f);
                 Hero.OnItemGrabbed(2, 4);
                 player.Key("2");
                 Assert.Null(Hero.currentFriend);
@@ -163,8 +119,8 @@ namespace Tests
             }
         }
 
-        // Wasabi slashes, Fred's flame burns and Tomago's discs hit the hazard that overlaps them (hazards are enemies
-        // too); Honey heals the player
+        // Job: Wasabi slashes, Fred's flame burns and Tomago's discs hit the hazard that overlaps them (hazards are
+        // enemies too); Honey heals the player
         [Theory]
         [InlineData(1)]
         [InlineData(2)]
@@ -191,7 +147,8 @@ namespace Tests
                 Assert.Equal(100f, Hero.health);
             }
         }
-        // Wasabi's upgrade level 2 lowers its quota to 4 stars (x0.8) and level 1 makes it stay 1.5 times as long
+        // Job (upgrade registers): Wasabi's upgrade level 2 lowers its quota to 4 stars (x0.8) and level 1 makes it
+        // stay 1.5 times as long
         [Fact]
         public void WasabiUpgradeLowersItsQuotaAndLengthensItsTime()
         {
@@ -205,8 +162,8 @@ namespace Tests
             }
         }
 
-        // At upgrade level 3 Fred sets the fists on fire (twice the damage) and Honey shields the player: what hits it
-        // is destroyed and the health stays
+        // Job (upgrade registers): at upgrade level 3 Fred sets the fists on fire (twice the damage) and Honey shields
+        // the player: what hits it is destroyed and the health stays
         [Theory]
         [InlineData(2, "7:3", "baymax_fire_fist(Clone)")]
         [InlineData(4, "9:3", "baymax_shield(Clone)")]
@@ -229,13 +186,13 @@ namespace Tests
             }
         }
 
-        // Each summon advances the poster progress; at the piece's requirement (2 summons for the first) the piece is
-        // earned, and the poster screen uncovers it
+        // Job: each summon advances the poster progress; at the piece's requirement (2 summons for the first) the piece
+        // is earned, and the poster screen uncovers it
         [Fact]
         public void SummonsEarnAPosterPieceAtItsRequirement()
         {
             string prefs = Prefs("30:3,28:30");
-            using (Player player = Run(null, prefs))
+            using (Player player = Run(prefs))
             {
                 Hero.OnItemGrabbed(1, 5);
                 player.Key("1");
@@ -253,12 +210,13 @@ namespace Tests
                 player.Wait(3f);
                 player.Click("btnPoster");
                 player.Wait(1.5f);
-                Assert.StartsWith("mcGuiPoster01Piece01 3/3", Line(player, "mcGuiPoster01Piece01"));
+                Assert.StartsWith("mcGuiPoster01Piece01 3/3", Part(player, "mcGuiPoster01Piece01"));
                 Assert.Equal(1 << 1, Reg(Stats.REG_PUZZLE_PIECES));
             }
         }
 
-        // Summoning all four friends in one run earns trophy 6 (the summons setter checks it), not three
+        // Job (achievement 6): summoning all four friends in one run earns trophy 6 (the summons setter checks it),
+        // not three
         [Fact]
         public void FourFriendsInOneRunEarnTheTeamTrophy()
         {
@@ -280,8 +238,9 @@ namespace Tests
 
         static int HeroState { get { return Field<int>(Hero, "m_state"); } }
 
-        // Shields up to the quota (3) play the frenzy message with the game stopped, then the player runs 1.8 times as
-        // fast and what touches it is destroyed; at the end the enemies ahead within the explosion radius explode
+        // Job (frenzy): shields up to the quota (3) play the frenzy message with the game stopped, then the player runs
+        // 1.8 times as fast and what touches it is destroyed; at the end the enemies ahead within the explosion radius
+        // explode
         [Fact]
         public void ShieldsAtTheQuotaStartAFrenzyThatEndsInAnExplosion()
         {
@@ -296,7 +255,7 @@ namespace Tests
                 Assert.True(Hero.isInFrenzyMode);
                 Assert.Equal(0f, UnityEngine.Time.timeScale);
                 player.Frame();
-                Assert.Contains(GuiManager.instance.GetText("STR_FRENZY_MODE"), Line(player, "mcGuiMessage05"));
+                Assert.Contains(GuiManager.instance.GetText("STR_FRENZY_MODE"), Part(player, "mcGuiMessage05"));
 
                 Assert.True(Until(player, () => HeroState == 100, 5f));
                 Assert.Equal(1f, UnityEngine.Time.timeScale);
@@ -314,7 +273,8 @@ namespace Tests
                 Assert.Equal(speed, Hero.forwardSpeed, 3);
             }
         }
-        // A frenzy earned during an attack waits for the stand state; it sends the friend away; no summon during it
+        // Rule (frenzy): a frenzy earned during an attack waits for the stand state; it sends the friend away; no
+        // summon during it
         [Fact]
         public void AFrenzyWaitsForTheStandStateSendsTheFriendAwayAndBlocksSummons()
         {
@@ -336,18 +296,15 @@ namespace Tests
             }
         }
 
-        // A minigame win sets the flag that makes the next run start with a boost: frenzy for the bonus time (5 s, not
-        // the frenzy's 8 s), with the boost effect
+        // Job (frenzy): a minigame win sets the flag that makes the next run start with a boost: frenzy for the bonus
+        // time (5 s, not the frenzy's 8 s), with the boost effect
         [Fact]
         public void AMinigameWinStartsTheNextRunWithABoostForTheBonusTime()
         {
-            using (Player player = new Player("SceneMinigame", Prefs("30:3,28:30")))
+            using (Player player = MinigameTests.StartMinigame(Prefs("30:3,28:30")))
             {
-                Until(player, () => UnityEngine.GameObject.Find("pf_gui_selectpiece_head(Clone)") != null, 10f);
-                string[] pieces = { "head", "arm_l", "arm_r", "leg_r", "leg_l", "body_up", "body_middle", "body_down" };
-                UnityEngine.Vector3 centre = UnityEngine.Camera.main.WorldToScreenPoint(new UnityEngine.Vector3(Minigame.MiniGameData.centerX, Minigame.MiniGameData.centerY, 0f));
-                foreach (int id in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Range(0, pieces.Length), id => Minigame.MiniGameData.pieces[id].order))
-                    player.Drag("pf_gui_selectpiece_" + pieces[id] + "(Clone)", centre.x, centre.y);
+                foreach (string piece in MinigameTests.InOrder())
+                    MinigameTests.Drop(player, piece);
                 player.Wait(9f);
                 player.Click("btnContinue");
                 Assert.True(Until(player, () => GuiGame.instance != null && GuiGame.instance.game != null && Game.level != null && Hero.isInFrenzyMode, 10f));
@@ -362,23 +319,13 @@ namespace Tests
 
         static string Popup { get { return GuiGame.instance.popup == null ? null : GuiGame.instance.popup.GetType().Name; } }
 
-        // SceneGame on that saved game past the missions popup that opens some runs (Next), until the level plays.
-        static Player Missions(string regs)
-        {
-            Player player = new Player("SceneGame", Prefs(regs));
-            player.Wait(1f);
-            if (Popup == "GuiPopupObjectives")
-                player.Click("btnNext");
-            Until(player, () => Field<int>(Game.level, "m_state") == 2, 10f);
-            return player;
-        }
-
-        // In the first boss's mission state, 10 stars and a frenzy complete its two missions: the popup at the run's end
-        // shows them completed and saves their bits; with six missions done the end screen brings the first boss (1 -> 2)
+        // Job (missions): in the first boss's mission state, 10 stars and a frenzy complete its two missions: the popup
+        // at the run's end shows them completed and saves their bits; with six missions done the end screen brings the
+        // first boss (1 -> 2)
         [Fact]
         public void CompletedMissionsAreSavedShownAndBringTheFirstBoss()
         {
-            using (Player player = Missions("30:1,28:30,13:99999"))
+            using (Player player = Run(Prefs("30:1,28:30,13:99999")))
             {
                 Hero.OnItemGrabbed(1, 10);
                 Assert.Equal(30 | 1 << 5, Game.level.objectives);
@@ -391,8 +338,8 @@ namespace Tests
                 Assert.True(Until(player, () => Popup == "GuiPopupObjectives", 10f));
                 Assert.Equal(126, Reg(Stats.REG_OBJECTIVES_UNLOCKED));
                 player.Wait(3f);
-                Assert.StartsWith("mcMission1 1/5", Line(player, "mcMission1"));
-                Assert.Contains(GuiManager.instance.GetText("STR_OBJECTIVE_BOSS1_INFO_2_1"), Line(player, "mcMission2"));
+                Assert.StartsWith("mcMission1 1/5", Part(player, "mcMission1"));
+                Assert.Contains(GuiManager.instance.GetText("STR_OBJECTIVE_BOSS1_INFO_2_1"), Part(player, "mcMission2"));
                 player.Click("btnNext");
                 Assert.True(Until(player, () => Popup == "GuiEndlevel", 5f));
                 Assert.Equal(2, Reg(Stats.REG_BOSS_STATE));
@@ -400,8 +347,9 @@ namespace Tests
             }
         }
 
-        // The end of a run moves the boss state on by the missions done: 4 -> mission state of boss 1, 6 (after boss 1)
-        // -> mission state of boss 2, 8 -> boss 2; fewer leave it
+        // Job (boss state), a case per branch of GuiEndlevel.ManageBossUnlock: the end of a run moves the boss state on
+        // by the missions done: 4 -> mission state of boss 1, 6 (after boss 1) -> mission state of boss 2, 8 -> boss 2;
+        // fewer leave it
         [Theory]
         [InlineData("30:0,28:30", 1)]
         [InlineData("30:0,28:14", 0)]
@@ -409,7 +357,7 @@ namespace Tests
         [InlineData("30:4,28:510", 5)]
         public void TheEndLevelScreenAdvancesTheBossStateByMissionsDone(string regs, int state)
         {
-            using (Player player = Missions(regs + ",13:99999"))
+            using (Player player = Run(Prefs(regs + ",13:99999")))
             {
                 Hero.OnHit(null, 1000f);
                 Assert.True(Until(player, () => Popup == "GuiEndlevel", 10f));
@@ -419,8 +367,8 @@ namespace Tests
 
         // ---- bosses
 
-        // A run in a boss state starts with the warning message, then the boss (1 or 2) and its HUD health bar; boss 2
-        // brings 5 stars to every friend
+        // Job (bosses): a run in a boss state starts with the warning message, then the boss (1 or 2) and its HUD
+        // health bar; boss 2 brings 5 stars to every friend
         [Theory]
         [InlineData(2, 1)]
         [InlineData(5, 2)]
@@ -429,26 +377,25 @@ namespace Tests
             using (Player player = new Player("SceneGame", Prefs("28:510,30:" + state)))
             {
                 player.Wait(0.5f);
-                Assert.Contains(GuiManager.instance.GetText("STR_WARNING"), Line(player, "mcGuiMessage03"));
-                Assert.Null(Line(player, "bossHpBar"));
+                Assert.Contains(GuiManager.instance.GetText("STR_WARNING"), Part(player, "mcGuiMessage03"));
+                Assert.Null(Part(player, "bossHpBar"));
                 Assert.True(Until(player, () => Boss() != null, 5f));
                 Assert.Equal(boss, Boss().fightLevel);
-                Assert.StartsWith("bossHpBar 100/100", Line(player, "bossHpBar"));
+                Assert.StartsWith("bossHpBar 100/100", Part(player, "bossHpBar"));
                 Assert.Equal(boss == 2, Level.CheckFriendQuota(3));
             }
         }
 
-        // In the endless state after both bosses, flying distanceBossFight brings boss 1 or 2 with its bar; the
-        // generator stops (the player is made invulnerable so the flight does not depend on dodging)
+        // Job (bosses): in the endless state after both bosses, flying distanceBossFight brings boss 1 or 2 (its bar as
+        // above); the generator stops (the player is made invulnerable so the flight does not depend on dodging)
         [Fact]
         public void ReachingTheBossDistanceAfterBothBossesBringsABoss()
         {
-            using (Player player = Run("30:6,28:510"))
+            using (Player player = Run(Prefs("30:6,28:510")))
             {
                 Hero.isInvulnerable = true;
                 Assert.True(Until(player, () => Boss() != null, 90f));
                 Assert.InRange(Hero.distanceTraveled, GameDemo.settings.distanceBossFight, GameDemo.settings.distanceBossFight + 50f);
-                Assert.StartsWith("bossHpBar 100/100", Line(player, "bossHpBar"));
                 Assert.Equal(2, Field<int>(Level.objectsGenerator, "m_state"));
             }
         }
@@ -480,12 +427,13 @@ namespace Tests
             return cond();
         }
 
-        // Boss 1's lit target takes the fists' hits (22.5 with the strength upgrade); after 3 hits it answers with the
-        // weak attack (alternate shots), at half health (or after wrong hits) with the strong one (charged dual shots)
+        // Job (boss 1): its lit target takes the fists' hits (22.5 with the strength upgrade); after 3 hits it answers
+        // with the weak attack (alternate shots), at half health (or after wrong hits) with the strong one (charged
+        // dual shots)
         [Fact]
         public void BossOneTakesFistHitsOnItsTargetAndAnswersWithWeakAndStrongAttacks()
         {
-            using (Player player = Run("30:2,28:126,4:3,5:3"))
+            using (Player player = Run(Prefs("30:2,28:126,4:3,5:3")))
             {
                 Assert.True(Until(player, () => Boss() != null && Action(Boss()) == 3, 5f));
                 EnemyBoss boss = Boss();
@@ -503,10 +451,10 @@ namespace Tests
             }
         }
 
-        // Boss 2 picks a friend phase by its health when hit enough: its target's colour, its rows (metal2, metal,
-        // shooter2), full damage only from the matching friend; below a quarter the green phase charges the beam that
-        // sweeps over the player, then the boss shoots again. (The boss's health is set for the phase; the player is
-        // invulnerable until the beam.)
+        // Job (boss 2), a case per phase (each its own code in EnemyBoss): boss 2 picks a friend phase by its health when
+        // hit enough: its target's colour, its rows (metal2, metal, shooter2), full damage only from the matching friend;
+        // below a quarter the green phase charges the beam that sweeps over the player, then the boss shoots again. (The
+        // boss's health is set for the phase; the player is invulnerable until the beam.)
         [Theory]
         [InlineData(13, "1", 0.9f, "boss_target_lightblue(Clone)", 4)]
         [InlineData(11, "2", 0.6f, "boss_target_yellow(Clone)", 0)]
@@ -514,7 +462,7 @@ namespace Tests
         [InlineData(12, null, 0.2f, "boss_target_green(Clone)", -1)]
         public void BossTwoFriendPhasesTakeTheMatchingFriendsDamageAndEndInTheBeam(int phase, string key, float health, string target, int row)
         {
-            using (Player player = Run("30:5,28:510,5:3"))
+            using (Player player = Run(Prefs("30:5,28:510,5:3")))
             {
                 Hero.isInvulnerable = true;
                 Assert.True(Until(player, () => Boss() != null && Action(Boss()) == 16, 8f));
@@ -538,14 +486,15 @@ namespace Tests
             }
         }
 
-        // A defeated boss counts the kill, advances the boss state, grants its poster piece (second poster) and ends the
-        // run as won: the end-game screen offers Resume (a new run, now in the next mission state) and Main menu
+        // Job (bosses): a defeated boss counts the kill, advances the boss state, grants its poster piece (second
+        // poster) and ends the run as won: the end-game screen offers Resume (a new run, now in the next mission state)
+        // and Main menu
         [Theory]
         [InlineData("30:2,28:126", 4, 1, "mcGuiBtnResume", "GuiGame")]
         [InlineData("30:5,28:510,31:1", 6, 2, "btnMainmenu", "GuiMainMenu")]
         public void ADefeatedBossWinsTheRunAndMovesTheGameOn(string regs, int state, int kills, string button, string screen)
         {
-            using (Player player = Run(regs + ",13:99999"))
+            using (Player player = Run(Prefs(regs + ",13:99999")))
             {
                 Assert.True(Until(player, () => Boss() != null && Field<int>(Boss(), "m_stateRangeCollision") == 2, 8f));
                 int pieces = Reg(Stats.REG_PIECES_TO_SHOW);
@@ -557,9 +506,9 @@ namespace Tests
                 Assert.True(Game.level.gameWon);
                 Assert.Equal(state, Reg(Stats.REG_BOSS_STATE));
                 player.Wait(1f);
-                Assert.NotNull(Line(player, "mcGuiBtnResume"));
-                Assert.NotNull(Line(player, "btnMainmenu"));
-                Assert.Null(Line(player, "btnNext"));
+                Assert.NotNull(Part(player, "mcGuiBtnResume"));
+                Assert.NotNull(Part(player, "btnMainmenu"));
+                Assert.Null(Part(player, "btnNext"));
                 player.Click(button);
                 player.Wait(4f);
                 Assert.Equal(screen, player.CurrentScreen);

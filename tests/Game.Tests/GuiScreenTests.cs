@@ -13,8 +13,8 @@ namespace Tests
             return Gui.GuiManager.instance.currentScreen.clip;
         }
 
-        // The main menu plays its intro to its main frame (15) and stays there, a click on btnTrophies plays the outro
-        // to the last frame, and OnLastFrame opens the trophies screen
+        // Job: the main menu plays its intro to its main frame (15) and stays there, a click on btnTrophies plays the
+        // outro to the last frame, and OnLastFrame opens the trophies screen
         [Fact]
         public void MainMenuIntroClickOutroOpensTrophies()
         {
@@ -33,7 +33,7 @@ namespace Tests
             }
         }
 
-        // Clicks and the skip key do nothing before the main frame; at the main frame the skip key presses Play
+        // Rule: clicks and the skip key do nothing before the main frame; at the main frame the skip key presses Play
         // (OnPressSkipScreen); a click during the outro doesn't change the button that ends the screen
         [Fact]
         public void InputCountsOnlyAtTheMainFrame()
@@ -54,7 +54,8 @@ namespace Tests
             }
         }
 
-        // A pause stops the intro and the end of the pause plays it on; at the main frame the end of a pause doesn't play the clip
+        // Rule: a pause stops the intro and the end of the pause plays it on; at the main frame the end of a pause
+        // doesn't play the clip
         [Fact]
         public void PauseHoldsTransitionsOnly()
         {

@@ -12,7 +12,8 @@ namespace Tests
     // issue 3: the maker's library (Obnotia.*) as the game's callers use it
     public class LibraryTests
     {
-        // The shipped config decodes as GuiManager.OnConfigLoadCompleted reads it: numbers are floats (GameData unboxes them so)
+        // Job: the shipped config decodes as GuiManager.OnConfigLoadCompleted reads it: numbers are floats (GameData
+        // unboxes them so)
         [Fact]
         public void ShippedConfigDecodesWithFloatNumbers()
         {
@@ -22,7 +23,7 @@ namespace Tests
             Assert.Equal(160f, Game.GameDemo.settings.endlessZoneWidth);     // 16 * bonusFactorDistance 10
         }
 
-        // Every kind of value and escape, negative and exponent numbers
+        // Rule (the decoder the config rests on): every kind of value and escape, negative and exponent numbers
         [Fact]
         public void MiniJsonDecodesEveryValueKind()
         {
@@ -33,7 +34,7 @@ namespace Tests
             Assert.Equal(-1, MiniJSON.GetLastErrorIndex());
         }
 
-        // A broken text gives null and the index where it failed, with the text around it
+        // Job: a broken text gives null and the index where it failed, with the text around it
         [Theory]
         [InlineData("{\"a\" 1}", 5)]            // missing colon
         [InlineData("[1,]", 3)]                 // missing value
@@ -59,6 +60,7 @@ namespace Tests
             public void OnEventProgress(int idEvent, float time, float totalTime) { }
         }
 
+        // Job: events fire in order after their delay, with their arguments, and report their remaining time
         [Fact]
         public void EventsFireInOrderAfterTheirDelay()
         {
@@ -77,8 +79,9 @@ namespace Tests
             Assert.Equal(0f, events.GetRemainingTime(1));
         }
 
-        // CancelEvent(id) drops one pending event with that id, CancelEvent(id, true) all of them, CancelAllEvents every one;
-        // an event cancelled by an earlier one of the same update is not dispatched; one scheduled while dispatching waits
+        // Job (cancel) and its rules: CancelEvent(id) drops one pending event with that id, CancelEvent(id, true) all
+        // of them, CancelAllEvents every one; an event cancelled by an earlier one of the same update is not
+        // dispatched; one scheduled while dispatching waits
         [Fact]
         public void EventsCancelOneAllOrFromAnotherEvent()
         {
@@ -101,7 +104,8 @@ namespace Tests
             Assert.Equal(new[] { "6" }, observer.fired);
         }
 
-        // Stats keeps its registers in PlayerPrefs through SStorage: a new Stats (a new page) reads them back, CleanData clears them
+        // Job: Stats keeps its registers in PlayerPrefs through SStorage: a new Stats (a new page) reads them back,
+        // CleanData clears them
         [Fact]
         public void StatsRegistersSurviveANewStatsAndCleanDataClearsThem()
         {
@@ -127,7 +131,7 @@ namespace Tests
             return Game.Stats.Create();
         }
 
-        // GuiManager's load: the manifest, then the text and texture files it lists
+        // Job: GuiManager's load: the manifest, then the text and texture files it lists
         [Fact]
         public void LoaderManagerLoadsTheManifestAndItsFiles()
         {
@@ -146,7 +150,7 @@ namespace Tests
             Assert.Equal("space", ((Hashtable)loader.settings["controls"])["idKeyAttackBaymax"]);
         }
 
-        // A missing file, a broken manifest or a missing manifest ends in callbackError (once) with a message
+        // Job: a missing file, a broken manifest or a missing manifest ends in callbackError (once) with a message
         [Theory]
         [InlineData("{\"files\": [{\"id\": \"config\", \"url\": \"data/game_data.json\", \"type\": \"text\"}, {\"id\": \"gone\", \"url\": \"data/missing.json\", \"type\": \"text\"}]}", "data/missing.json")]
         [InlineData("{\"files\": [ }", "MiniJSON error index 12: \": [ }")]

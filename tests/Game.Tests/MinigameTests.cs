@@ -7,29 +7,29 @@ using Xunit;
 
 namespace Tests
 {
-    // issue 8: the Baymax minigame (SceneMinigame) from the intro to each of its ends, through the player's drags and clicks.
+    // issue 8: the Baymax minigame (SceneMinigame) from the intro to each of its ends, through the player's drags and
+    // clicks.
     public class MinigameTests
     {
         // piece ids as MiniGameDemo.GuiPieces names them; MiniGameData.pieces[id].order is the order to place them in
         static readonly string[] Pieces = { "head", "arm_l", "arm_r", "leg_r", "leg_l", "body_up", "body_middle", "body_down" };
 
-        static string[] InOrder()
+        internal static string[] InOrder()
         {
             return Enumerable.Range(0, Pieces.Length).OrderBy(id => MiniGameData.pieces[id].order).Select(id => Pieces[id]).ToArray();
         }
 
         // The intro message plays, Baymax appears, then the pieces show and the timer runs.
-        static Player StartMinigame()
+        internal static Player StartMinigame(string prefs = null)
         {
-            Player player = new Player("SceneMinigame", Path.GetTempFileName());
-            for (int i = 0; i < 600 && GameObject.Find("pf_gui_selectpiece_head(Clone)") == null; i++)
-                player.Frame();
+            Player player = new Player("SceneMinigame", prefs ?? Path.GetTempFileName());
+            Play.Until(player, () => GameObject.Find("pf_gui_selectpiece_head(Clone)") != null, 10f);
             return player;
         }
 
         // Drags the piece onto Baymax's centre (+dx pixels): the blank placeholder model has every bone, so every
         // target, there.
-        static void Drop(Player player, string piece, float dx = 0f)
+        internal static void Drop(Player player, string piece, float dx = 0f)
         {
             Vector3 centre = Camera.main.WorldToScreenPoint(new Vector3(MiniGameData.centerX, MiniGameData.centerY, 0f));
             Assert.True(player.Drag("pf_gui_selectpiece_" + piece + "(Clone)", centre.x + dx, centre.y));
@@ -40,6 +40,7 @@ namespace Tests
             return Gui.GuiManager.instance.GetText(id);
         }
 
+        // Job: the intro messages end, then Baymax appears, then the pieces show and the timer starts
         [Fact]
         public void TheIntroMessageEndsThenBaymaxAppearsThenTheTimerRuns()
         {
@@ -62,6 +63,8 @@ namespace Tests
             }
         }
 
+        // Job: all eight in order win: the win popup, the frenzy flag for the next run (used there: FriendsBossTests),
+        // Continue → SceneGame
         [Fact]
         public void AllPiecesInOrderWinTheArmorPopupAndFrenzyThenContinueGoesToTheGame()
         {
@@ -75,11 +78,11 @@ namespace Tests
                 player.Click("btnContinue");
                 player.Wait(2f);
                 Assert.Equal("GuiGame", player.CurrentScreen);
-                Assert.True(Game.PlayerEndless.initFlagFrenzyMode);
                 Assert.Empty(player.Errors);
             }
         }
 
+        // Job: pieces out of order: the lose message, then SceneGame without the frenzy flag
         [Fact]
         public void PiecesOutOfOrderShowTheLoseMessageThenGoToTheGame()
         {
@@ -97,6 +100,7 @@ namespace Tests
             }
         }
 
+        // Job: the timer at 0: the time-out message (the pieces gone), then SceneGame
         [Fact]
         public void TimerAtZeroShowsTheTimeOutMessageThenGoesToTheGame()
         {
@@ -111,6 +115,7 @@ namespace Tests
             }
         }
 
+        // Job: Skip goes to SceneGame at once
         [Fact]
         public void SkipGoesToTheGameAtOnce()
         {
@@ -123,8 +128,8 @@ namespace Tests
             }
         }
 
-        // A drop just outside the radius sends the piece back to its place; just inside, it snaps on and the body
-        // model changes with the parts placed.
+        // Rule (the drag job): a drop just outside the radius sends the piece back to its place; just inside, it snaps
+        // on and the body model changes with the parts placed.
         [Fact]
         public void ADropSnapsWithinTheRadiusAndReturnsOutside()
         {
@@ -143,7 +148,7 @@ namespace Tests
             }
         }
 
-        // The hint lights the HUD slot where the next expected piece lies, hint_time after the start and again after
+        // Job: the hint lights the HUD slot where the next expected piece lies, hint_time after the start and again after
         // each drop in the right order; after a drop out of order it no longer comes.
         [Fact]
         public void TheHintShowsTheNextPiecesSlotAfterHintTime()

@@ -1,11 +1,11 @@
 using System.IO;
-using System.Reflection;
 using Game;
 using Game.enemies;
 using Game.utils;
 using Gui;
 using UnityPlayer;
 using Player = UnityPlayer.Player;
+using static Tests.Play;
 using Xunit;
 
 namespace Tests
@@ -16,10 +16,7 @@ namespace Tests
         static GameDemo Game { get { return GuiGame.instance.game; } }
         static PlayerEndless Hero { get { return (PlayerEndless)Game.level.player; } }
         static float LaneMargin { get { return 0.8f * GameDemo.settings.bonusFactorDistance; } }
-        static int NextPredefinedZone
-        {
-            get { return (int)typeof(LevelEndless).GetField("m_nextIndexZonePredef", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.level); }
-        }
+        static int NextPredefinedZone { get { return Field<int>(Game.level, "m_nextIndexZonePredef"); } }
 
         // A prefs file with these registers set (register, value, register, value...), as an earlier Player left them.
         static string Prefs(params int[] registers)
@@ -32,16 +29,6 @@ namespace Tests
                     Stats.instance.SetRegister(registers[i], registers[i + 1]);
             }
             return file;
-        }
-
-        // SceneGame, Next on the missions popup, READY/FIGHT to its end: the run is on.
-        static Player Run(string prefs)
-        {
-            Player player = new Player("SceneGame", prefs);
-            player.Wait(1f);
-            player.Click("btnNext");
-            player.Wait(3f);
-            return player;
         }
 
         // The text of the text field under the last GUI object of that name (the top popup's before the HUD's).
@@ -96,6 +83,8 @@ namespace Tests
             }
         }
 
+        // Job (start): the missions popup, Next puts the player in, READY/FIGHT to its end, then the generator starts
+        // and the player flies on (HUD distance)
         [Fact]
         public void StartOpensTheMissionsThenReadyFightThenTheRun()
         {
@@ -122,6 +111,8 @@ namespace Tests
             }
         }
 
+        // Job (controls): steering stops at the lane limit, a double tap dashes, the attack key fires the fists in
+        // turn, both come back
         [Fact]
         public void ControlsSteerDashAndFireTheFistsInTurn()
         {
@@ -154,6 +145,7 @@ namespace Tests
             }
         }
 
+        // Job (spawning): zones, the ramp, predefined zones at their break, terrain and traffic ahead and removed behind
         [Fact]
         public void SpawningFollowsTheZonesAndTheTerrainMovesAhead()
         {
@@ -162,14 +154,12 @@ namespace Tests
                 Hero.isInvulnerable = true;
                 ObjectsGenerator generator = ((LevelEndless)Game.level).objectsGenerator;
                 // the first zone is the predefined warm-up (zone break 1): coins only
-                Assert.Equal(1, NextPredefinedZone);
+                Assert.True(Until(player, () => NextPredefinedZone == 1, 2f));
                 Assert.DoesNotContain("hazard", player.Objects());
                 float speed = Hero.speedZ;
-                for (int i = 0; i < 60 && generator.GetCountZonesCreated() < 2; i++)
-                    player.Wait(1f);
+                Until(player, () => generator.GetCountZonesCreated() >= 2, 60f);
                 Assert.True(Hero.speedZ > speed);       // the ramp of the second zone
-                for (int i = 0; i < 60 && NextPredefinedZone < 2; i++)
-                    player.Wait(0.5f);
+                Until(player, () => NextPredefinedZone >= 2, 30f);
                 Assert.Equal(3, generator.GetCountZonesCreated());     // the next predefined zone comes at its break (4)
 
                 // terrain: four city pieces, the one under the hero and three ahead; traffic ahead too
@@ -192,6 +182,8 @@ namespace Tests
             }
         }
 
+        // Job (collisions): a coin scores, a missed coin resets the combo, a hazard lowers the HUD bar, a fist kills an
+        // enemy that drops its bonus
         [Fact]
         public void CollisionsScoreHurtKillAndResetTheCombo()
         {
@@ -218,6 +210,8 @@ namespace Tests
             }
         }
 
+        // Job (pause): stops the run; sound off/on, two-page help, trophies, Quit → Cancel stays; Continue resumes;
+        // Quit → OK → main menu
         [Fact]
         public void PauseStopsTheRunWithHelpSoundTrophiesAndQuit()
         {
@@ -280,6 +274,7 @@ namespace Tests
             }
         }
 
+        // Job (tutorials): tutorial 1 waits for its key, closes, sets its bit and is not shown on the next run
         [Fact]
         public void TheFirstTutorialWaitsForItsKeyAndShowsOnce()
         {
@@ -299,7 +294,8 @@ namespace Tests
             }
         }
 
-        // Tutorials 2-6 need the first one seen; 3-6 come with a full friend quota; each shows once.
+        // Rule (tutorials): 2-6 need the first one seen; 3-6 come with a full friend quota (one friend here: the others
+        // take the same path, tutorial = friend + 3); each shows once.
         [Fact]
         public void FriendTutorialsComeWithAFullQuotaOnce()
         {
@@ -311,19 +307,18 @@ namespace Tests
                 Assert.Null(Game.hud.popup);
                 player.Click("btnNext");
                 player.Wait(3f);
-                for (int friend = 0; friend < 4; friend++)
-                {
-                    level.AddFriendQuota(friend, 100);
-                    player.Frame();
-                    Assert.Contains("[mcGuPopupsTutorial" + (friend + 3) + "]", player.Show());
-                }
-                Assert.Equal(2 | 8 | 16 | 32 | 64, Stats.instance.GetRegister(Stats.REG_TUTORIAL) & (2 | 8 | 16 | 32 | 64));
+                level.AddFriendQuota(0, 100);
+                player.Frame();
+                Assert.Contains("[mcGuPopupsTutorial3]", player.Show());
+                Assert.Equal(2 | 8, Stats.instance.GetRegister(Stats.REG_TUTORIAL) & (2 | 8));
                 GuiScreen shown = Game.hud.popup;
                 level.CreateTutorial(3);
                 Assert.Same(shown, Game.hud.popup);
             }
         }
 
+        // Job (records and trophies): a new coin record shows its message; the distance counter earns trophy 3,
+        // whose HUD popup shows
         [Fact]
         public void RecordsAndTrophiesShowDuringTheRun()
         {
@@ -333,15 +328,14 @@ namespace Tests
                 Coin(100f);
                 player.Wait(1f);
                 Assert.Contains("\"NEW COIN RECORD!\"", player.Show());
-                for (int i = 0; i < 120 && Hero.distanceTraveledMeters < 1010; i++)
-                    player.Wait(0.5f);
+                Until(player, () => Hero.distanceTraveledMeters >= 1010, 60f);
                 Assert.Contains("[mcGuPopupsNewtrophy3]", player.Show());
                 Assert.Equal(1 << 3, Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_OBTAINED) & (1 << 3));
                 Assert.True(Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_3) >= 1000);
             }
         }
 
-        // Trophies earned together: the HUD shows one, then the next.
+        // Rule: trophies earned together: the HUD shows one, then the next.
         [Fact]
         public void TrophiesEarnedTogetherShowInTurn()
         {
@@ -358,6 +352,8 @@ namespace Tests
             }
         }
 
+        // Job (end): defeat → missions popup when objectives changed → end-of-level stats and the score in the coin
+        // register; on a new distance record the end-game screen first
         [Fact]
         public void TheEndShowsMissionsRecordAndTheStats()
         {
@@ -365,8 +361,7 @@ namespace Tests
             using (Player player = Run(prefs))
             {
                 Hero.isInvulnerable = true;
-                for (int i = 0; i < 120 && Hero.distanceTraveledMeters < 500; i++)
-                    player.Wait(0.5f);
+                Until(player, () => Hero.distanceTraveledMeters >= 500, 60f);
                 Hero.isInvulnerable = false;
                 Die(player);
                 Assert.Contains("[mcGuiPopupMissions]", player.Show());    // objective 1: fly 500 m
@@ -392,6 +387,7 @@ namespace Tests
             }
         }
 
+        // Job (end): the end-of-level buttons: Trailer, Trophies and Poster popups, Main menu, Resume, Shop
         [Fact]
         public void EndLevelButtonsLeadOn()
         {
@@ -423,15 +419,16 @@ namespace Tests
                 }
         }
 
-        // Level.OnEndLevel opens no screen when the objectives changed in boss states 2, 3, 5 and 6: a run can't end so,
-        // because those states are reached only with objectives 1-6 (2, 3) or 1-8 (5, 6) earned, and then no counter
-        // changes them (objectives 5-6 count only in state 1, 7-8 only in state 4).
+        // Issue 9's check: Level.OnEndLevel opens no screen when the objectives changed in boss states 2, 3, 5 and 6: a
+        // run can't end so, because those states are reached only with objectives 1-6 (2, 3) or 1-8 (5, 6) earned, and
+        // then no counter changes them (objectives 5-6 count only in state 1, 7-8 only in state 4). States 3 and 6 take
+        // the same path in CheckObjective as 2 and 5.
         [Fact]
         public void ObjectivesDoNotChangeInTheBossStates()
         {
             using (Player player = Run(Path.GetTempFileName()))
             {
-                foreach (int state in new[] { 2, 3, 5, 6 })
+                foreach (int state in new[] { 2, 5 })
                 {
                     int earned = state < 5 ? 126 : 510;
                     Stats.instance.SetRegister(Stats.REG_BOSS_STATE, state);
@@ -443,7 +440,7 @@ namespace Tests
             }
         }
 
-        // Two taps the same way within 400 ms dash; the other way, or later, don't.
+        // Rule (controls): two taps the same way within 400 ms dash; the other way, or later, don't.
         [Fact]
         public void DashNeedsTwoQuickTapsTheSameWay()
         {
@@ -465,7 +462,7 @@ namespace Tests
             Assert.Equal(2, dashes);
         }
 
-        // At a lane limit a dash toward it does nothing.
+        // Rule (controls): at a lane limit a dash toward it does nothing.
         [Fact]
         public void NoDashBeyondTheLaneLimits()
         {

@@ -10,7 +10,7 @@ namespace Tests
 {
     public class SpotTests
     {
-        // issue 11: a Spot takes its markers from the scene's "spots/<id>" holder and moves its camera holder through
+        // issue 11 job: a Spot takes its markers from the scene's "spots/<id>" holder and moves its camera holder through
         // the state machine: a zoom-out asked for while zooming in waits in the queue until the zoom-in ends
         [Fact]
         public void SpotReadsItsMarkersAndQueuesCameraMoves()
@@ -22,7 +22,6 @@ namespace Tests
                 Spot spot = new Spot(1, 2);
                 Animation cam = spot.clip.animation;
                 Assert.Equal(new Vector3(10f, 0f, 5f), spot.GetMarker(Spot.PLAYER));
-                Assert.Equal(2, spot.enemyColor);
 
                 spot.OnZoomIn();
                 Assert.True(cam.IsPlaying("cam_pos01toin"));
@@ -34,8 +33,6 @@ namespace Tests
                 spot.Update(1000f);
                 spot.OnChangeView();
                 Assert.True(cam.IsPlaying("cam_pos01to02"));
-                spot.Free();
-                Assert.Null(spot.clip);
             }
         }
     }

@@ -6,7 +6,7 @@ namespace Tests
 {
     public class StartTests
     {
-        // issue 6: the player starts on SceneContent and shows the main menu with its localized texts
+        // issue 6 job: the player starts on SceneContent and shows the main menu with its localized texts
         [Fact]
         public void BootShowsTheMainMenu()
         {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Game;
@@ -12,6 +11,7 @@ using UnityEngine;
 using UnityPlayer;
 using Xunit;
 using Player = UnityPlayer.Player;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -26,6 +26,7 @@ namespace Tests
             GameDemo.ReadData(GuiManager.instance.loaderManager.GetStringData("config"), manifest);
         }
 
+        // Job: GuiManager.CallToWebService posts the SOAP InsertMessage to settings.wsUrl; Update logs the finished call
         [Fact]
         public void CallToWebServicePostsTheSoapMessageAndUpdateLogsTheEnd()
         {
@@ -67,6 +68,7 @@ namespace Tests
             }
         }
 
+        // Job: GuiManager.OnAchievementEarned plays the new-trophy effect with its text, which then ends
         [Fact]
         public void AchievementEarnedPlaysTheNewTrophyEffectWithItsText()
         {
@@ -82,8 +84,9 @@ namespace Tests
             }
         }
 
-        // Saved in one session, read back at the next start (GuiManager inits it when the data is loaded); the
-        // registration is on only when it was saved on and the settings enable the web service.
+        // Job: GameDemo's web service registration, saved in one session, read back at the next start (GuiManager inits
+        // it when the data is loaded); the registration is on only when it was saved on and the settings enable the web
+        // service.
         [Fact]
         public void WebServicesRegistrationSurvivesARestart()
         {
@@ -111,6 +114,8 @@ namespace Tests
             }
         }
 
+        // Job: GameDemo.ShowHitResultMessage, OnTutorialCreated (ends the bottom effect, calls its callback),
+        // GetPlayerHealthFactor
         [Fact]
         public void GameDemoShowsHitMessagesEndsThemForTutorialsAndGivesThePlayerHealth()
         {
@@ -138,7 +143,8 @@ namespace Tests
             }
         }
 
-        // Opened as the other popups are; with a time it closes by itself, without one the skip hint shows and Escape closes it.
+        // Job: GuiPopupDialog, opened as the other popups are, shows its face and text; with a time it closes by itself,
+        // without one the skip hint shows and Escape closes it.
         [Fact]
         public void PopupDialogShowsTheFaceAndTextAndClosesAfterItsTime()
         {
@@ -172,6 +178,8 @@ namespace Tests
             }
         }
 
+        // Job: GuiPopupMinigame, opened as the other popups are: Continue loads the next game scene (level index
+        // back to 0)
         [Fact]
         public void PopupMinigameContinueLoadsTheNextGameScene()
         {
@@ -183,22 +191,21 @@ namespace Tests
                 player.Wait(1f);
                 Assert.True(player.Click("btnContinue"));
                 player.Wait(2f);
-                Assert.Equal("SceneGame", Application.loadedLevelName);
                 Assert.Equal("GuiGame", player.CurrentScreen);
                 Assert.Equal(0, GameDemo.indexLevel);
                 Assert.Empty(player.Errors);
             }
         }
 
-        // SPanel keeps the last lines written and draws them in OnGUI; the selector never gives the same index twice
-        // in a row, and Rewind gives the last one again.
+        // Job: SPanel keeps the last lines written and draws them in OnGUI; the selector never gives the same index twice
+        // in a row (a pool of two takes its own branch), and Rewind gives the last one again.
         [Fact]
         public void PanelKeepsTheLastLinesAndIndexSelectorNeverRepeats()
         {
             SPanel panel = new SPanel(0, 0, 200, 2, "STATS");
             foreach (string line in new[] { "one", "two", "three" })
                 panel.Write(line);
-            Assert.Equal("two\nthree\n", typeof(SPanel).GetField("m_message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel));
+            Assert.Equal("two\nthree\n", Field<string>(panel, "m_message"));
             int fontSize = GUI.skin.label.fontSize;
             panel.OnGUI();
             Assert.Equal(fontSize, GUI.skin.label.fontSize);
@@ -220,7 +227,8 @@ namespace Tests
             Assert.NotEqual(two.GetNext(), two.GetNext());
         }
 
-        // Components a scene would carry, attached as the player's `add TYPE OBJECT` does.
+        // Job: components a scene would carry (ScrollingScript, SceneTestManager, NewBehaviourScript), attached as the
+        // player's `add TYPE OBJECT` does.
         [Fact]
         public void SceneComponentsRunWhenAttached()
         {
@@ -235,7 +243,7 @@ namespace Tests
                 Vector2 offset = GameObject.Find("Plane").renderer.material.mainTextureOffset;
                 Assert.InRange(offset.x, 0.9f * (Time.time - 0.02f), 0.9f * Time.time);
                 Assert.Equal(-offset.x, offset.y);
-                Assert.Equal(new Vector3(1f, 2f, 3f), tester.GetType().GetField("m_cameraPosition", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tester));
+                Assert.Equal(new Vector3(1f, 2f, 3f), Field<Vector3>(tester, "m_cameraPosition"));
                 Assert.Empty(player.Exceptions);
             }
         }

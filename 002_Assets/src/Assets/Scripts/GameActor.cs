@@ -119,7 +119,7 @@ namespace Game
 		public Quaternion GetVirtualRotation(float rx, float ry, float rz)
 		{
 			float slope = m_isBridgeMode ? AMPLITUDE_BRIDGE * ANGULAR_SPEED * Mathf.Cos(m_position.z * ANGULAR_SPEED) : 0f;
-			return Quaternion.Euler(new Vector3(rx - Mathf.Atan(slope) * 57.29578f, ry, rz));
+			return Quaternion.Euler(new Vector3(rx - Mathf.Atan(slope) * Mathf.Rad2Deg, ry, rz));
 		}
 
 		//----------
@@ -145,8 +145,7 @@ namespace Game
 		public override void SetActive(bool active)
 		{
 			m_isActive = active;
-			if (m_clip != null)
-				base.SetActive(active);
+			base.SetActive(active);
 		}
 
 		public bool IsActive()
@@ -203,8 +202,7 @@ namespace Game
 		{
 			base.Update(dt);
 
-			if (m_transform != null)
-				m_transform.position = m_virtualPosition;
+			m_transform.position = m_virtualPosition;
 		}
 
 		public override void Free()

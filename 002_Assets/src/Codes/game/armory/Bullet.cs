@@ -95,7 +95,7 @@ namespace Game.armory
 
 			if (IsActive() && m_isCollisionEnabled)
 			{
-				if ((m_targets & GameDemo.TYPE_OBJ_PLAYER) != 0 && m_player != null && IsTarget(m_player))
+				if ((m_targets & GameDemo.TYPE_OBJ_PLAYER) != 0 && IsTarget(m_player))
 				{
 					OnTargetShooting(m_player);
 				}

@@ -1,70 +1,44 @@
 using UnityEngine;
-using Obnotia.Core;
+using Obnotia.Game;
 
 /*Hiro beside the doll: he stands, leads the player when a piece is picked up, and cheers or regrets at the end*/
 namespace Minigame
 {
-    public class MiniGameHiro
+    public class MiniGameHiro : SActor
     {
+        private const int ST_STAND = 1;
+        private const int ST_LEAD = 2;//back to stand at the end of the animation
+        private const int ST_WIN = 3;
+        private const int ST_LOSE = 4;
+
         private const string ANIM_STAND = "hiro_stand";
         private const string ANIM_LEAD = "hiro_lead";
         private const string ANIM_WIN = "hiro_win";
         private const string ANIM_LOSE = "hiro_lose";
-
-        private GameObject m_hiro;
-        private float m_timeLead;//ms left of the lead animation before going back to stand
         /*---------------------------------------------------------------------------------------------------*/
-        public MiniGameHiro(GameObject hiro, Vector3 position)
+        public MiniGameHiro(GameObject hiro, Vector3 position) : base(hiro)
         {
-            m_hiro = hiro;
-            m_hiro.transform.position = position;
-            m_timeLead = 0f;
-            Play(ANIM_STAND);
+            m_transform.position = position;
+            AddState(ST_STAND, ANIM_STAND, 0);
+            AddState(ST_LEAD, ANIM_LEAD, ST_STAND);
+            AddState(ST_WIN, ANIM_WIN, 0);
+            AddState(ST_LOSE, ANIM_LOSE, 0);
+            GotoState(ST_STAND);
         }
         /*---------------------------------------------------------------------------------------------------*/
         public void LeadAnimation()
         {
-            m_timeLead = Play(ANIM_LEAD);
+            GotoState(ST_LEAD);
         }
         /*---------------------------------------------------------------------------------------------------*/
         public void WinAnimation()
         {
-            m_timeLead = 0f;
-            Play(ANIM_WIN);
+            GotoState(ST_WIN);
         }
         /*---------------------------------------------------------------------------------------------------*/
         public void LoseAnimation()
         {
-            m_timeLead = 0f;
-            Play(ANIM_LOSE);
-        }
-        /*---------------------------------------------------------------------------------------------------*/
-        //plays an animation from its start and returns its length in ms
-        private float Play(string anim)
-        {
-            Animation animation = m_hiro.animation;
-            if (animation == null)
-                return 0f;
-
-            animation.Stop();
-            animation.Play(anim);
-            AnimationState state = animation[anim];
-            return (state != null) ? state.length * 1000f : 0f;
-        }
-        /*---------------------------------------------------------------------------------------------------*/
-        public void Update(float dt)
-        {
-            if (m_timeLead > 0f)
-            {
-                m_timeLead -= dt;
-                if (m_timeLead <= 0f)
-                    Play(ANIM_STAND);
-            }
-        }
-        /*---------------------------------------------------------------------------------------------------*/
-        public void Free()
-        {
-            SApplication.DestroyAndNull(ref m_hiro);
+            GotoState(ST_LOSE);
         }
     }
 }

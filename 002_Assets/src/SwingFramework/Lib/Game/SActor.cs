@@ -85,17 +85,11 @@ namespace Obnotia.Game
 
             m_state = state;
             m_animationTime = 0f;
-            m_animationLength = 0f;
+            m_animationLength = m_clip.animation[stateAnimation.animation].length * 1000f;
             m_isAnimationEnded = false;
 
-            if (m_clip != null && m_clip.animation != null)
-            {
-                AnimationState animState = m_clip.animation[stateAnimation.animation];
-                if (animState != null)
-                    m_animationLength = animState.length * 1000f;
-                m_clip.animation.Stop();
-                m_clip.animation.Play(stateAnimation.animation);
-            }
+            m_clip.animation.Stop();
+            m_clip.animation.Play(stateAnimation.animation);
             return true;
         }
 
