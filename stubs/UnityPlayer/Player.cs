@@ -180,7 +180,7 @@ namespace UnityPlayer
             return UniSwfPlumbing.Dump();
         }
 
-        // The active objects, one a line, children indented: "name [tag] (x, y, z)".
+        // The active objects, one a line, children indented: "name [tag] (x, y, z)", and "offset (u, v)" of a renderer's texture.
         public string Objects()
         {
             StringBuilder text = new StringBuilder();
@@ -244,7 +244,10 @@ namespace UnityPlayer
             text.Append(' ', depth * 2).Append(go.name);
             if (go.tag != "Untagged")
                 text.Append(" [" + go.tag + "]");
-            text.Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##})\n", p.x, p.y, p.z));
+            text.Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z));
+            if (go.GetComponent("Renderer") is Renderer renderer)
+                text.Append(string.Format(CultureInfo.InvariantCulture, " offset ({0:0.##}, {1:0.##})", renderer.material.mainTextureOffset.x, renderer.material.mainTextureOffset.y));
+            text.Append('\n');
             foreach (Transform child in transform)
                 DumpObject(child, depth + 1, text);
         }

@@ -217,9 +217,14 @@ namespace Tests
         {
             using (Player player = Run(Path.GetTempFileName()))
             {
+                AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.DEFAULT_FADE_TIME);
+                player.Wait(0.5f);
+                UnityEngine.AudioSource music = Field<Obnotia.Utils.SoundManager>(AudioManager.instance, "m_soundManager").music.audio;
+                float volume = music.volume;
                 player.Key("p");
                 player.Wait(1f);
                 Assert.Contains("[mcGuiPopupsPause]", player.Show());
+                Assert.InRange(music.volume, volume / 3f, (volume + 0.01f) / 3f);    // dimmed, the fade held while paused
                 float z = Hero.z;
                 player.Wait(1f);
                 Assert.Equal(z, Hero.z);

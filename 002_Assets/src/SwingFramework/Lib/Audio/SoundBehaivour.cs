@@ -38,7 +38,7 @@ namespace Obnotia.Utils
 
         public void Update()
         {
-            if (m_fadeElapsed >= m_fadeTime)
+            if (m_fadeElapsed >= m_fadeTime || Time.timeScale == 0f)    // no fade, or the game paused: the volume is left as set
                 return;
 
             m_fadeElapsed += Time.deltaTime;
