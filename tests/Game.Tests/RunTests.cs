@@ -217,9 +217,8 @@ namespace Tests
         {
             using (Player player = Run(Path.GetTempFileName()))
             {
-                AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.DEFAULT_FADE_TIME);
+                UnityEngine.AudioSource music = AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.DEFAULT_FADE_TIME);
                 player.Wait(0.5f);
-                UnityEngine.AudioSource music = Field<Obnotia.Utils.SoundManager>(AudioManager.instance, "m_soundManager").music.audio;
                 float volume = music.volume;
                 player.Key("p");
                 player.Wait(1f);
