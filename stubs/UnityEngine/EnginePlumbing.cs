@@ -196,10 +196,10 @@ namespace UnityEngine
             }
         }
 
-        // The game destroys GameObjects only.
+        // GameObjects are removed; other objects (a texture) hold nothing here to release.
         internal static void Destroy(Object obj)
         {
-            GameObject go = (GameObject)obj;
+            GameObject go = obj as GameObject;
             if ((object)go == null || go.m_destroyed)
                 return;
             MarkPending(go);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Obnotia.Data;
 using Obnotia.Utils;
 using Game.enemies;
@@ -161,8 +162,8 @@ namespace Game
 			string[] enemyRelativeDistance = SCommon.GetString(jsonSettingsAp, "enemyRelativeDistance").Split(';');
 			if (enemyRelativeDistance.Length > 0)
 			{
-				float distanceMin = Convert.ToSingle(enemyRelativeDistance[0]);
-				float distanceMax = enemyRelativeDistance.Length > 1 ? Convert.ToSingle(enemyRelativeDistance[1]) : distanceMin;
+				float distanceMin = Convert.ToSingle(enemyRelativeDistance[0], CultureInfo.InvariantCulture);
+				float distanceMax = enemyRelativeDistance.Length > 1 ? Convert.ToSingle(enemyRelativeDistance[1], CultureInfo.InvariantCulture) : distanceMin;
 				distanceMin *= m_bonusFactorDistance;
 				distanceMax *= m_bonusFactorDistance;
 				
@@ -178,12 +179,12 @@ namespace Game
 			string[] enemyRelativeTime = SCommon.GetString(jsonSettingsAp, "enemyRelativeTime").Split(';');
 			if (enemyRelativeTime.Length > 0)
 			{
-				m_enemyRelativeTimeMin = (int)(Convert.ToSingle(enemyRelativeTime[0]) * 1000);
+				m_enemyRelativeTimeMin = (int)(Convert.ToSingle(enemyRelativeTime[0], CultureInfo.InvariantCulture) * 1000);
 				m_enemyRelativeTimeMax = m_enemyRelativeTimeMin;
 				
 				if (enemyRelativeTime.Length > 1)
 				{
-					m_enemyRelativeTimeMax = (int)(Convert.ToSingle(enemyRelativeTime[1]) * 1000);
+					m_enemyRelativeTimeMax = (int)(Convert.ToSingle(enemyRelativeTime[1], CultureInfo.InvariantCulture) * 1000);
 				}
 			}
 			

@@ -517,9 +517,9 @@ namespace Gui
 
 		protected void OnResize(int width, int height)
 		{			
-			float wDif = width - SCREENS_WIDTH;
-			float hDif = height - SCREENS_HEIGHT;
-			float scale = (wDif < hDif) ? 1.0f * width / SCREENS_WIDTH : 1.0f * height / SCREENS_HEIGHT;
+			float wDif = 1.0f * width / SCREENS_WIDTH;
+			float hDif = 1.0f * height / SCREENS_HEIGHT;
+			float scale = (wDif < hDif) ? wDif : hDif;
 
 			m_canvasScreen.scaleX = scale;
 			m_canvasScreen.scaleY = scale;
@@ -596,8 +596,8 @@ namespace Gui
 				{
 					if (m_oldScreenWidth != Screen.width || m_oldScreenHeigth != Screen.height)
 					{
-						MovieClipOverlayCameraBehaviour.instance.stageScale.x = Screen.width/SCREENS_WIDTH;
-						MovieClipOverlayCameraBehaviour.instance.stageScale.y = Screen.height/SCREENS_HEIGHT;
+						MovieClipOverlayCameraBehaviour.instance.stageScale.x = 1.0f * Screen.width / SCREENS_WIDTH;
+						MovieClipOverlayCameraBehaviour.instance.stageScale.y = 1.0f * Screen.height / SCREENS_HEIGHT;
 						OnResize(Screen.width, Screen.height);
 					}
 				}

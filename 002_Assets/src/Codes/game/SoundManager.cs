@@ -270,7 +270,7 @@ namespace Game
 			{
 			    return;
 			}
-			if (m_soundManager.music != null && m_soundManager.music.clip.name == idSound)
+			if (m_soundManager.music != null && m_soundManager.music.clip.name == m_dataSounds[idSound].audioClip.name)
 			{
 				m_soundManager.fadeOutAllMusic();
 			}
@@ -313,6 +313,7 @@ namespace Game
 		{
 		    m_dataSounds = null;
 			m_soundManager = null;
+			m_instance = null;
 		}
 	}
 }

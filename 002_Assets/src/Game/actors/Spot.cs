@@ -243,9 +243,10 @@ public class Spot : SActor
 
     public void DoCameraShake(int level)
     {
+        if (m_shakeTime <= 0)
+            m_cameraPosition = m_camera.transform.localPosition;
         m_shakeFactor = (level <= 1 ? 6 : level == 2 ? 12 : 18);
         m_shakeTime = (level <= 1 ? 200 : SHAKE_TIME);
-        m_cameraPosition = m_camera.transform.localPosition;
     }
 
 	public override void SetActive(bool active)

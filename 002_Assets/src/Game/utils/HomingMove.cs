@@ -190,6 +190,8 @@ public class HomingMove : Movement
         float vz = Mathf.Abs(v2.z);
 
         float max = Mathf.Max(new float[] { vx, vy, vz });
+        if (max == 0)
+            max = 1;
         float ax = vx / max;
         float ay = vy / max;
         float az = vz / max;

@@ -115,7 +115,8 @@ public class Movement
 		}
 		else
 		{
-            m_state = m_oldState;
+            if (m_state == ST_PAUSED)
+                m_state = m_oldState;
 		}
 	}
 

@@ -155,6 +155,7 @@ public class Stats
         if (idTutorial > 0 && idTutorial <= GameDemo.TOTAL_TUTORIALS)
         {
             m_tutorials[idTutorial-1] = 1;
+            SStorage.SaveInt(STRKEY_TUTORIALS + "_" + idTutorial, 1);
         }
     }
 

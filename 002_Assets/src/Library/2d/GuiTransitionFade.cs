@@ -54,10 +54,12 @@ namespace Gui.transitions
  			m_textureBg.Apply();
  
  			// set the pixel data as the style for the box using styles
+			Texture2D background = GUI.skin.box.normal.background;
 			GUI.skin.box.normal.background = m_textureBg;
     
  			// then draw a box using the style and label of none (to display just the texture
 			GUI.Box(new Rect(0,0,Screen.currentResolution.width, Screen.currentResolution.height),GUIContent.none);
+			GUI.skin.box.normal.background = background;
  		}
 		
 		//----------------------------------------------------------------
@@ -86,6 +88,13 @@ namespace Gui.transitions
 					}
 				break;
 			}
+		}
+
+		//----------------------------------------------------------------
+		public override void Free()
+		{
+			Object.Destroy(m_textureBg);
+			base.Free();
 		}
 	}
 }

@@ -333,7 +333,7 @@ namespace Game
 				if (this.m_rowBuffer[m] == null && totalProb > 0)
 				{
 					objectType = 2;
-					roll = SCommon.GetRandom(1, thresholds[thresholds.Count - 1]);
+					roll = SCommon.GetRandom(1, thresholds[thresholds.Count - 1] + 1);
 					for (int n = 0; n < thresholds.Count; n++)
 					{
 						if (thresholds[n] >= roll)
@@ -643,6 +643,8 @@ namespace Game
 					{
 						enemy.SetFollowPlayerProperties((float)SCommon.GetRandom(GameDemo.settings.enemyRelativeDistanceMin, GameDemo.settings.enemyRelativeDistanceMax), -1f);
 						enemy.uniqueId = this.GetUniqueEnemyId();
+						this.m_isFollowPlayerBlocked = true;
+						this.m_idFollowPlayerBlocker = enemy.uniqueId;
 						return;
 					}
 				}

@@ -42,14 +42,14 @@ namespace Gui
             m_nextScene = "";
             skipKeyCode = KeyCode.None;
 
-            m_canvasGame = new MovieClip(nameClip);
-            m_canvasEffects = new MovieClip(nameClip);
-            m_canvasHud = new MovieClip(nameClip);
+            m_canvasGame = new MovieClip("Swf/bh6_gui_content.swf:mcEmpty");
+            m_canvasEffects = new MovieClip("Swf/bh6_gui_content.swf:mcEmpty");
+            m_canvasHud = new MovieClip("Swf/bh6_gui_content.swf:mcEmpty");
             clip.addChild(m_canvasGame);
             clip.addChild(m_canvasEffects);
             clip.addChild(m_canvasHud);
 
-            m_effectManager = new ClipEffectManager(m_canvasGame);
+            m_effectManager = new ClipEffectManager(m_canvasEffects);
 
             m_game = null;                        
             CreateGame(nameClipHud);                                          

@@ -427,7 +427,7 @@ namespace Gui
             {
                 m_popupTime = (0);
                 m_popupState = (0);
-                ShowPopupPowerup(1 , false);
+                ShowPopupPowerup(m_activePowerup, false);
             }
 
             m_playerEnergyBar = null;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using Obnotia.Utils;
 
 // Conatins the information that comes from the JSON configuration data
@@ -43,7 +44,7 @@ namespace Game
 			string[] offsetPosString = positions.Split(new char[] { ';' });
 			if (offsetPosString.Length >= 3)
 			{
-				offset.Set(System.Convert.ToSingle(offsetPosString[0])* factorDist, System.Convert.ToSingle(offsetPosString[1])* factorDist, System.Convert.ToSingle(offsetPosString[2])* factorDist);
+				offset.Set(System.Convert.ToSingle(offsetPosString[0], CultureInfo.InvariantCulture)* factorDist, System.Convert.ToSingle(offsetPosString[1], CultureInfo.InvariantCulture)* factorDist, System.Convert.ToSingle(offsetPosString[2], CultureInfo.InvariantCulture)* factorDist);
 			}
 			weaponId = SCommon.GetInt(data, "wi");
 
@@ -51,7 +52,7 @@ namespace Game
 			string[] offsetGunString = positions.Split(new char[] { ';' });
 			if (offsetGunString.Length >= 3)
 			{
-				weaponOffset.Set(System.Convert.ToSingle(offsetGunString[0])* factorDist, System.Convert.ToSingle(offsetGunString[1])* factorDist, System.Convert.ToSingle(offsetGunString[2])* factorDist);
+				weaponOffset.Set(System.Convert.ToSingle(offsetGunString[0], CultureInfo.InvariantCulture)* factorDist, System.Convert.ToSingle(offsetGunString[1], CultureInfo.InvariantCulture)* factorDist, System.Convert.ToSingle(offsetGunString[2], CultureInfo.InvariantCulture)* factorDist);
 			}
         }
     }

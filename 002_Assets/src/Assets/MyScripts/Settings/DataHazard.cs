@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using Obnotia.Utils;
 using System.Collections.Generic;
 
@@ -68,7 +69,7 @@ namespace Game
             string[] shootoffset = offset.Split(new char[] { ';' });
 
             if (shootoffset.Length >= 3)
-                weaponOffset = new Vector3(System.Convert.ToSingle(shootoffset[0]) * factorDistance, System.Convert.ToSingle(shootoffset[1]) * factorDistance, System.Convert.ToSingle(shootoffset[2]) * factorDistance);
+                weaponOffset = new Vector3(System.Convert.ToSingle(shootoffset[0], CultureInfo.InvariantCulture) * factorDistance, System.Convert.ToSingle(shootoffset[1], CultureInfo.InvariantCulture) * factorDistance, System.Convert.ToSingle(shootoffset[2], CultureInfo.InvariantCulture) * factorDistance);
             else
                 weaponOffset = new Vector3();
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using Obnotia.Core;
 using Obnotia.Utils;
 
@@ -356,9 +357,9 @@ public class PlayerData
 		
 		if(offsetArmsSplitted.Length>=3)
 		{
-			m_offsetArmLeft.Set(Convert.ToSingle(offsetArmsSplitted[0]) * scaleDistanceFactor,
-								Convert.ToSingle(offsetArmsSplitted[1]) * scaleDistanceFactor,
-								Convert.ToSingle(offsetArmsSplitted[2]) * scaleDistanceFactor);
+			m_offsetArmLeft.Set(Convert.ToSingle(offsetArmsSplitted[0], CultureInfo.InvariantCulture) * scaleDistanceFactor,
+								Convert.ToSingle(offsetArmsSplitted[1], CultureInfo.InvariantCulture) * scaleDistanceFactor,
+								Convert.ToSingle(offsetArmsSplitted[2], CultureInfo.InvariantCulture) * scaleDistanceFactor);
 			
 		}
 		
@@ -367,9 +368,9 @@ public class PlayerData
 		
 		if(offsetArmsSplitted.Length>=3)
 		{
-			m_offsetArmRight.Set(Convert.ToSingle(offsetArmsSplitted[0]) * scaleDistanceFactor,
-								Convert.ToSingle(offsetArmsSplitted[1]) * scaleDistanceFactor,
-								Convert.ToSingle(offsetArmsSplitted[2]) * scaleDistanceFactor);
+			m_offsetArmRight.Set(Convert.ToSingle(offsetArmsSplitted[0], CultureInfo.InvariantCulture) * scaleDistanceFactor,
+								Convert.ToSingle(offsetArmsSplitted[1], CultureInfo.InvariantCulture) * scaleDistanceFactor,
+								Convert.ToSingle(offsetArmsSplitted[2], CultureInfo.InvariantCulture) * scaleDistanceFactor);
 			
 		}
 	}

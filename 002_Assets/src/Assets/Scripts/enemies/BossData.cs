@@ -242,7 +242,7 @@ namespace Game.enemies
 			string[] array = format.Split(';');
 
 			if (array.Length >= 2)
-				result.Set(0, 0, System.Convert.ToSingle(array[0]) * factorDistance, System.Convert.ToSingle(array[1]) * factorDistance);
+				result.Set(0, 0, System.Convert.ToSingle(array[0], System.Globalization.CultureInfo.InvariantCulture) * factorDistance, System.Convert.ToSingle(array[1], System.Globalization.CultureInfo.InvariantCulture) * factorDistance);
 
 			return result;
 		}
@@ -253,10 +253,10 @@ namespace Game.enemies
 
 			if (array.Length > 0)
 			{
-				dstMin = (int)(System.Convert.ToSingle(array[0]) * factorDistance);
+				dstMin = (int)(System.Convert.ToSingle(array[0], System.Globalization.CultureInfo.InvariantCulture) * factorDistance);
 
 				if (array.Length > 1)
-					dstMax = (int)(System.Convert.ToSingle(array[1]) * factorDistance);
+					dstMax = (int)(System.Convert.ToSingle(array[1], System.Globalization.CultureInfo.InvariantCulture) * factorDistance);
 				else dstMax = dstMin;
 			}
 		}

@@ -249,6 +249,7 @@ namespace Game.enemies
 
 			m_events.CancelEvent(EV_NEXT_SHOOT);
 			m_events.CancelEvent(EV_APPEAR);
+			m_events.CancelEvent(EV_RELOAD);
 		}
 
 		public override bool OnHit(GameActor abusive, float damage)

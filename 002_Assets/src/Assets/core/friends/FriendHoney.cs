@@ -68,7 +68,7 @@ namespace Game
 				m_events.ScheduleEvent(EV_TO_HEAL_ANIMATION,TIME_TO_HEAL);			
 				AudioManager.instance.PlaySound("snd_bighero6_friend_heal",AudioManager.DEFAULT_FADE_TIME);
 				
-				if( m_player.health == PlayerData.health)
+				if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_4) >= 3 && m_player.health == PlayerData.health)
 				{
 					m_player.SetNonFrenzyShield(true);
 				}else

@@ -71,8 +71,8 @@ namespace Game {
             // Setup camera.-
             m_camera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
             m_cameraPosition = m_camera.transform.position;
-            float distanceCameraToPlayer = (float)(m_player.z - m_cameraPosition.z) / Mathf.Cos(m_camera.transform.rotation.x);
-            m_playerLookAtOffsetY = m_cameraPosition.y - m_player.y - distanceCameraToPlayer * Mathf.Sin(m_camera.transform.rotation.x);
+            float distanceCameraToPlayer = (float)(m_player.z - m_cameraPosition.z) / Mathf.Cos(m_camera.transform.rotation.eulerAngles.x * Mathf.Deg2Rad);
+            m_playerLookAtOffsetY = m_cameraPosition.y - m_player.y - distanceCameraToPlayer * Mathf.Sin(m_camera.transform.rotation.eulerAngles.x * Mathf.Deg2Rad);
 
             m_timeToRestoreMusic = -1;
 

@@ -38,6 +38,9 @@ namespace Game.utils
 			m_endPointX = m_targetX = targetPosition.x;
 			m_endPointY = m_targetY = targetPosition.y;
 			m_endPointZ = m_targetZ = targetPosition.z;
+			m_initX = m_x;
+			m_initY = m_y;
+			m_initZ = m_z;
 			
 			float dx = targetPosition.x - m_x;
 			float dy = targetPosition.y - m_y;
@@ -83,6 +86,7 @@ namespace Game.utils
 				m_initX = m_x;
 				m_initY = m_y;
 				m_initZ = m_z;
+				return true;
 			}
 			return false;
 		}
@@ -148,7 +152,7 @@ namespace Game.utils
 			
 			// CHECK
 			bool end = false;
-			if (m_endPointX > m_initX)
+			if (m_endPointX > (m_toFront ? m_initX : m_targetX))
 			{
 				end = (m_x > m_endPointX);
 			}
@@ -158,7 +162,7 @@ namespace Game.utils
 			}
 			if (!end)
 			{
-				if (m_endPointY > m_initY)
+				if (m_endPointY > (m_toFront ? m_initY : m_targetY))
 				{
 					end = (m_y > m_endPointY);
 				}
@@ -169,7 +173,7 @@ namespace Game.utils
 			}
 			if (!end)
 			{
-				if (m_endPointZ > m_initZ)
+				if (m_endPointZ > (m_toFront ? m_initZ : m_targetZ))
 				{
 					end = (m_z > m_endPointZ);
 				}

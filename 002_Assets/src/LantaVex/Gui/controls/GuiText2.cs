@@ -42,6 +42,14 @@ namespace Gui.controls
 			m_child = new MovieClip((m_clip.parent as MovieClip).swfUri.swf, idChild);
 			m_clip.addChild(m_child);
 			m_child.visible = m_visible;
+			if (m_textField != null)
+			{
+				string text = m_textField.text;
+				m_textField = m_child.getChildByName<TextField>("txtInfo");
+				m_textField.mouseEnabled = false;
+				m_textField.mouseChildrenEnabled = false;
+				m_textField.text = text;
+			}
 		}
 
 		public void SetText(string textId, string addText = "")

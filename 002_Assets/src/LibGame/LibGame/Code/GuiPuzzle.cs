@@ -57,7 +57,7 @@ namespace Gui {
 			m_posterUrl1 = GameDemo.settings.posterWebsite1;
 			m_posterTitle1 = GuiManager.instance.GetText("STR_POSTER_TITLE_1");
 			m_posterUrl2 = GameDemo.settings.posterWebsite2;
-			m_posterTitle2 = GuiManager.instance.GetText("STR_POSTER_TITLE_1");
+			m_posterTitle2 = GuiManager.instance.GetText("STR_POSTER_TITLE_2");
 
 
 			LoadExternalImages();
@@ -67,7 +67,7 @@ namespace Gui {
 			int size = 6;
 			bool poster2Unlocked = false;
 			for(int i = 0; i < size; i++) {
-				if((Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << (i + size))) > 0) {
+				if((Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << (i + size + 1))) > 0) {
 					poster2Unlocked = true;
 					break;
 				}

@@ -34,6 +34,8 @@ namespace Obnotia.Utils
             m_fadeElapsed = 0f;
             if (time <= 0f)
                 audio.volume = to;
+            if (time <= 0f && to == 0f)
+                audio.Stop();
         }
 
         public void Update()

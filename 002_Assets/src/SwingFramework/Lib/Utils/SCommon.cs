@@ -86,7 +86,7 @@ namespace Obnotia.Utils
             string[] array = data.Split(spliter);
             double[] parsedArray = new double[array.Length];
             for (int i = 0; i < array.Length; i++){
-                parsedArray[i] = Convert.ToDouble(array[i]);
+                parsedArray[i] = Convert.ToDouble(array[i], System.Globalization.CultureInfo.InvariantCulture);
             }
             return parsedArray;
         }

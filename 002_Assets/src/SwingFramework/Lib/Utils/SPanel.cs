@@ -61,6 +61,7 @@ namespace Obnotia.Utils {
 
             GUIStyle tmpStyle = GUI.skin.label;
             int tmpSize = tmpStyle.fontSize;
+            Color tmpColor = tmpStyle.normal.textColor;
             tmpStyle.fontSize = 11;
             tmpStyle.normal.textColor = Color.red;
             
@@ -68,6 +69,7 @@ namespace Obnotia.Utils {
             GUI.Label (m_boundsBody, m_message);
             
             tmpStyle.fontSize = tmpSize;
+            tmpStyle.normal.textColor = tmpColor;
         }
         #endregion
     }

@@ -45,10 +45,10 @@ namespace Gui
 
 		protected override void OnLastFrame()
 		{
-			if (this.callback != null)
+			GuiPopupDialog.CallbackDialog callbackDialog = this.callback;
+			this.screenParent.DropPopup();
+			if (callbackDialog != null)
 			{
-				GuiPopupDialog.CallbackDialog callbackDialog = this.callback;
-				this.screenParent.DropPopup();
 				callbackDialog();
 			}
 		}

@@ -119,7 +119,8 @@ namespace Game {
                 // Instanciar el mar
                 Vector3 playerPos = m_level.cameraPosition;
                 playerPos.y = 0f;
-                m_sea = SApplication.Instantiate("scenes/water_plane2", playerPos);
+                if (m_sea == null)
+                    m_sea = SApplication.Instantiate("scenes/water_plane2", playerPos);
             }
         }
 
@@ -177,6 +178,7 @@ namespace Game {
                 UnityEngine.Object.Destroy(m_fog[i]);
             }
             m_fog = null;
+            SApplication.DestroyAndNull(ref m_sea);
 
             for (int i = 0; i < m_streets.Count; ++i) {
                 m_streets[i].Free();

@@ -413,7 +413,7 @@ namespace Game {
                 m_events.ScheduleEvent(EV_SOUND_WARNING_HEALTH, TIME_SOUND_WARNING_HEALTH);
             }
             else {
-                if ((healthFactor <= 0.1f)) {
+                if ((healthFactor > 0.19f)) {
                     AudioManager.instance.StopSound("snd_bighero6_player_warning");
                     m_events.CancelEvent(EV_SOUND_WARNING_HEALTH, false);
                 }
