@@ -5,6 +5,7 @@ using System.Linq;
 using Game;
 using Game.armory;
 using Game.enemies;
+using Game.utils;
 using Gui;
 using UnityEngine;
 using UnityPlayer;
@@ -114,6 +115,7 @@ namespace Tests
         }
 
         // Rule: a bullet hits only actors of its target mask: a bot's shot (player only) passes the enemy in between.
+        // A shooting metal hazard that has appeared neither reloads nor shoots again once its competition ends.
         [Fact]
         public void EnemyShotPassesOtherEnemiesAndHitsThePlayer()
         {
@@ -126,7 +128,45 @@ namespace Tests
                 shooter.OnEvent(2);     // Enemy.EV_NEXT_SHOOT: fires now
                 Assert.True(Until(player, () => hiro.GetHealth() < PlayerData.health, 2f));
                 Assert.Equal(GameDemo.settings.dataHazards[DataHazard.HAZARD_TURBINE].health, between.health);
+
+                Enemy metal = AddEnemy(game, DataHazard.HAZARD_METAL2, hiro.x + 40f, hiro.z + 900f);
+                metal.OnEvent(2);       // EV_NEXT_SHOOT: appears 0.8 s later and shoots, reloads 0.75 s after that
+                player.Wait(1f);
+                Assert.True(metal.clip.activeSelf);
+                metal.OnEndCompetition();
+                player.Wait(1f);
+                Assert.True(metal.clip.activeSelf);
+                Assert.Equal(0f, Field<Obnotia.Core.SEventGenerator>(metal, "m_events").GetRemainingTime(2));
             }
+        }
+
+        // Rule (the movement of the moving hazards and bosses): a move from where an earlier one ended runs to its new
+        // target; a reversible loop toward a lower target turns there and comes back.
+        [Fact]
+        public void LinearMoveRunsEachLegToItsEnd()
+        {
+            int ends = 0, cycles = 0;
+            LinearMove move = new LinearMove(Vector3.zero, 0.01f);        // units a millisecond
+            move.endCallback = m => ends++;
+            move.GotoPosition(new Vector3(10f, 0f, 0f));
+            for (int i = 0; i < 110; i++)
+                move.Update(10f);
+            Assert.Equal(1, ends);
+            move.GotoPosition(new Vector3(5f, 0f, 0f));
+            move.Update(10f);
+            Assert.Equal(9.9f, move.x, 3);
+            for (int i = 0; i < 60; i++)
+                move.Update(10f);
+            Assert.Equal(2, ends);
+            Assert.Equal(5f, move.x);
+
+            LinearMove loop = new LinearMove(Vector3.zero, 0.01f, false, true, true);
+            loop.cycleCallback = m => cycles++;
+            loop.GotoPosition(new Vector3(-10f, 0f, 0f));
+            for (int i = 0; i < 150; i++)
+                loop.Update(10f);
+            Assert.Equal(1, cycles);
+            Assert.InRange(loop.x, -5.5f, -4.5f);
         }
     }
 }

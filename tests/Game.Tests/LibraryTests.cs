@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Obnotia.Core;
 using Obnotia.Data;
@@ -21,6 +22,30 @@ namespace Tests
             Game.GameDemo.ReadData(File.ReadAllText(Application.dataPath + "/data/game_data.json"), manifest);
             Assert.Equal(1.8f, Game.GameDemo.settings.playerFrenzySpeedFactor);
             Assert.Equal(160f, Game.GameDemo.settings.endlessZoneWidth);     // 16 * bonusFactorDistance 10
+        }
+
+        // Rule: the data's decimal points read the same where the culture writes decimals with a comma
+        [Fact]
+        public void DataDecimalsReadTheSameInACommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Hashtable manifest = (Hashtable)MiniJSON.JsonDecode(File.ReadAllText(Application.dataPath + "/game_config.json"));
+                ((Hashtable)manifest["settings"])["enemyRelativeTime"] = "2.5;6";
+                string data = File.ReadAllText(Application.dataPath + "/data/game_data.json").Replace("\"op\": \"0;0;3\"", "\"op\": \"0;0.5;3\"");
+                Game.GameDemo.ReadData(data, manifest);
+                Assert.Equal(2500, Game.GameDemo.settings.enemyRelativeTimeMin);
+                Assert.Equal(5f, Game.GameDemo.settings.dataFriends[0].offset.y);                                     // 0.5 * 10
+                Assert.Equal(-15f, Game.GameDemo.settings.dataHazards[Game.DataHazard.HAZARD_SHOOTER].weaponOffset.z);   // -1.5 * 10
+                Assert.Equal(25f, Game.enemies.BossData.dataList[0].collisionTargetLeft.width);                          // 2.5 * 10
+                Assert.Equal(new[] { 0.5, 4.0 }, Obnotia.Utils.SCommon.ParseStringValues("0.5,4"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         // Rule (the decoder the config rests on): every kind of value and escape, negative and exponent numbers
@@ -104,16 +129,19 @@ namespace Tests
             Assert.Equal(new[] { "6" }, observer.fired);
         }
 
-        // Job: Stats keeps its registers in PlayerPrefs through SStorage: a new Stats (a new page) reads them back,
-        // CleanData clears them
+        // Job: Stats keeps its registers and tutorials in PlayerPrefs through SStorage: a new Stats (a new page) reads
+        // them back, CleanData clears them
         [Fact]
         public void StatsRegistersSurviveANewStatsAndCleanDataClearsThem()
         {
             string prefs = Path.GetTempFileName();
             Game.Stats stats = NewStats(prefs);
             stats.SetRegister(Game.Stats.REG_UPGRADE_POINTS, 7);
+            stats.SaveTutorial(2);
             stats = NewStats(prefs);
             Assert.Equal(7, stats.GetRegister(Game.Stats.REG_UPGRADE_POINTS));
+            Assert.True(stats.GetTutorial(2));
+            Assert.False(stats.GetTutorial(1));
             stats.CleanData();
             Assert.Equal(0, stats.GetRegister(Game.Stats.REG_UPGRADE_POINTS));
             Assert.Equal(0, NewStats(prefs).GetRegister(Game.Stats.REG_UPGRADE_POINTS));

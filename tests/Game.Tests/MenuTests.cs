@@ -259,7 +259,8 @@ namespace Tests
         // ---- poster
 
         // Job: collected pieces are uncovered, a new piece plays its reveal and moves to the collected ones, the bar
-        // shows the progress toward the next piece; no second page while it is locked; Main menu goes back
+        // shows the progress toward the next piece; no second page (nor its alert) while it is locked, whatever pieces
+        // of the first poster are in; Main menu goes back
         [Fact]
         public void PosterRevealsNewPiecesAndShowsProgress()
         {
@@ -285,6 +286,12 @@ namespace Tests
                 player.Click("btnMainmenu");
                 player.Wait(3f);
                 Assert.Equal("GuiMainMenu", player.CurrentScreen);
+
+                SetReg(Game.Stats.REG_PUZZLE_PIECES, 126);                // pieces 1..6: the second poster still locked
+                player.Click("btnPoster");
+                player.Wait(1.5f);
+                Assert.Null(Part(player, "mcGuiBtnNext"));
+                Assert.Equal("mcPuzzleAlert 1/1", Part(player, "mcPuzzleAlert"));    // its alert clip hidden
                 Assert.Empty(player.Errors);
             }
         }

@@ -83,8 +83,8 @@ namespace Tests
             }
         }
 
-        // Job (start): the missions popup, Next puts the player in, READY/FIGHT to its end, then the generator starts
-        // and the player flies on (HUD distance)
+        // Job (start): the game screen (its layers empty canvases), the missions popup, Next puts the player in,
+        // READY/FIGHT to its end, then the generator starts and the player flies on (HUD distance)
         [Fact]
         public void StartOpensTheMissionsThenReadyFightThenTheRun()
         {
@@ -92,6 +92,7 @@ namespace Tests
             {
                 player.Wait(1f);
                 Assert.Contains("[mcGuiPopupMissions]", player.Show());
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(player.Show(), @"\[mcGuiGame\]"));
                 Assert.DoesNotContain("aniPlayer(Clone)", player.Objects());
                 player.Click("btnNext");
                 player.Wait(1f);
@@ -145,7 +146,8 @@ namespace Tests
             }
         }
 
-        // Job (spawning): zones, the ramp, predefined zones at their break, terrain and traffic ahead and removed behind
+        // Job (spawning): zones, the ramp, predefined zones at their break, terrain and traffic ahead and removed behind;
+        // a bridge terrain (a boss run's) takes its sea with it when it is freed
         [Fact]
         public void SpawningFollowsTheZonesAndTheTerrainMovesAhead()
         {
@@ -178,6 +180,12 @@ namespace Tests
                 }
                 Assert.Equal(4, pieces);
                 Assert.True(ahead > 0);
+
+                ProceduralLevel bridge = new ProceduralLevel((LevelEndless)Game.level, Hero.position, true);
+                Assert.Contains("water_plane2", player.Objects());
+                bridge.Free();
+                player.Frame();
+                Assert.DoesNotContain("water_plane2", player.Objects());
                 Assert.Empty(player.Errors);
             }
         }

@@ -11,7 +11,8 @@ namespace Tests
     public class SpotTests
     {
         // issue 11 job: a Spot takes its markers from the scene's "spots/<id>" holder and moves its camera holder through
-        // the state machine: a zoom-out asked for while zooming in waits in the queue until the zoom-in ends
+        // the state machine: a zoom-out asked for while zooming in waits in the queue until the zoom-in ends. A camera
+        // shake asked for during another one leaves the camera where it rested.
         [Fact]
         public void SpotReadsItsMarkersAndQueuesCameraMoves()
         {
@@ -22,6 +23,15 @@ namespace Tests
                 Spot spot = new Spot(1, 2);
                 Animation cam = spot.clip.animation;
                 Assert.Equal(new Vector3(10f, 0f, 5f), spot.GetMarker(Spot.PLAYER));
+
+                Transform camera = Tests.Play.Field<GameObject>(spot, "m_camera").transform;
+                Vector3 rest = camera.localPosition;
+                spot.DoCameraShake(3);
+                spot.Update(100f);
+                Assert.NotEqual(rest, camera.localPosition);
+                spot.DoCameraShake(1);
+                spot.Update(500f);
+                Assert.Equal(rest, camera.localPosition);
 
                 spot.OnZoomIn();
                 Assert.True(cam.IsPlaying("cam_pos01toin"));

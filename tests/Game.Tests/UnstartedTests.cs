@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Game;
 using Gui;
+using Gui.controls;
 using Obnotia.Utils;
 using UnityEngine;
 using UnityPlayer;
@@ -144,7 +145,8 @@ namespace Tests
         }
 
         // Job: GuiPopupDialog, opened as the other popups are, shows its face and text; with a time it closes by itself,
-        // without one the skip hint shows and Escape closes it.
+        // without one the skip hint shows and Escape closes it; without a callback it closes all the same. Its text
+        // control changed to another clip shows the text there.
         [Fact]
         public void PopupDialogShowsTheFaceAndTextAndClosesAfterItsTime()
         {
@@ -161,6 +163,11 @@ namespace Tests
                 Assert.Contains("\"My armor was not designed for combat. It may need some upgrades.\"", show);
                 Assert.DoesNotContain("Press ESC", show);
                 Assert.Equal(0, calls);
+                GuiText2 info = menu.popup.GetControl<GuiText2>("mcInfoDialogue");
+                info.ChangeClip("gui_txt_dialog_spacebar");
+                Assert.Contains("[gui_txt_dialog_spacebar] 1/1\ntxtInfo \"My armor", Part(player, "mcInfoDialogue"));
+                info.SetText("STR_CUTSCENE_1_1");
+                Assert.Contains(GuiManager.instance.GetText("STR_CUTSCENE_1_1"), Part(player, "mcInfoDialogue"));
                 player.Wait(0.8f);
                 Assert.Equal(1, calls);
                 Assert.Null(menu.popup);
@@ -174,7 +181,25 @@ namespace Tests
                 player.Wait(0.5f);
                 Assert.Equal(2, calls);
                 Assert.Null(menu.popup);
+
+                menu.AddPopup(typeof(GuiPopupDialog), "Swf/bh6_gui_elements.swf:mcGuiPopupDialog" + GameDemo.settings.suffixHebrew);
+                ((GuiPopupDialog)menu.popup).SetMessageData("hiro", "STR_CUTSCENE_1_1", 1000f, null);
+                player.Wait(2f);
+                Assert.Null(menu.popup);
                 Assert.Empty(player.Errors);
+            }
+        }
+
+        // Job: the AudioManager freed (GuiManager.OnDestroy) and created again is a new one that plays
+        [Fact]
+        public void AudioManagerCreatedAgainAfterFreePlays()
+        {
+            using (Player player = new Player("SceneContent", Path.GetTempFileName()))
+            {
+                player.Wait(1f);
+                AudioManager.instance.Free();
+                AudioManager.Create(GuiManager.instance.gameObject, GameDemo.settings.soundsData);
+                Assert.NotNull(AudioManager.instance.PlaySound(AudioManager.SND_BTN, AudioManager.DEFAULT_FADE_TIME));
             }
         }
 
