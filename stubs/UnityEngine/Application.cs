@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         static string s_dataPath;
 
-        // <repo>/002_Assets/src/Assets: the repo is found by walking up from the current folder, then from the program's.
+        // <repo>/Assets: the repo is found by walking up from the current folder, then from the program's.
         public static string dataPath { get { return s_dataPath ??= FindDataPath(); } }
         public static string loadedLevelName { get; internal set; } = "";
         public static int targetFrameRate { get; set; } = -1;
@@ -42,9 +42,9 @@ namespace UnityEngine
         {
             foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                    if (Directory.Exists(Path.Combine(dir.FullName, "002_Assets", "src", "Assets")))
-                        return Path.Combine(dir.FullName, "002_Assets", "src", "Assets").Replace('\\', '/');
-            throw new DirectoryNotFoundException("002_Assets/src/Assets not found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
+                    if (File.Exists(Path.Combine(dir.FullName, "Assets", "game_config.json")))
+                        return Path.Combine(dir.FullName, "Assets").Replace('\\', '/');
+            throw new DirectoryNotFoundException("Assets not found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
         }
 
         internal static void Reset()
