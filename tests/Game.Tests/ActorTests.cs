@@ -15,7 +15,7 @@ using static Tests.Play;
 
 namespace Tests
 {
-    // issue 4: the actors (GameActor, Weapon, Bullet, Handgun) in a running SceneGame
+    // The actors (GameActor, Weapon, Bullet, Handgun) in a running SceneGame
     public class ActorTests
     {
         static int State(GameActor actor) { return Field<int>(actor, "m_state"); }

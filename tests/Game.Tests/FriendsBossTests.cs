@@ -11,7 +11,7 @@ using static Tests.Play;
 
 namespace Tests
 {
-    // issue 10: friend power-ups, frenzy, missions and the boss state, the two boss fights, through runs in the player
+    // Friend power-ups, frenzy, missions and the boss state, the two boss fights, through runs in the player
     public class FriendsBossTests
     {
         // A saved game (PlayerPrefs file) past the first game, tutorials seen, with these registers ("30:3,28:30").

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // issue 5: the screens' state machine (GuiScreen): intro to the main frame, buttons, outro, OnLastFrame
+    // The screens' state machine (GuiScreen): intro to the main frame, buttons, outro, OnLastFrame
     public class GuiScreenTests
     {
         static MovieClip ScreenClip()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // issue 3: the maker's library (Obnotia.*) as the game's callers use it
+    // The maker's library (Obnotia.*) as the game's callers use it
     public class LibraryTests
     {
         // Job: the shipped config decodes as GuiManager.OnConfigLoadCompleted reads it: numbers are floats (GameData

@@ -7,7 +7,7 @@ using static Tests.Play;
 
 namespace Tests
 {
-    // issue 7: the menus and screens between runs, driven as a player does
+    // The menus and screens between runs, driven as a player does
     public class MenuTests
     {
         // The player on the main menu at its main frame.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // issue 8: the Baymax minigame (SceneMinigame) from the intro to each of its ends, through the player's drags and
+    // The Baymax minigame (SceneMinigame) from the intro to each of its ends, through the player's drags and
     // clicks.
     public class MinigameTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // issue 9: the endless run (SceneGame: GuiGame -> GameDemo -> LevelEndless, PlayerEndless, ObjectsGenerator, ProceduralLevel)
+    // The endless run (SceneGame: GuiGame -> GameDemo -> LevelEndless, PlayerEndless, ObjectsGenerator, ProceduralLevel)
     public class RunTests
     {
         static GameDemo Game { get { return GuiGame.instance.game; } }
@@ -431,7 +431,7 @@ namespace Tests
                 }
         }
 
-        // Issue 9's check: Level.OnEndLevel opens no screen when the objectives changed in boss states 2, 3, 5 and 6: a
+        // Level.OnEndLevel opens no screen when the objectives changed in boss states 2, 3, 5 and 6: a
         // run can't end so, because those states are reached only with objectives 1-6 (2, 3) or 1-8 (5, 6) earned, and
         // then no counter changes them (objectives 5-6 count only in state 1, 7-8 only in state 4). States 3 and 6 take
         // the same path in CheckObjective as 2 and 5.

@@ -10,7 +10,7 @@ namespace Tests
 {
     public class SpotTests
     {
-        // issue 11 job: a Spot takes its markers from the scene's "spots/<id>" holder and moves its camera holder through
+        // Job: a Spot takes its markers from the scene's "spots/<id>" holder and moves its camera holder through
         // the state machine: a zoom-out asked for while zooming in waits in the queue until the zoom-in ends. A camera
         // shake asked for during another one leaves the camera where it rested.
         [Fact]

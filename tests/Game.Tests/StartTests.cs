@@ -11,7 +11,7 @@ namespace Tests
 {
     public class StartTests
     {
-        // issue 6 job: the player starts on SceneContent and shows the main menu with its localized texts
+        // Job: the player starts on SceneContent and shows the main menu with its localized texts
         [Fact]
         public void BootShowsTheMainMenu()
         {

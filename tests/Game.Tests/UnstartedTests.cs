@@ -16,7 +16,7 @@ using static Tests.Play;
 
 namespace Tests
 {
-    // issue 11: parts the game offers but never starts do their job when a caller uses them
+    // Parts the game offers but never starts do their job when a caller uses them
     public class UnstartedTests
     {
         // A value of the data's "settings" block changed in the loaded settings, read again by the game.
