@@ -196,7 +196,7 @@ namespace Gui
 		/// realizar operaciones con esta escena
 		/// </summary>
 		public override void OnEndTransitionScene() {
-			SetState(2);
+			SetState(ST_TRANSITION_INIT);
 		}
 
 		/// <summary>
@@ -204,17 +204,17 @@ namespace Gui
 		/// </summary>
 		/// <param name="control"> Botón que ha lanzado el evento </param>
 		protected override void OnOverControl(GuiControl control) {
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", Game.AudioManager.DEFAULT_FADE_TIME);
 
 			switch (control.name) {
 			case "btnCancel":
-				CreateToolTip(-30, 0, control, "STR_TOOLTIP_SKIP", 3);
+				CreateToolTip(-30, 0, control, "STR_TOOLTIP_SKIP", TOOLTIP_LEFT);
 				break;
 			case "btnNext":
-				CreateToolTip(-40, 0, control, "STR_TOOLTIP_NEXT", 3);
+				CreateToolTip(-40, 0, control, "STR_TOOLTIP_NEXT", TOOLTIP_LEFT);
 				break;
 			case "btnBack":
-				CreateToolTip( 40, 0, control, "STR_TOOLTIP_BACK", 4);
+				CreateToolTip( 40, 0, control, "STR_TOOLTIP_BACK", TOOLTIP_RIGHT);
 				break;
 			default:
 				break;
@@ -230,11 +230,11 @@ namespace Gui
 
 			switch (control.name) {
 			case "btnCancel":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
-				GuiManager.instance.LoadScene("SceneMinigame", 3);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
+				GuiManager.instance.LoadScene("SceneMinigame", GuiManager.SC_MINI_GAME);
 				break;
 			case "btnNext":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
 				if (m_idCutscene == ID_CUTSCENE1) {
 					if (m_page < m_totalDialogs) {
 						m_page ++;
@@ -243,19 +243,19 @@ namespace Gui
 							GetControl("btnBack").visible = true;
 						}
 					} else {
-						SetState(4);
+						SetState(ST_TRANSITION_END);
 					}
 				} else if (m_idCutscene == ID_CUTSCENE2) {
 					if (m_page < m_totalDialogs) {
 						m_page ++;
 						LoadCutsceneDialog();
 					} else {
-						SetState(4);
+						SetState(ST_TRANSITION_END);
 					}
 				}
 				break;
 			case "btnBack":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
 				if (m_idCutscene == ID_CUTSCENE1) {
 					if (m_page > 1) {
 						m_page --;
@@ -269,7 +269,7 @@ namespace Gui
 						m_page --;
 						LoadCutsceneDialog();
 					} else if (m_page == (GameDemo.settings.dataCutscene.Count - 1)) {
-						GuiManager.instance.GotoScreen(4);
+						GuiManager.instance.GotoScreen(GuiManager.SC_CUTSCENE1);
 					}
 				}
 				break;
@@ -313,11 +313,11 @@ namespace Gui
 				if (m_idCutscene == ID_CUTSCENE1) {
 					// Al terminar el último frame de la secuencia de principio nos cargamos la pantalla de vídeo,
 					// pasando a la pantalla del juego
-					GuiManager.instance.GotoScreen(5);
+					GuiManager.instance.GotoScreen(GuiManager.SC_CUTSCENE2);
 				} else {
 					// Al terminar el último frame de la secuencia de final nos cargamos la pantalla de vídeo,
 					// cargando la escena del minijuego
-					GuiManager.instance.LoadScene("SceneMinigame", 3);
+					GuiManager.instance.LoadScene("SceneMinigame", GuiManager.SC_MINI_GAME);
 				}
 				break;
 			default:

@@ -56,16 +56,16 @@ namespace Gui
 			
 		public override bool HandleKeyboardEvents()
 		{
-			bool b = base.HandleKeyboardEvents();
-			if(!b && m_state==ST_MAINFRAME && GetControl("btnNext").visible)
+			bool handled = base.HandleKeyboardEvents();
+			if(!handled && m_state==ST_MAINFRAME && GetControl("btnNext").visible)
 			{
 				if(Input.GetKeyDown(KeyCode.Escape)){
 					OnClickControl(GetControl("btnNext"));
 					
-					b=true;
+					handled=true;
 				}
 			}
-			return b;
+			return handled;
 		}
 
         public override void OnPressSkipScreen()
@@ -84,13 +84,13 @@ namespace Gui
 			
 			switch (control.name) {
 			case "btnNext":
-				CreateToolTip(-35, 0, control, "STR_TOOLTIP_NEXT", 3, false);
+				CreateToolTip(-35, 0, control, "STR_TOOLTIP_NEXT", TOOLTIP_LEFT, false);
 				break;
 			case "mcGuiBtnResume":
-				CreateToolTip(-45, 0, control, "STR_TOOLTIP_TRYAGAIN", 3, false);
+				CreateToolTip(-45, 0, control, "STR_TOOLTIP_TRYAGAIN", TOOLTIP_LEFT, false);
 				break;
 			case "btnMainmenu":
-				CreateToolTip(35, 0, control, "STR_TOOLTIP_HOME", 4, false);
+				CreateToolTip(35, 0, control, "STR_TOOLTIP_HOME", TOOLTIP_RIGHT, false);
 				break;
 			}
 		}
@@ -108,10 +108,10 @@ namespace Gui
 					break;
 				case "mcGuiBtnResume":
 					GameDemo.indexLevel=0;
-					GuiGame.instance.RemoveGame("SceneGame", 2);
+					GuiGame.instance.RemoveGame("SceneGame", GuiManager.SC_GAME);
 					break;
 				case "btnMainmenu":
-					GuiGame.instance.RemoveGame("SceneContent", 1);
+					GuiGame.instance.RemoveGame("SceneContent", GuiManager.SC_MAINMENU);
 					break;
 				}
 			}

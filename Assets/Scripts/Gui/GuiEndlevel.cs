@@ -30,7 +30,7 @@ namespace Gui
 			SetMainFrame(25);
 
 			// Reproducimos chiptune de "Victoria"
-			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen3", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+			Game.AudioManager.instance.PlaySound("mus_bighero6_win_screen3", Game.AudioManager.DEFAULT_FADE_TIME);
 
 			AddControl("button", "mcGuiBtnTrophies", "", "");
 			AddControl("button", "mcGuiBtnPoster"  , "", "");
@@ -97,16 +97,16 @@ namespace Gui
 		public void ManageBossUnlock() {
 			int totalChecked = 0;
 			for (int i = 1; i <= GameDemo.settings.dataObjectives.Count; i++) {
-				totalChecked += ((Stats.instance.GetRegister(28) & (1 << i)) > 0) ? 1 : 0;
+				totalChecked += ((Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED) & (1 << i)) > 0) ? 1 : 0;
 			}
 
 			if (totalChecked == 4) {
-				if (Stats.instance.GetRegister(30) == 0) {
-					Stats.instance.SetRegister(30, 1);
+				if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_INACTIVE) {
+					Stats.instance.SetRegister(Stats.REG_BOSS_STATE, Stats.BOSS_STATE_TO_FIRST_BOSS);
 				}
 			} else if (totalChecked == 6) {
-				if (Stats.instance.GetRegister(30) == 1) {
-					Stats.instance.SetRegister(30, 2);
+				if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_FIRST_BOSS) {
+					Stats.instance.SetRegister(Stats.REG_BOSS_STATE, Stats.BOSS_STATE_FIRST_BOSS_ACTIVE);
 
 					// Guardamos 6 veces seguidas el registro que controla si hay un enganche en el servidor,
 					// pues son 6 votaciones que tenemos en el minijuego de Minigame, haciendo así el cambio obligatorio
@@ -118,12 +118,12 @@ namespace Gui
 
 				// Si ya habíamos desbloqueado cuatro clases y cambiamos el registro a cuatro, estaremos
 				// a la espera de ir desbloqueando las plazas restantes para cambiar a cinco desde el servidor
-				if (Stats.instance.GetRegister(30) == 3) {
-					Stats.instance.SetRegister(30, 4);
+				if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_FIRST_BOSS_DEFEATED) {
+					Stats.instance.SetRegister(Stats.REG_BOSS_STATE, Stats.BOSS_STATE_TO_SECOND_BOSS);
 				}
 			} else if (totalChecked == 8) {
-				if (Stats.instance.GetRegister(30) == 4) {
-					Stats.instance.SetRegister(30, 5);
+				if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_SECOND_BOSS) {
+					Stats.instance.SetRegister(Stats.REG_BOSS_STATE, Stats.BOSS_STATE_SECOND_BOSS_ACTIVE);
 				}
 			}
 		}
@@ -135,7 +135,7 @@ namespace Gui
 		/// <param name="visible"> Parámetro que indica si mostramos u ocultamos dicha alerta </param>
 		public void SetAlertVisible(bool visible) {
 			if (!visible) {
-				if (Stats.instance.GetRegister(26) == 0) {
+				if (Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW) == 0) {
 					GetControl<GuiClip>("mcEndlevelAlert").visible = visible;
 				}
 			}
@@ -151,7 +151,7 @@ namespace Gui
 				m_timer -= dt;
 				if (m_timer <= 0) {
 					m_timer = 0;
-					GetControl<GuiClip>("mcEndlevelAlert").visible = !(Stats.instance.GetRegister(26) == 0);
+					GetControl<GuiClip>("mcEndlevelAlert").visible = !(Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW) == 0);
 					GetControl<GuiClip>("mcEndlevelAlert").GotoAndStop("appear");
 					GetControl<GuiClip>("mcEndlevelAlert").SetPause(false);
 					GetControl<GuiClip>("mcEndlevelAlertShop").visible = IsPlayerWithMoney();
@@ -211,14 +211,14 @@ namespace Gui
 		/// <returns> Si tiene pasta o no el jugador para comprar algo </returns>
 		protected bool IsPlayerWithMoney() {
 			bool canBuy = false;
-			int money = Stats.instance.GetRegister(2);
-			int registerUnlocks = Stats.instance.GetRegister(28);
+			int money = Stats.instance.GetRegister(Stats.REG_UPGRADE_POINTS);
+			int registerUnlocks = Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED);
 			int levelUpgrade = 0;
 			int totalPrice = 0;
 
 			// Acceso a las mejoras
 			for (int i = 1; i <= 3; i++) {
-				levelUpgrade = Stats.instance.GetRegister(3 + i - 1);
+				levelUpgrade = Stats.instance.GetRegister(Stats.REG_SPEED_UPGRADES + i - 1);
 				if (levelUpgrade < 3) {
 					totalPrice = GameDemo.settings.dataUpgrades[i - 1].price[levelUpgrade];
 					if (money >= totalPrice) {
@@ -232,7 +232,7 @@ namespace Gui
 			if (canBuy == false) {
 				for (int i = 1; i <= 4; i++) {
 					if ((registerUnlocks & (1 << i)) > 0) {
-						levelUpgrade = Stats.instance.GetRegister(6 + i - 1);
+						levelUpgrade = Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1 + i - 1);
 						if (levelUpgrade < 3) {
 							totalPrice = GameDemo.settings.dataUpgrades[i + 2].price[levelUpgrade];
 							if (money >= totalPrice) {
@@ -246,7 +246,7 @@ namespace Gui
 
 			if (canBuy == true) {
 				// Lanzamos la voz de aviso en caso de ser cierto
-				Game.AudioManager.instance.PlaySound("vo_bh6_hiro_upgrades", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("vo_bh6_hiro_upgrades", Game.AudioManager.DEFAULT_FADE_TIME);
 			}
 
 			return canBuy;
@@ -257,26 +257,26 @@ namespace Gui
 		/// </summary>
 		/// <param name="control"> Botón que ha lanzado el evento </param>
 		protected override void OnOverControl(GuiControl control) {
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", Game.AudioManager.DEFAULT_FADE_TIME);
 			
 			switch (control.name) {
 			case "mcGuiBtnMainmenu":
-				CreateToolTip(  0,  30, control, "STR_TOOLTIP_HOME", 2);
+				CreateToolTip(  0,  30, control, "STR_TOOLTIP_HOME", TOOLTIP_LOWER);
 				break;
 			case "mcGuiBtnResume":
-				CreateToolTip(  0, -50, control, "STR_TOOLTIP_TRYAGAIN", 1);
+				CreateToolTip(  0, -50, control, "STR_TOOLTIP_TRYAGAIN", TOOLTIP_UPPER);
 				break;
 			case "mcGuiBtnPoster":
-				CreateToolTip(-30,   0, control, "STR_TOOLTIP_POSTER", 3);
+				CreateToolTip(-30,   0, control, "STR_TOOLTIP_POSTER", TOOLTIP_LEFT);
 				break;
 			case "mcGuiBtnShop":
-				CreateToolTip(  0,  40, control, "STR_TOOLTIP_UPGRADE_SCREEN", 2);
+				CreateToolTip(  0,  40, control, "STR_TOOLTIP_UPGRADE_SCREEN", TOOLTIP_LOWER);
 				break;
 			case "mcGuiBtnTrophies":
-				CreateToolTip(  0,  40, control, "STR_TOOLTIP_TROPHY", 2);
+				CreateToolTip(  0,  40, control, "STR_TOOLTIP_TROPHY", TOOLTIP_LOWER);
 				break;
 			case "mcGuiBtnTrailer":
-				CreateToolTip( 30,   0, control, "STR_TOOLTIP_TRAILER", 4);
+				CreateToolTip( 30,   0, control, "STR_TOOLTIP_TRAILER", TOOLTIP_RIGHT);
 				break;
 			default:
 				break;
@@ -292,24 +292,24 @@ namespace Gui
 
 			switch (control.name) {
 			case "mcGuiBtnMainmenu":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
-				GuiGame.instance.RemoveGame("SceneContent", 1);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
+				GuiGame.instance.RemoveGame("SceneContent", GuiManager.SC_MAINMENU);
 				break;
 			case "mcGuiBtnResume":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
 				GameDemo.indexLevel = 0;
-				GuiGame.instance.RemoveGame("SceneGame", 2);
+				GuiGame.instance.RemoveGame("SceneGame", GuiManager.SC_GAME);
 				break;
 			case "mcGuiBtnPoster":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
 				AddPopup(typeof(GuiPuzzle), "Swf/bh6_gui_elements.swf:mcGuiScreensUnlockeableposter" + GameDemo.settings.suffixHebrew);
 				break;
 			case "mcGuiBtnShop":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
-				GuiGame.instance.RemoveGame("SceneGui", 9);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
+				GuiGame.instance.RemoveGame("SceneGui", GuiManager.SC_UPGRADES);
 				break;
 			case "mcGuiBtnTrophies":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
 				AddPopup(typeof(GuiTrophies), "Swf/bh6_gui_elements.swf:mcGuiScreensTrophies" + GameDemo.settings.suffixHebrew);
 				break;
 			case "mcGuiBtnTrailer":

@@ -72,7 +72,7 @@ namespace Gui
             m_trophyQueue = new List<int>(); m_trophyTime = new List<float>();
 
             // Setup powerups
-            for (int i = 1; i <= 4; i++)
+            for (int i = 1; i <= MAX_POWER_UPS; i++)
             {
                 AddControl("clip", "mcHudPopup" + i, "mcGuiPopupsPowerups" + i + GameDemo.settings.suffixHebrew, "");
                 GetControl<GuiClip>("mcHudPopup" + i).visible = false;
@@ -95,9 +95,9 @@ namespace Gui
             SetBossHudVisible(false);
             SetBossHealth(1);
 
-            m_iconsPowerups = new MovieClip[(int)(MAX_POWER_UPS)];
-            m_clipsPowerupFill = new MovieClip[(int)(MAX_POWER_UPS)];
-            for (int i = (int)(MAX_POWER_UPS) - 1; i >= 0; i--)
+            m_iconsPowerups = new MovieClip[MAX_POWER_UPS];
+            m_clipsPowerupFill = new MovieClip[MAX_POWER_UPS];
+            for (int i = MAX_POWER_UPS - 1; i >= 0; i--)
             {
                 m_iconsPowerups[i] = GetChild<MovieClip>("stat0" + (i + 1));
                 m_iconsPowerups[i].gotoAndStop(1);
@@ -258,7 +258,7 @@ namespace Gui
 
             MovieClip clip = null;
             MovieClip active = null;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MAX_POWER_UPS; i++)
             {
                 clip = GetChild<MovieClip>("mcGuiFx0" + (i + 1));
                 if (clip.currentFrame == 2 && clip.visible)
@@ -317,7 +317,7 @@ namespace Gui
                 {
                     if (!mcFx.visible && !AudioManager.instance.IsPlayingSound("snd_bighero6_powerup_ready"))
                     {
-                        AudioManager.instance.PlaySound("snd_bighero6_powerup_ready", 2);
+                        AudioManager.instance.PlaySound("snd_bighero6_powerup_ready", AudioManager.DEFAULT_FADE_TIME);
                     }
                     mcFx.visible = true;
                     mcFx.gotoAndStop(1);
@@ -340,9 +340,9 @@ namespace Gui
 
         public void InitializePowerUps()
         {
-            int register = Stats.instance.GetRegister((int)(Stats.REG_OBJECTIVES_UNLOCKED));
+            int register = Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED);
             TextField txtKey = null;
-            for (int i = 1; i <= 4; i++)
+            for (int i = 1; i <= MAX_POWER_UPS; i++)
             {
                 AddControl("text", "mcTxtPowerup0" + i, "", "STR_HUD_NAME_" + i);
                 AddControl("text", "mcTxtPowerup0" + i + "_shadow", "", "STR_HUD_NAME_" + i);
@@ -409,14 +409,14 @@ namespace Gui
 
         protected override void OnOverControl(GuiControl control)
         {
-            AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+            AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
         }
 
         protected override void OnClickControl(GuiControl control)
         {
             if (control.name == "btnPause")
             {
-                AudioManager.instance.PlaySound("snd_bighero6_play", 2);
+                AudioManager.instance.PlaySound("snd_bighero6_play", AudioManager.DEFAULT_FADE_TIME);
                 GuiGame.instance.AddPopup(typeof(GuiPopupPause), "Swf/bh6_gui_elements.swf:mcGuiPopupsPause" + GameDemo.settings.suffixHebrew);                                
             }
         }

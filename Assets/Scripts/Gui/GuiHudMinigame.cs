@@ -232,7 +232,7 @@ namespace Gui
 				m_timer += dt;
 				if (m_timer >= m_timeToGame) {
 					GameDemo.indexLevel = 0;
-					GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), 2);
+					GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), GuiManager.SC_GAME);
 					
 					m_timer = 0;
 					m_timeToGame = -1;
@@ -245,14 +245,14 @@ namespace Gui
 		/// </summary>
 		/// <param name="control"> Botón que ha lanzado el evento </param>
 		protected override void OnOverControl(GuiControl control) {
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", Game.AudioManager.DEFAULT_FADE_TIME);
 
 			switch (control.name) {
 			case "btnSkip":
-				CreateToolTip(-30, 0, control, "STR_TOOLTIP_SKIP", 3);
+				CreateToolTip(-30, 0, control, "STR_TOOLTIP_SKIP", TOOLTIP_LEFT);
 				break;
 			case "btnTrailer":
-				CreateToolTip( 40, 0, control, "STR_TOOLTIP_TRAILER_HINT", 4);
+				CreateToolTip( 40, 0, control, "STR_TOOLTIP_TRAILER_HINT", TOOLTIP_RIGHT);
 				break;
 			default:
 				break;
@@ -268,9 +268,9 @@ namespace Gui
 
 			switch (control.name) {
 			case "btnSkip":
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", (int) Game.AudioManager.DEFAULT_FADE_TIME);
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);
 				GameDemo.indexLevel = 0;
-				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), 2);
+				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), GuiManager.SC_GAME);
 				break;
 			case "btnTrailer":
 				Application.ExternalEval("window.top.location.href = '" + (GameDemo.settings.hintMinigameWebsite ?? "").Replace("\\", "\\\\").Replace("'", "\\'") + "';");

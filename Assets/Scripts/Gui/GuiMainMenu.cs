@@ -80,7 +80,7 @@ namespace Gui
 				break;
 
 			case "mcGuiBtnTrailer":
-				CreateToolTip(30,0,control, "STR_TOOLTIP_TRAILER", 4, true);
+				CreateToolTip(30,0,control, "STR_TOOLTIP_TRAILER", TOOLTIP_RIGHT, true);
 				break;
 			}
 		}
@@ -148,7 +148,7 @@ namespace Gui
 			{
 			case "btnPlay":
 				GameDemo.indexLevel = 0;
-				if (Stats.instance.GetRegister(0) > 0)
+				if (Stats.instance.GetRegister(Stats.REG_MAX_LEVEL_PLAYED) > 0)
 					GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_UPGRADES);
 				else
 					GuiManager.instance.LoadScene("SceneGui", GuiManager.SC_CUTSCENE1);

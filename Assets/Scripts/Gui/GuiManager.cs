@@ -258,10 +258,10 @@ namespace Gui
 					m_currentScreen = new GuiMainMenu("Swf/bh6_gui_content.swf:mcGuiScreensMainmenu" + GameDemo.settings.suffixHebrew);
 					break;
 				case SC_CUTSCENE1:
-					m_currentScreen = new GuiCutscene("Swf/bh6_gui_elements.swf:mcGuiScreensCutscene1" + GameDemo.settings.suffixHebrew, 1);
+					m_currentScreen = new GuiCutscene("Swf/bh6_gui_elements.swf:mcGuiScreensCutscene1" + GameDemo.settings.suffixHebrew, GuiCutscene.ID_CUTSCENE1);
 					break;
 				case SC_CUTSCENE2:
-					m_currentScreen = new GuiCutscene("Swf/bh6_gui_elements.swf:mcGuiScreensCutscene2" + GameDemo.settings.suffixHebrew, 2);
+					m_currentScreen = new GuiCutscene("Swf/bh6_gui_elements.swf:mcGuiScreensCutscene2" + GameDemo.settings.suffixHebrew, GuiCutscene.ID_CUTSCENE2);
 					break;
 				case SC_GAME:
 					m_currentScreen = new GuiGame("Swf/bh6_gui_elements.swf:mcGuiGame", "Swf/bh6_gui_elements.swf:mcGuiHud" + GameDemo.settings.suffixHebrew);
@@ -517,9 +517,9 @@ namespace Gui
 
 		protected void OnResize(int width, int height)
 		{			
-			float wDif = 1.0f * width / SCREENS_WIDTH;
-			float hDif = 1.0f * height / SCREENS_HEIGHT;
-			float scale = (wDif < hDif) ? wDif : hDif;
+			float wScale = 1.0f * width / SCREENS_WIDTH;
+			float hScale = 1.0f * height / SCREENS_HEIGHT;
+			float scale = (wScale < hScale) ? wScale : hScale;
 
 			m_canvasScreen.scaleX = scale;
 			m_canvasScreen.scaleY = scale;
@@ -532,9 +532,9 @@ namespace Gui
 
 		protected void OnResizeFullScreen(int width, int height)
 		{			
-			float wDif = 1.0f * width / SCREENS_WIDTH;
-			float hDif = 1.0f * height / SCREENS_HEIGHT;
-			float scale = (wDif < hDif) ? wDif : hDif;
+			float wScale = 1.0f * width / SCREENS_WIDTH;
+			float hScale = 1.0f * height / SCREENS_HEIGHT;
+			float scale = (wScale < hScale) ? wScale : hScale;
 			
 			m_canvasScreen.scaleX = scale;
 			m_canvasScreen.scaleY = scale;
@@ -606,7 +606,7 @@ namespace Gui
 				if(fps < m_minFPS)
 					m_minFPS = fps;
 
-				float dt = 1000.0f * Time.deltaTime;
+				float dt = UI_TO_MSEC * Time.deltaTime;
 					
 				// Limit the maximum deltatime avaiable
 				if (dt > MAX_DELTA_TIME)

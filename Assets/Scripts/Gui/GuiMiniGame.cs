@@ -16,7 +16,7 @@ namespace Gui {
 		public GuiMiniGame(string nameClip, string nameClipHud, bool bonus=false) : base(nameClip, nameClipHud, bonus)
 		{
 			// Start the minigame music after the cutscene
-			AudioManager.instance.PlaySound("mus_bighero6_minigame", 2);	
+			AudioManager.instance.PlaySound("mus_bighero6_minigame", AudioManager.DEFAULT_FADE_TIME);	
 		}
 		
 		protected override void CreateGame (string nameClipHud)

@@ -39,7 +39,7 @@ namespace Gui {
 		public override bool HandleKeyboardEvents()
 		{
 			bool finish = base.HandleKeyboardEvents();
-			if (!finish && m_state == 3)
+			if (!finish && m_state == ST_MAINFRAME)
 			{
 				if (Input.GetKeyDown(KeyCode.Escape)) {
 					OnClickControl(GetControl("btnCancel"));
@@ -53,7 +53,7 @@ namespace Gui {
 		protected override void OnOverControl(GuiControl control)
 		{
 			// SFX On mouse over in all Buttons
-			Game.AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			Game.AudioManager.instance.PlaySound("snd_bighero6_over", Game.AudioManager.DEFAULT_FADE_TIME);
 		
 			switch (control.name)
 			{
@@ -74,17 +74,17 @@ namespace Gui {
 			{
 			case "btnOk":
 				// SFX On click
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);		
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);		
 			
 				// Remove the popup from the screen
-				SetState(4);
+				SetState(ST_TRANSITION_END);
 				break;
 			case "btnCancel":
 				// SFX On click
-				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);			
+				Game.AudioManager.instance.PlaySound("snd_bighero6_buttons", Game.AudioManager.DEFAULT_FADE_TIME);			
 							
 				// Remove the popup from the screen
-				SetState(4);
+				SetState(ST_TRANSITION_END);
 				break;
 			}
 		}

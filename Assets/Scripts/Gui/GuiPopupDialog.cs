@@ -28,19 +28,19 @@ namespace Gui
 
 		public override bool HandleKeyboardEvents()
 		{
-			bool flag = base.HandleKeyboardEvents();
-			if (!flag && this.m_state == 3 && (Input.GetKeyDown(KeyCode.Escape) || Input.touchCount > 0))
+			bool handled = base.HandleKeyboardEvents();
+			if (!handled && this.m_state == ST_MAINFRAME && (Input.GetKeyDown(KeyCode.Escape) || Input.touchCount > 0))
 			{
-				this.SetState(4);
-				flag = true;
+				this.SetState(ST_TRANSITION_END);
+				handled = true;
 			}
-			return flag;
+			return handled;
 		}
 
 		public override void OnPressSkipScreen()
 		{
 			base.OnPressSkipScreen();
-			this.SetState(4);
+			this.SetState(ST_TRANSITION_END);
 		}
 
 		protected override void OnLastFrame()
@@ -55,12 +55,12 @@ namespace Gui
 
 		public override void Update(float dt)
 		{
-			if (this.m_isTimerEnabled && this.m_state == 3)
+			if (this.m_isTimerEnabled && this.m_state == ST_MAINFRAME)
 			{
 				this.m_timerElapse += dt;
 				if (this.m_timerElapse > this.m_timeDialog)
 				{
-					this.SetState(4);
+					this.SetState(ST_TRANSITION_END);
 				}
 			}
 			base.Update(dt);

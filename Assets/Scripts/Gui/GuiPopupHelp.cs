@@ -25,7 +25,7 @@ namespace Gui
 
 		public bool IsKeyArrow(string key)
 		{
-			return false || key == "left" || key == "right" || key == "up" || key == "down";
+			return key == LEFT_KEY || key == RIGHT_KEY || key == UP_KEY || key == DOWN_KEY;
 		}
 
 		public void MoveControl()
@@ -35,65 +35,65 @@ namespace Gui
 
 		protected void Init()
 		{
-			for (int i = 1; i <= 6; i++)
+			for (int i = 1; i <= NUM_HELP_PANELS; i++)
 			{
-				MovieClip childByName = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage0" + i);
-				TextField childByName2 = childByName.getChildByName<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(childByName2, "STR_HELP_INFO_" + i, "");
-				if (i > 6)
+				MovieClip helpImage = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage0" + i);
+				TextField txtInfo = helpImage.getChildByName<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtInfo, "STR_HELP_INFO_" + i, "");
+				if (i > NUM_HELP_PANELS_VISIBLE)
 				{
-					childByName.visible = false;
+					helpImage.visible = false;
 				}
 			}
-			MovieClip childByName3 = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage01");
-			MovieClip childByName4 = childByName3.getChildByName<MovieClip>("mcHelpKeyArrow1");
-			TextField childByName5 = null;
+			MovieClip helpClip = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage01");
+			MovieClip keyArrow = helpClip.getChildByName<MovieClip>("mcHelpKeyArrow1");
+			TextField txtKey = null;
 			this.m_keyLeft = null;
 			this.m_keyRight = null;
 			if (this.IsKeyArrow(GameDemo.settings.idKeyMoveLeft))
 			{
-				childByName5 = childByName4.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(childByName5, "STR_EMPTY", "");
+				txtKey = keyArrow.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtKey, "STR_EMPTY", "");
 			}
 			else
 			{
-				this.m_keyLeft = childByName4.getChildByName<MovieClip>("mcHelpKeyArrow");
-				childByName5 = childByName4.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(childByName5, "STR_MOVE_LEFT_KEY", "");
+				this.m_keyLeft = keyArrow.getChildByName<MovieClip>("mcHelpKeyArrow");
+				txtKey = keyArrow.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtKey, "STR_MOVE_LEFT_KEY", "");
 			}
-			childByName4 = childByName3.getChildByName<MovieClip>("mcHelpKeyArrow2");
-			childByName5 = null;
+			keyArrow = helpClip.getChildByName<MovieClip>("mcHelpKeyArrow2");
+			txtKey = null;
 			if (this.IsKeyArrow(GameDemo.settings.idKeyMoveRight))
 			{
-				childByName5 = childByName4.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(childByName5, "STR_EMPTY", "");
+				txtKey = keyArrow.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtKey, "STR_EMPTY", "");
 			}
 			else
 			{
-				this.m_keyRight = childByName4.getChildByName<MovieClip>("mcHelpKeyArrow");
-				childByName5 = childByName4.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(childByName5, "STR_MOVE_RIGHT_KEY", "");
+				this.m_keyRight = keyArrow.getChildByName<MovieClip>("mcHelpKeyArrow");
+				txtKey = keyArrow.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtKey, "STR_MOVE_RIGHT_KEY", "");
 			}
-			childByName3 = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage02").getChildByName<MovieClip>("mcHelpKeyArrow3").getChildByName<MovieClip>("mcHelpTxtKey");
-			childByName5 = childByName3.getChildByName<TextField>("txtInfo");
-			GuiManager.instance.LocalizeTextField(childByName5, "STR_ATTACK_KEY", "");
+			helpClip = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage02").getChildByName<MovieClip>("mcHelpKeyArrow3").getChildByName<MovieClip>("mcHelpTxtKey");
+			txtKey = helpClip.getChildByName<TextField>("txtInfo");
+			GuiManager.instance.LocalizeTextField(txtKey, "STR_ATTACK_KEY", "");
 			for (int j = 1; j <= 4; j++)
 			{
-				childByName3 = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage03").getChildByName<MovieClip>("mcHelpKeyArrow" + (j + 3)).getChildByName<MovieClip>("mcHelpTxtKey");
-				childByName5 = childByName3.getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(childByName5, "STR_SUMMON_KEY_" + j, "");
+				helpClip = this.m_clipsContainer.getChildByName<MovieClip>("mcGuiHelpImage03").getChildByName<MovieClip>("mcHelpKeyArrow" + (j + 3)).getChildByName<MovieClip>("mcHelpTxtKey");
+				txtKey = helpClip.getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtKey, "STR_SUMMON_KEY_" + j, "");
 			}
 		}
 
 		public override bool HandleKeyboardEvents()
 		{
-			bool flag = base.HandleKeyboardEvents();
-			if (!flag && this.m_state == 3 && Input.GetKeyDown(KeyCode.Escape))
+			bool handled = base.HandleKeyboardEvents();
+			if (!handled && this.m_state == ST_MAINFRAME && Input.GetKeyDown(KeyCode.Escape))
 			{
 				this.OnClickControl(base.GetControl("btnBack"));
-				flag = true;
+				handled = true;
 			}
-			return flag;
+			return handled;
 		}
 
 		public override void OnPressSkipScreen()
@@ -104,44 +104,44 @@ namespace Gui
 
 		protected override void OnOverControl(GuiControl control)
 		{
-			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			if (control.name == "btnBack")
 			{
-				base.CreateToolTip(0f, 40f, control, "STR_TOOLTIP_BACK", 2, false);
+				base.CreateToolTip(0f, 40f, control, "STR_TOOLTIP_BACK", TOOLTIP_LOWER, false);
 				return;
 			}
 		}
 
 		protected override void OnClickControl(GuiControl control)
 		{
-			if (this.m_state != 3)
+			if (this.m_state != ST_MAINFRAME)
 			{
 				return;
 			}
 			base.OnClickControl(control);
 			string name = control.name;
-			int num;
+			int distance;
 			if (name == "btnBack")
 			{
-				AudioManager.instance.PlaySound("snd_bighero6_play", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_play", AudioManager.DEFAULT_FADE_TIME);
 				if (this.m_tween.IsPlaying())
 				{
 					return;
 				}
-				num = 1;
-				this.m_tween.SetTweenData(this.m_clipsContainer.y, this.m_clipsContainer.y + num, TWEEN_DURATION, 137);
+				distance = 1;
+				this.m_tween.SetTweenData(this.m_clipsContainer.y, this.m_clipsContainer.y + distance, TWEEN_DURATION, Tween.TWEEN_BACK_EASE_IN);
 				this.m_tween.StartTween();
-				this.SetState(4);
+				this.SetState(ST_TRANSITION_END);
 			}
 			else if (name == "mcGuiBtnUp")
 			{
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				if (this.m_tween.IsPlaying())
 				{
 					return;
 				}
-				num = 380;
-				this.m_tween.SetTweenData(this.m_clipsContainer.y, this.m_clipsContainer.y + num, TWEEN_DURATION, 136);
+				distance = 380;
+				this.m_tween.SetTweenData(this.m_clipsContainer.y, this.m_clipsContainer.y + distance, TWEEN_DURATION, Tween.TWEEN_BACK_EASE_OUT);
 				this.m_tween.StartTween();
 				this.m_page--;
 				if (this.m_page == 1)
@@ -155,16 +155,16 @@ namespace Gui
 			}
 			else if (name == "mcGuiBtnDown")
 			{
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 				if (this.m_tween.IsPlaying())
 				{
 					return;
 				}
-				num = -380;
-				this.m_tween.SetTweenData(this.m_clipsContainer.y, this.m_clipsContainer.y + num, TWEEN_DURATION, 136);
+				distance = -380;
+				this.m_tween.SetTweenData(this.m_clipsContainer.y, this.m_clipsContainer.y + distance, TWEEN_DURATION, Tween.TWEEN_BACK_EASE_OUT);
 				this.m_tween.StartTween();
 				this.m_page++;
-				if (this.m_page == 2)
+				if (this.m_page == MAX_PAGES)
 				{
 					base.GetControl("mcGuiBtnUp").visible = true;
 					base.GetControl("mcGuiBtnDown").visible = false;
@@ -193,7 +193,7 @@ namespace Gui
 			}
 			if (this.m_tween != null)
 			{
-				this.m_tween.Update(1000f * Time.unscaledDeltaTime);
+				this.m_tween.Update(GuiManager.UI_TO_MSEC * Time.unscaledDeltaTime);
 			}
 		}
 

@@ -25,10 +25,10 @@ namespace Gui
 
 		protected override void OnOverControl(GuiControl control)
 		{
-			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			if (control.name == "btnContinue")
 			{
-				base.CreateToolTip(0f, 50f, control, "STR_TOOLTIP_NEXT", 2, false);
+				base.CreateToolTip(0f, 50f, control, "STR_TOOLTIP_NEXT", TOOLTIP_LOWER, false);
 				return;
 			}
 		}
@@ -36,11 +36,10 @@ namespace Gui
 		protected override void OnClickControl(GuiControl control)
 		{
 			base.OnClickControl(control);
-			string name;
-			if ((name = control.name) != null && name == "btnContinue")
+			if (control.name == "btnContinue")
 			{
 				GameDemo.indexLevel = 0;
-				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), 2);
+				GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), GuiManager.SC_GAME);
 			}
 		}
 	}

@@ -30,7 +30,7 @@ namespace Gui
 			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 		
 			if(control.name=="btnContinue")
-				CreateToolTip(0, 50, control, "STR_TOOLTIP_NEXT", 2, false);
+				CreateToolTip(0, 50, control, "STR_TOOLTIP_NEXT", TOOLTIP_LOWER, false);
 		}
 		
 		protected override void OnClickControl(Gui.controls.GuiControl control)

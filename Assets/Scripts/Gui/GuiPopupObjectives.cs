@@ -10,7 +10,7 @@ namespace Gui
 	class GuiPopupObjectives : GuiScreen
 	{
 		
-		public static int ID_OBJECTIVE=100;
+		public static int ID_OBJECTIVE=ID_OBJECTIVES_POWERUPS;
 		
 		public const int ID_OBJECTIVES_POWERUPS=100;
 		public const int ID_OBJECTIVES_BOSS1=101;
@@ -117,8 +117,8 @@ namespace Gui
 			if(!completed){
 				MovieClip mcProgressBar=mcMission.getChildByName<MovieClip>("mcProgressBar");
 				int value=(Game.GameDemo.settings.dataObjectives[j-1].register!=-1) ? Game.Stats.instance.GetRegister(Game.GameDemo.settings.dataObjectives[j-1].register) : 0;
-				int frame=(int)Mathf.Floor(ID_OBJECTIVES_POWERUPS*value/Game.GameDemo.settings.dataObjectives[j-1].requirement);
-				frame=(frame>=ID_OBJECTIVES_POWERUPS) ? ID_OBJECTIVES_POWERUPS : frame;
+				int frame=(int)Mathf.Floor(100*value/Game.GameDemo.settings.dataObjectives[j-1].requirement);
+				frame=(frame>=100) ? 100 : frame;
 				frame=(frame<=0) ? 1 : frame;
 				mcProgressBar.gotoAndStop(frame);
 			}
@@ -205,15 +205,15 @@ namespace Gui
 			
 		public override bool HandleKeyboardEvents()
 		{
-			bool b = base.HandleKeyboardEvents();
-			if(!b && m_state==ST_MAINFRAME)
+			bool handled = base.HandleKeyboardEvents();
+			if(!handled && m_state==ST_MAINFRAME)
 			{
 				if(Input.GetKeyDown(KeyCode.Escape)){
 					OnClickControl(GetControl("btnNext"));
-					b=true;
+					handled=true;
 				}
 			}
-			return b;
+			return handled;
 		}
 
         public override void OnPressSkipScreen()
@@ -228,7 +228,7 @@ namespace Gui
 			Game.AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			
 			if(control.name=="btnNext")
-				CreateToolTip(0, 30, control, "STR_TOOLTIP_NEXT", 2, false);
+				CreateToolTip(0, 30, control, "STR_TOOLTIP_NEXT", TOOLTIP_LOWER, false);
 		}
 		
 		protected override void OnClickControl(Gui.controls.GuiControl control)

@@ -30,42 +30,42 @@ namespace Gui
 
 		public override bool HandleKeyboardEvents()
 		{
-			bool flag = base.HandleKeyboardEvents();
-			if (!flag && this.m_state == 3 && Input.GetKeyDown(KeyCode.Escape))
+			bool handled = base.HandleKeyboardEvents();
+			if (!handled && this.m_state == ST_MAINFRAME && Input.GetKeyDown(KeyCode.Escape))
 			{
 				this.OnClickControl(base.GetControl("btnContinue"));
-				flag = true;
+				handled = true;
 			}
-			return flag;
+			return handled;
 		}
 
 		protected override void OnOverControl(GuiControl control)
 		{
-			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 			string name = control.name;
 			if (name == "btnContinue")
 			{
-				base.CreateToolTip(0f, 40f, control, "STR_TOOLTIP_PLAY", 2, false);
+				base.CreateToolTip(0f, 40f, control, "STR_TOOLTIP_PLAY", TOOLTIP_LOWER, false);
 			}
 			else if (name == "btnHelp")
 			{
-				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_HELP", 2, false);
+				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_HELP", TOOLTIP_LOWER, false);
 			}
 			else if (name == "btnQuit")
 			{
-				base.CreateToolTip(0f, 35f, control, "STR_TOOLTIP_EXIT", 2, false);
+				base.CreateToolTip(0f, 35f, control, "STR_TOOLTIP_EXIT", TOOLTIP_LOWER, false);
 			}
 			else if (name == "btnSoundOff")
 			{
-				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_AUDIO_OFF", 2, false);
+				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_AUDIO_OFF", TOOLTIP_LOWER, false);
 			}
 			else if (name == "btnSoundOn")
 			{
-				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_AUDIO_ON", 2, false);
+				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_AUDIO_ON", TOOLTIP_LOWER, false);
 			}
 			else if (name == "btnTrophies")
 			{
-				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_TROPHY", 2, false);
+				base.CreateToolTip(0f, 30f, control, "STR_TOOLTIP_TROPHY", TOOLTIP_LOWER, false);
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace Gui
 									{
 										return;
 									}
-									AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+									AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 									this.AddPopup(typeof(GuiTrophies), "Swf/bh6_gui_elements.swf:mcGuiScreensTrophies" + GameDemo.settings.suffixHebrew, 0, 0, null);
 								}
 								else
@@ -108,32 +108,32 @@ namespace Gui
 						}
 						else
 						{
-							AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+							AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 							this.AddPopup(typeof(GuiPopupConfirm), "Swf/bh6_gui_content.swf:mcGuiPopupConfirm" + GameDemo.settings.suffixHebrew, 0, 0, null);
 							(this.m_popup as GuiPopupConfirm).callbackConfirm = new GuiPopupConfirm.ConfirmCallback(this.OnQuitLevel);
 						}
 					}
 					else
 					{
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						this.AddPopup(typeof(GuiPopupHelp), "Swf/bh6_gui_elements.swf:mcGuiScreensHelp" + GameDemo.settings.suffixHebrew, 0, 0, null);
 					}
 				}
 				else
 				{
-					AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
-					this.SetState(4);
+					AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
+					this.SetState(ST_TRANSITION_END);
 				}
 			}
 		}
 
 		private void OnQuitLevel()
 		{
-			if (Game.Stats.instance.GetRegister(29) == 0)
+			if (Game.Stats.instance.GetRegister(Game.Stats.REG_FIRST_GAME_EVER) == 0)
 			{
-				Game.Stats.instance.SetRegister(29, 1);
+				Game.Stats.instance.SetRegister(Game.Stats.REG_FIRST_GAME_EVER, 1);
 			}
-			this.SetState(4);
+			this.SetState(ST_TRANSITION_END);
 		}
 
 		protected override void OnLastFrame()
@@ -150,7 +150,7 @@ namespace Gui
 				{
 					return;
 				}
-				GuiManager.instance.LoadScene("SceneContent", 1);
+				GuiManager.instance.LoadScene("SceneContent", GuiManager.SC_MAINMENU);
 			}
 		}
 

@@ -32,15 +32,15 @@ namespace Gui
 
 		public override bool HandleKeyboardEvents()
 		{
-			bool b = base.HandleKeyboardEvents();
-			if(!b && m_state==ST_MAINFRAME)
+			bool handled = base.HandleKeyboardEvents();
+			if(!handled && m_state==ST_MAINFRAME)
 			{
 				if(Input.GetKeyDown(KeyCode.Escape)){
 					OnClickControl(GetControl("btnCancel"));
-					b=true;
+					handled=true;
 				}
 			}
-			return b;
+			return handled;
 		}
 		
 		protected override void OnOverControl(Gui.controls.GuiControl control)
@@ -49,10 +49,10 @@ namespace Gui
 			
 			switch (control.name) {
 			case "btnOk":
-				CreateToolTip(0, 35, control, "STR_TOOLTIP_YES", 2, false);
+				CreateToolTip(0, 35, control, "STR_TOOLTIP_YES", TOOLTIP_LOWER, false);
 				break;
 			case "btnCancel":
-				CreateToolTip(0, 35, control, "STR_TOOLTIP_NO", 2, false);
+				CreateToolTip(0, 35, control, "STR_TOOLTIP_NO", TOOLTIP_LOWER, false);
 				break;
 			}
 		}

@@ -12,7 +12,7 @@ namespace Gui
 		{
 			get
 			{
-				return this.m_state == 3;
+				return this.m_state == ST_MAINFRAME;
 			}
 		}
 
@@ -26,71 +26,71 @@ namespace Gui
 
 		public bool IsKeyArrow(string key)
 		{
-			return false || key == "left" || key == "right" || key == "up" || key == "down";
+			return key == LEFT_KEY || key == RIGHT_KEY || key == UP_KEY || key == DOWN_KEY;
 		}
 
 		public void Init(int idTutorial, float time = 0f)
 		{
 			this.m_idTutorial = idTutorial;
 			this.m_timer = time;
-			TextField textField = null;
-			MovieClip movieClip = null;
-			TextField textField2 = null;
+			TextField txtInfo = null;
+			MovieClip keyClip = null;
+			TextField txtKey = null;
 			switch (this.m_idTutorial)
 			{
-			case 1:
-				textField = base.GetChild<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(textField, "STR_HELP_INFO_1", "");
-				movieClip = base.GetChild<MovieClip>("mcHelpKeyArrow1");
+			case ID_TUTORIAL_MOVE:
+				txtInfo = base.GetChild<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtInfo, "STR_HELP_INFO_1", "");
+				keyClip = base.GetChild<MovieClip>("mcHelpKeyArrow1");
 				if (this.IsKeyArrow(GameDemo.settings.idKeyMoveLeft))
 				{
-					textField2 = movieClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-					GuiManager.instance.LocalizeTextField(textField2, "STR_EMPTY", "");
+					txtKey = keyClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+					GuiManager.instance.LocalizeTextField(txtKey, "STR_EMPTY", "");
 				}
 				else
 				{
-					this.m_keyLeft = movieClip.getChildByName<MovieClip>("mcHelpKeyArrow");
-					textField2 = movieClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-					GuiManager.instance.LocalizeTextField(textField2, "STR_MOVE_LEFT_KEY", "");
+					this.m_keyLeft = keyClip.getChildByName<MovieClip>("mcHelpKeyArrow");
+					txtKey = keyClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+					GuiManager.instance.LocalizeTextField(txtKey, "STR_MOVE_LEFT_KEY", "");
 				}
-				movieClip = base.GetChild<MovieClip>("mcHelpKeyArrow2");
+				keyClip = base.GetChild<MovieClip>("mcHelpKeyArrow2");
 				if (this.IsKeyArrow(GameDemo.settings.idKeyMoveRight))
 				{
-					textField2 = movieClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-					GuiManager.instance.LocalizeTextField(textField2, "STR_EMPTY", "");
+					txtKey = keyClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+					GuiManager.instance.LocalizeTextField(txtKey, "STR_EMPTY", "");
 				}
 				else
 				{
-					this.m_keyRight = movieClip.getChildByName<MovieClip>("mcHelpKeyArrow");
-					textField2 = movieClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-					GuiManager.instance.LocalizeTextField(textField2, "STR_MOVE_RIGHT_KEY", "");
+					this.m_keyRight = keyClip.getChildByName<MovieClip>("mcHelpKeyArrow");
+					txtKey = keyClip.getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+					GuiManager.instance.LocalizeTextField(txtKey, "STR_MOVE_RIGHT_KEY", "");
 				}
 				break;
-			case 2:
-				textField = base.GetChild<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(textField, "STR_HELP_INFO_2", "");
-				movieClip = base.GetChild<MovieClip>("mcHelpKeyArrow1").getChildByName<MovieClip>("mcHelpTxtKey");
-				textField2 = movieClip.getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(textField2, "STR_ATTACK_KEY", "");
+			case ID_TUTORIAL_ATTACK:
+				txtInfo = base.GetChild<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtInfo, "STR_HELP_INFO_2", "");
+				keyClip = base.GetChild<MovieClip>("mcHelpKeyArrow1").getChildByName<MovieClip>("mcHelpTxtKey");
+				txtKey = keyClip.getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtKey, "STR_ATTACK_KEY", "");
 				break;
-			case 3:
-			case 4:
-			case 5:
-			case 6:
+			case ID_TUTORIAL_POWERUP_WASABI:
+			case ID_TUTORIAL_POWERUP_FRED:
+			case ID_TUTORIAL_POWERUP_TOMAGO:
+			case ID_TUTORIAL_POWERUP_HONEY:
 			{
-				textField = base.GetChild<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
-				GuiManager.instance.LocalizeTextField(textField, "STR_HELP_INFO_3", "");
+				txtInfo = base.GetChild<MovieClip>("mctxtInfo").getChildByName<TextField>("txtInfo");
+				GuiManager.instance.LocalizeTextField(txtInfo, "STR_HELP_INFO_3", "");
 				for (int i = 1; i <= 4; i++)
 				{
-					textField2 = base.GetChild<MovieClip>("mcHelpKeyArrow" + (i + 3)).getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
-					GuiManager.instance.LocalizeTextField(textField2, "STR_SUMMON_KEY_" + i, "");
+					txtKey = base.GetChild<MovieClip>("mcHelpKeyArrow" + (i + 3)).getChildByName<MovieClip>("mcHelpTxtKey").getChildByName<TextField>("txtInfo");
+					GuiManager.instance.LocalizeTextField(txtKey, "STR_SUMMON_KEY_" + i, "");
 				}
 				break;
 			}
 			}
-			if ((Game.Stats.instance.GetRegister(1) & 1 << this.m_idTutorial) == 0)
+			if ((Game.Stats.instance.GetRegister(Game.Stats.REG_TUTORIAL) & 1 << this.m_idTutorial) == 0)
 			{
-				Game.Stats.instance.SetRegister(1, Game.Stats.instance.GetRegister(1) | 1 << this.m_idTutorial);
+				Game.Stats.instance.SetRegister(Game.Stats.REG_TUTORIAL, Game.Stats.instance.GetRegister(Game.Stats.REG_TUTORIAL) | 1 << this.m_idTutorial);
 			}
 		}
 
@@ -102,37 +102,37 @@ namespace Gui
 			}
 			switch (this.m_idTutorial)
 			{
-			case 1:
+			case ID_TUTORIAL_MOVE:
 				if (Input.GetKeyDown(GameDemo.settings.idKeyMoveLeft) || Input.GetKeyDown(GameDemo.settings.idKeyMoveRight))
 				{
 					this.m_ended = true;
 				}
 				break;
-			case 2:
+			case ID_TUTORIAL_ATTACK:
 				if (Input.GetKeyDown(GameDemo.settings.idKeyShoot))
 				{
 					this.m_ended = true;
 				}
 				break;
-			case 3:
+			case ID_TUTORIAL_POWERUP_WASABI:
 				if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupWasabi))
 				{
 					this.m_ended = true;
 				}
 				break;
-			case 4:
+			case ID_TUTORIAL_POWERUP_FRED:
 				if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupFred))
 				{
 					this.m_ended = true;
 				}
 				break;
-			case 5:
+			case ID_TUTORIAL_POWERUP_TOMAGO:
 				if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupTomago))
 				{
 					this.m_ended = true;
 				}
 				break;
-			case 6:
+			case ID_TUTORIAL_POWERUP_HONEY:
 				if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupHoney))
 				{
 					this.m_ended = true;
@@ -144,12 +144,12 @@ namespace Gui
 
 		public override void Update(float dt)
 		{
-			if (this.m_state == 3 && this.m_ended && this.m_timer > 0f)
+			if (this.m_state == ST_MAINFRAME && this.m_ended && this.m_timer > 0f)
 			{
 				this.m_timer -= dt;
 				if (this.m_timer <= 0f)
 				{
-					this.SetState(4);
+					this.SetState(ST_TRANSITION_END);
 				}
 			}
 			base.Update(dt);
@@ -174,9 +174,9 @@ namespace Gui
 
 		public void SetCompleted()
 		{
-			if (this.m_state != 4 && this.m_state != 5)
+			if (this.m_state != ST_TRANSITION_END && this.m_state != ST_END)
 			{
-				this.SetState(4);
+				this.SetState(ST_TRANSITION_END);
 			}
 		}
 

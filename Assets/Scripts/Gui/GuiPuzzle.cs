@@ -5,7 +5,6 @@ using pumpkin.display;
 using pumpkin.text;
 using pumpkin.events;
 using pumpkin.swf;
-using pumpkin.events;
 using Gui.tween;
 using Gui.controls;
 
@@ -44,7 +43,7 @@ namespace Gui {
 
 			AddControl("clip", "mcPuzzleAlert", "", "");
 
-			m_clipsContainer = GetChild<MovieClip>("mcGuiPoster") as MovieClip;
+			m_clipsContainer = GetChild<MovieClip>("mcGuiPoster");
 			m_clipPuzzle1 = m_clipsContainer.getChildByName<MovieClip>("mcGuiPoster1");
 			m_clipPuzzle2 = m_clipsContainer.getChildByName<MovieClip>("mcGuiPoster2");
 
@@ -64,7 +63,7 @@ namespace Gui {
 
 			m_obtainedPieces = Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW);
 
-			int size = 6;
+			int size = NUM_PIECES;
 			bool poster2Unlocked = false;
 			for(int i = 0; i < size; i++) {
 				if((Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << (i + size + 1))) > 0) {
@@ -74,7 +73,7 @@ namespace Gui {
 			}
 			GetControl("mcPuzzleAlert").visible = poster2Unlocked;
 
-			if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) >= 2 || poster2Unlocked) {
+			if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) >= Stats.BOSS_STATE_FIRST_BOSS_ACTIVE || poster2Unlocked) {
 				GetControl("mcGuiBtnBack").visible = false;
 			}
 			else {
@@ -160,9 +159,9 @@ namespace Gui {
 
 
 			//poster 2
-			int sizeachievements = 6;
+			int size = NUM_PIECES;
 			for(int i = 1; i <= NUM_PIECES; i++) {
-				bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i + sizeachievements)) > 0;
+				bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i + size)) > 0;
 				MovieClip pieceClip = m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + i);
 				pieceClip.gotoAndStop(1);
 				pieceClip.visible = !obtained;
@@ -186,7 +185,7 @@ namespace Gui {
 		}
 
 		protected override void OnOverControl(GuiControl control) {
-			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 
 			switch(control.name) {
 			case "btnMainmenu":
@@ -202,7 +201,7 @@ namespace Gui {
 		}
 
 		protected override void OnClickControl(GuiControl control) {
-			if(m_state != 3) {
+			if(m_state != ST_MAINFRAME) {
 				return;
 			}
 
@@ -211,7 +210,7 @@ namespace Gui {
 			int distance = 0;
 			switch(control.name) {
 			case "mcGuiBtnNext":
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 				if(m_tween.IsPlaying()) {
 					return;
@@ -222,14 +221,14 @@ namespace Gui {
 					distance = 755;
 				}
 
-				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page++;
 
 				ControlPosterDownload();
 
-				if(m_page == 2) {
+				if(m_page == MAX_PAGES) {
 					GetControl("mcGuiBtnBack").visible = true;
 					GetControl("mcGuiBtnNext").visible = false;
 				}
@@ -239,7 +238,7 @@ namespace Gui {
 				}
 				break;
 			case "mcGuiBtnBack":
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 				if(m_tween.IsPlaying()) {
 					return;
@@ -250,7 +249,7 @@ namespace Gui {
 					distance = -755;
 				}
 
-				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page--;
@@ -267,13 +266,13 @@ namespace Gui {
 				}
 				break;
 			case "btnMainmenu":
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 				if(m_tween.IsPlaying()) {
 					return;
 				}
 				distance = 1; // Add a fake pixel to make the animation 
-				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_INOUT);
+				m_tween.SetTweenData(m_clipsContainer.x, m_clipsContainer.x + distance, TWEEN_DURATION, Tween.TWEEN_QUAD_EASE_INOUT);
 				m_tween.StartTween();
 
 				SetState(ST_TRANSITION_END);
@@ -281,12 +280,12 @@ namespace Gui {
 			case "btnDownload":
 				switch(m_page) {
 				case 1:
-					AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+					AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 					Application.ExternalEval("window.top.location.href = '"+ Application.dataPath + "/"+ m_posterUrl1 + "';");
 					break;
 				case 2:
-					AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+					AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 					Application.ExternalEval("window.top.location.href = '"+ Application.dataPath + "/"+ m_posterUrl2 + "';");
 					break;
@@ -325,7 +324,7 @@ namespace Gui {
 				break;
 			case 2:
 				obtainedPieces = 0;
-				int size = 6;
+				int size = NUM_PIECES;
 				for(int i = 1; i <= NUM_PIECES; i++) {
 					bool obtained = (Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES) & (1 << i + size)) > 0;
 					obtainedPieces += (obtained) ? 1 : 0;
@@ -357,7 +356,7 @@ namespace Gui {
 		}
 
 		public override void Update(float dt) {
-			if(m_state == 3 && m_obtainedPieces != 0) {
+			if(m_state == ST_MAINFRAME && m_obtainedPieces != 0) {
 				int newObtainedPieces = 0;
 
 				switch(m_page) {
@@ -378,7 +377,7 @@ namespace Gui {
 					Stats.instance.SetRegister(Stats.REG_PIECES_TO_SHOW, m_obtainedPieces);
 					break;
 				case 2:
-					int size = 6;
+					int size = NUM_PIECES;
 					newObtainedPieces = Stats.instance.GetRegister(Stats.REG_PUZZLE_PIECES);
 
 					for(int i = 0; i < NUM_PIECES; i++) {
@@ -400,17 +399,17 @@ namespace Gui {
 			}
 
 			if(m_state == ST_MAINFRAME) {
-				MovieClip mcGuiPoster01Piece01 = null;
-				MovieClip mcGuiPoster01Piece01_2 = null;
+				MovieClip pieceClip = null;
+				MovieClip pieceAnim = null;
 				for(int i = 0; i < NUM_PIECES; i++) {
-					mcGuiPoster01Piece01 = m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Piece0" + (i + 1));
+					pieceClip = m_clipPuzzle1.getChildByName<MovieClip>("mcGuiPoster01Piece0" + (i + 1));
 
-					if(mcGuiPoster01Piece01.visible && mcGuiPoster01Piece01.currentFrame == 3) {
-						mcGuiPoster01Piece01_2 = mcGuiPoster01Piece01.getChildByName<MovieClip>("mcGuiPoster01Piece01");
+					if(pieceClip.visible && pieceClip.currentFrame == 3) {
+						pieceAnim = pieceClip.getChildByName<MovieClip>("mcGuiPoster01Piece01");
 
 						// Last frame
-						if(mcGuiPoster01Piece01_2.currentFrame == mcGuiPoster01Piece01_2.totalFrames) {
-							mcGuiPoster01Piece01.visible = false;
+						if(pieceAnim.currentFrame == pieceAnim.totalFrames) {
+							pieceClip.visible = false;
 							if(i == NUM_PIECES-1) {
 								this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
 								this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_2_INFO", "", false);
@@ -430,14 +429,14 @@ namespace Gui {
 				}
 
 				for(int i = 0; i < NUM_PIECES; i++) {
-					mcGuiPoster01Piece01 = m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + (i + 1));
+					pieceClip = m_clipPuzzle2.getChildByName<MovieClip>("mcGuiPoster02Piece0" + (i + 1));
 
-					if(mcGuiPoster01Piece01.visible && mcGuiPoster01Piece01.currentFrame == 3) {
-						mcGuiPoster01Piece01_2 = mcGuiPoster01Piece01.getChildByName<MovieClip>("mcGuiPoster02Piece01");
+					if(pieceClip.visible && pieceClip.currentFrame == 3) {
+						pieceAnim = pieceClip.getChildByName<MovieClip>("mcGuiPoster02Piece01");
 
 						// Last frame
-						if(mcGuiPoster01Piece01_2.currentFrame == mcGuiPoster01Piece01_2.totalFrames) {
-							mcGuiPoster01Piece01.visible = false;
+						if(pieceAnim.currentFrame == pieceAnim.totalFrames) {
+							pieceClip.visible = false;
 							if(i == NUM_PIECES - 1) {
 								this.GetControl<GuiText>("mcTextTitle").SetText("STR_PUZZLE_2_TITLE", "", false);
 								this.GetControl<GuiText>("mcTextInfo").SetText("STR_PUZZLE_SECOND_INFO", "", false);
@@ -459,13 +458,13 @@ namespace Gui {
 		}
 
 		protected override void OnLastFrame() {
-			GuiManager.instance.LoadScene("SceneContent", 1);
+			GuiManager.instance.LoadScene("SceneContent", GuiManager.SC_MAINMENU);
 		}
 
 		public override void Free() {
 			if(m_externalLogo != null) {
-				MovieClip m_logoMc = GetChild<MovieClip>("mcExternalLogo");
-				m_logoMc.removeChild(m_externalLogo);
+				MovieClip logoClip = GetChild<MovieClip>("mcExternalLogo");
+				logoClip.removeChild(m_externalLogo);
 				m_externalLogo = null;
 			}
 

@@ -247,7 +247,7 @@ namespace Gui
 			}
 		}
 
-		public void CreateToolTip (float offsetX, float offsetY, GuiControl control, string idText, int type = 0x02, bool fixedOffsets = false)
+		public void CreateToolTip (float offsetX, float offsetY, GuiControl control, string idText, int type = TOOLTIP_LOWER, bool fixedOffsets = false)
 		{
 			DestroyToolTip();
 			string idClip = "Swf/bh6_gui_content.swf:mcGuiTooltip";

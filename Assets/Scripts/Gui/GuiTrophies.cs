@@ -5,7 +5,6 @@ using pumpkin.display;
 using pumpkin.text;
 using pumpkin.events;
 using pumpkin.swf;
-using pumpkin.events;
 using Gui.tween;
 using Gui.controls;
 
@@ -35,7 +34,7 @@ namespace Gui {
 			m_page = 1;
 			GetControl("mcGuiBtnUp").visible = false;
 
-			m_clipsContainer = GetChild<MovieClip>("mcGraphicsContainer") as MovieClip;
+			m_clipsContainer = GetChild<MovieClip>("mcGraphicsContainer");
 
 			// Initial pages
 			Init();
@@ -70,17 +69,17 @@ namespace Gui {
 		protected void SetTrophy(int i, int achievements) {
 			bool unlocked = (achievements & (1 << i)) > 0;
 
-			MovieClip tt = m_clipsContainer.getChildByName<MovieClip>("mcTrophy" + i);
-			tt.gotoAndStop(unlocked ? 1 : 5);
+			MovieClip mcTrophy = m_clipsContainer.getChildByName<MovieClip>("mcTrophy" + i);
+			mcTrophy.gotoAndStop(unlocked ? 1 : 5);
 			
-			TextField txtTitle = (tt.getChildByName<MovieClip>("mcTxtTitle") as DisplayObject).getChildByName<TextField>("txtInfo");
+			TextField txtTitle = (mcTrophy.getChildByName<MovieClip>("mcTxtTitle") as DisplayObject).getChildByName<TextField>("txtInfo");
 			GuiManager.instance.LocalizeTextField(txtTitle, "STR_TROPHY_TITLE_" + i);
 			
-			TextField txtInfo = (tt.getChildByName<MovieClip>("mcTxtInfo") as DisplayObject).getChildByName<TextField>("txtInfo");
+			TextField txtInfo = (mcTrophy.getChildByName<MovieClip>("mcTxtInfo") as DisplayObject).getChildByName<TextField>("txtInfo");
 			GuiManager.instance.LocalizeTextField(txtInfo, "STR_TROPHY_INFO_" + i);
 
 			if(!unlocked) {
-				MovieClip mcProgressBar = tt.getChildByName<MovieClip>("mcProgressBar");
+				MovieClip mcProgressBar = mcTrophy.getChildByName<MovieClip>("mcProgressBar");
 				mcProgressBar.gotoAndStop(Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_1 + i - 1) * 100 / GameDemo.settings.dataAchievements[i - 1].maxValueRequired);
 			}
 		}
@@ -104,7 +103,7 @@ namespace Gui {
 		}
 
 		protected override void OnOverControl(GuiControl control) {
-			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 
 			switch(control.name) {
 			case "btnBack":
@@ -121,7 +120,7 @@ namespace Gui {
 		}
 
 		protected override void OnClickControl(GuiControl control) {
-			if(m_state != 3) {
+			if(m_state != ST_MAINFRAME) {
 				return;
 			}
 
@@ -133,26 +132,26 @@ namespace Gui {
 				screenParent.DropPopup();
 				break;
 			case "btnMainmenu":
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 				if(m_tween.IsPlaying()) {
 					return;
 				}
 				distance = 1; // Add a fake pixel to make the animation 
-				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_INOUT);
+				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, Tween.TWEEN_QUAD_EASE_INOUT);
 				m_tween.StartTween();
 
 				SetState(ST_TRANSITION_END);
 				break;
 			case "mcGuiBtnUp":
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 				if(m_tween.IsPlaying()) {
 					return;
 				}
 
 				distance = 300;
-				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
+				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page--;
@@ -167,14 +166,14 @@ namespace Gui {
 				}
 				break;
 			case "mcGuiBtnDown":
-				AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 
 				if(m_tween.IsPlaying()) {
 					return;
 				}
 
 				distance = -300;
-				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, (int)Tween.TWEEN_QUAD_EASE_OUT);
+				m_tween.SetTweenData(m_clipsContainer.y, m_clipsContainer.y + distance, TWEEN_DURATION, Tween.TWEEN_QUAD_EASE_OUT);
 				m_tween.StartTween();
 
 				m_page++;
@@ -208,14 +207,13 @@ namespace Gui {
 				screenParent.DropPopup();
 			}
 			else {
-				GuiManager.instance.LoadScene("SceneContent", 1);
+				GuiManager.instance.LoadScene("SceneContent", GuiManager.SC_MAINMENU);
 			}
 		}
 
 		public override void Free() {
 			if(m_externalLogo != null) {
-				MovieClip m_logoMc = GetChild<MovieClip>("mcExternalLogo");
-				m_logoMc.removeChild(m_externalLogo);
+				GetChild<MovieClip>("mcExternalLogo").removeChild(m_externalLogo);
 				m_externalLogo = null;
 			}
 

@@ -59,7 +59,7 @@ namespace Gui
 			AddControl("clip", "mcGuiBaseCoin", "gui_screens_ungrade_info_coin", "");
 
 			// gets the registers
-			m_powerupsObtained = Stats.instance.GetRegister(28);
+			m_powerupsObtained = Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED);
 			m_upgradeClip = null;
 
 			// load upgrades settings
@@ -130,7 +130,7 @@ namespace Gui
 			// updates info
 			m_upgradePrice.text 	= "";
 			m_upgradeInfo.text 		= "";
-			m_playerMoney.text		= ""+Stats.instance.GetRegister(2);
+			m_playerMoney.text		= ""+Stats.instance.GetRegister(Stats.REG_UPGRADE_POINTS);
 
 			// hide upgrades
 			for(int i=1; i<=NUM_UPGRADES; i++)
@@ -198,16 +198,16 @@ namespace Gui
 		protected override void OnOverControl(GuiControl control)
 		{
 			// audio
-			AudioManager.instance.PlaySound("snd_bighero6_over", 2);
+			AudioManager.instance.PlaySound("snd_bighero6_over", AudioManager.DEFAULT_FADE_TIME);
 
 			// events
 			switch(control.name)
 			{
-				case "btnBack": 	CreateToolTip(35, 0, control,	"STR_TOOLTIP_HOME", 4, false); 	break;
-				case "btnCancel": 	CreateToolTip(0, 40, control, 	"STR_TOOLTIP_MINIGAME", 2, false); break;
-				case "btnNext": 	CreateToolTip(-40, 0, control, 	"STR_TOOLTIP_NEXT", 3, false); 	break;
+				case "btnBack": 	CreateToolTip(35, 0, control,	"STR_TOOLTIP_HOME", TOOLTIP_RIGHT, false); 	break;
+				case "btnCancel": 	CreateToolTip(0, 40, control, 	"STR_TOOLTIP_MINIGAME", TOOLTIP_LOWER, false); break;
+				case "btnNext": 	CreateToolTip(-40, 0, control, 	"STR_TOOLTIP_NEXT", TOOLTIP_LEFT, false); 	break;
 				
-				case "mcGuiBtnUpgrade": 	CreateToolTip(0, 45, control, "STR_TOOLTIP_PURCHASE", 2, false); break;
+				case "mcGuiBtnUpgrade": 	CreateToolTip(0, 45, control, "STR_TOOLTIP_PURCHASE", TOOLTIP_LOWER, false); break;
 			}
 		}
 
@@ -223,59 +223,59 @@ namespace Gui
 					case "btnBack": 	
 					case "btnCancel": 	
 					case "btnNext": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						SetState(ST_TRANSITION_END);
 						break;
 					
 					// character powers
 					case "mcBtnSpeed": 			
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						SetUpgrade(1); 				
 						break;
 					
 					case "mcBtnStrength": 		
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						SetUpgrade(2); 				
 						break;
 
 					case "mcBtnDefense": 		
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						SetUpgrade(3); 				
 						break;
 					
 					// fill power
 					case "mcGuiBtnUpgrade": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buy", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buy", AudioManager.DEFAULT_FADE_TIME);
 						ProcessShop(); 				
 						break;
 					
 					// HUD selection
 					case "mcGuiBtnCharacter01": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						m_upgradePage = 0; 			
 						SetUpgradePage(m_upgradePage);	
 						break;
 					
 					case "mcGuiBtnCharacter02": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						m_upgradePage = 1; 			
 						SetUpgradePage(m_upgradePage);	
 						break;
 					
 					case "mcGuiBtnCharacter03": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						m_upgradePage = 2; 			
 						SetUpgradePage(m_upgradePage);	
 						break;
 					
 					case "mcGuiBtnCharacter04": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						m_upgradePage = 3; 			
 						SetUpgradePage(m_upgradePage);	
 						break;
 					
 					case "mcGuiBtnCharacter05": 	
-						AudioManager.instance.PlaySound("snd_bighero6_buttons", 2);
+						AudioManager.instance.PlaySound("snd_bighero6_buttons", AudioManager.DEFAULT_FADE_TIME);
 						m_upgradePage = 4; 			
 						SetUpgradePage(m_upgradePage);	
 						break;
@@ -288,21 +288,21 @@ namespace Gui
 			switch(m_lastControlClicked)
 			{
 				case "btnBack": 	
-					GuiManager.instance.LoadScene("SceneContent", 1);
+					GuiManager.instance.LoadScene("SceneContent", GuiManager.SC_MAINMENU);
 					break;
 				
 				case "btnCancel": 	
-					GuiManager.instance.LoadScene("SceneMinigame", 3);
+					GuiManager.instance.LoadScene("SceneMinigame", GuiManager.SC_MINI_GAME);
 					break;
 				
 				case "btnNext": 	
-					if(Stats.instance.GetRegister(0)>0)
+					if(Stats.instance.GetRegister(Stats.REG_MAX_LEVEL_PLAYED)>0)
 					{
 						GameDemo.indexLevel = 0;
-						GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), 2);	
+						GuiManager.instance.LoadScene(GameDemo.GetNextSceneName(), GuiManager.SC_GAME);	
 					}
 					else
-						GuiManager.instance.LoadScene("SceneMinigame", 3);	
+						GuiManager.instance.LoadScene("SceneMinigame", GuiManager.SC_MINI_GAME);	
 					break;
 			}
 		}
@@ -311,15 +311,15 @@ namespace Gui
 		{
 			// updates the player coins
 			int coins = int.Parse(m_playerMoney.text) - int.Parse(m_upgradePrice.text);
-			Stats.instance.SetRegister(2, coins);
+			Stats.instance.SetRegister(Stats.REG_UPGRADE_POINTS, coins);
 			m_playerMoney.text = ""+coins;
 			
 			// updates upgrades
 			if(m_upgradePage == 0)
 			{
 				// updates the upgrade
-				int upgrade = Stats.instance.GetRegister(3 + m_upgradeSelected-1);
-				Stats.instance.SetRegister(3 + m_upgradeSelected-1, ++upgrade);
+				int upgrade = Stats.instance.GetRegister(Stats.REG_SPEED_UPGRADES + m_upgradeSelected-1);
+				Stats.instance.SetRegister(Stats.REG_SPEED_UPGRADES + m_upgradeSelected-1, ++upgrade);
 			}
 			else
 			{
@@ -347,7 +347,7 @@ namespace Gui
 					GetControl<GuiClip>(FindUpgradeName(i)).visible = false;
 				GetControl<GuiClip>(FindUpgradeName(value)).visible = true;
 
-				int upgrade = Stats.instance.GetRegister(3 + value-1);
+				int upgrade = Stats.instance.GetRegister(Stats.REG_SPEED_UPGRADES + value-1);
 				GetControl<GuiClip>(FindUpgradeName(value)).GotoAndStop("F"+(upgrade+1));
 
 				// loads animation
@@ -386,7 +386,7 @@ namespace Gui
 					GetControl<GuiClip>(FindUpgradeName(i)).visible = false;
 				GetControl<GuiClip>(FindUpgradeName(value + m_upgradePage +2)).visible = true;
 
-				int upgrade = Stats.instance.GetRegister(6 + m_upgradePage-1);
+				int upgrade = Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1 + m_upgradePage-1);
 				GetControl<GuiClip>(FindUpgradeName(value + m_upgradePage +2)).GotoAndStop("F"+(upgrade+1));
 
 				// loads animation

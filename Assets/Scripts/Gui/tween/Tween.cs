@@ -79,7 +79,7 @@ namespace Gui.tween
 			m_endTweenCallback = endTweenCallback;
 			
 			// create
-			m_state = 0;
+			m_state = ST_CREATE;
 		}
 
 
@@ -95,20 +95,20 @@ namespace Gui.tween
 			m_currentPosition = (m_posFinish*m_time/m_duration) + m_posInit;
 			
 			// inialized, so it can be played
-			this.m_state = 1;
+			this.m_state = ST_INIT;
 			m_type = typeTween;
 		}
 		
 		//----------------------------------------------------------------
 		public void StartTween()
 		{
-			m_state = 2;
+			m_state = ST_TWEENING;
 		}
 		
 		//----------------------------------------------------------------
 		public bool IsPlaying()
 		{
-			return m_state == 2;
+			return m_state == ST_TWEENING;
 		}
 		
 		//----------------------------------------------------------------
@@ -117,7 +117,7 @@ namespace Gui.tween
 			// Switch between STATEs: created, initialized, playing and finished
 			switch (m_state) 
 			{
-				case 2: // playing, so it needs to increase time
+				case ST_TWEENING: // playing, so it needs to increase time
 					m_time += dt;
 					UpdateTween(m_time);
 					break;
@@ -131,7 +131,7 @@ namespace Gui.tween
 			{
 				m_time = m_duration;			
 				m_currentPosition = m_posFinish;
-				m_state = 3; // end
+				m_state = ST_END; // end
 				
 				Debug.Log("last move ---> m_currentPosition: "+ m_currentPosition + " m_time: "+ m_time);
 				
@@ -143,19 +143,19 @@ namespace Gui.tween
 			{
 				switch (m_type) 
 				{
-				case 100: // TWEEN_LINEAR
+				case TWEEN_LINEAR:
 					m_currentPosition = ( m_change*time/m_duration) + m_posInit;
 					break;
 					
-				case 101: // TWEEN_EXPO_EASE_OUT
+				case TWEEN_EXPO_EASE_OUT:
 					m_currentPosition = (time == m_duration)?( m_posInit + m_change ):(m_change *( -Mathf.Pow(2,(-10 *time/m_duration)) + 1) + m_posInit);
 					break;
 					
-				case 102: // TWEEN_EXPO_EASE_IN
+				case TWEEN_EXPO_EASE_IN:
 					m_currentPosition = (time == 0)?m_posInit : (m_change *Mathf.Pow( 2, 10 * (time / m_duration - 1)) + m_posInit);
 					break;
 					
-				case 136: //TWEEN_BACK_EASE_OUT: 
+				case TWEEN_BACK_EASE_OUT:
 					time = time/m_duration - 1;
 					m_currentPosition = m_change*( time * time *( 2.70158f * time + 1.70158f ) + 1f) + m_posInit; 
 					break;
