@@ -97,7 +97,7 @@ namespace Game
 			set 
 			{ 
 				 m_totalStars = value;
-				 CheckObjective(3, m_totalStars); 
+				 CheckObjective(DataObjective.REQ_TYPE_STAR, m_totalStars); 
 				 CheckAchievement(11, m_totalStars); 
 			} 
 		}
@@ -105,13 +105,13 @@ namespace Game
 		public int totalEnemies 
 		{
 			get {return m_totalEnemies;} 
-			set { m_totalEnemies = value; CheckAchievement(2, m_totalEnemies); CheckObjective(2, m_totalEnemies); } 
+			set { m_totalEnemies = value; CheckAchievement(2, m_totalEnemies); CheckObjective(DataObjective.REQ_TYPE_ENEMY, m_totalEnemies); } 
 		}
 		
 		public int totalHazards		
 		{ 
 			get{ return m_hazards;		}   
-			set { m_hazards = value; CheckAchievement(10, m_hazards);  CheckObjective(4, m_hazards); } 
+			set { m_hazards = value; CheckAchievement(10, m_hazards);  CheckObjective(DataObjective.REQ_TYPE_HAZARD, m_hazards); } 
 		}
 		
 		public int comboEnemies		
@@ -129,14 +129,14 @@ namespace Game
 		public int cumulativeEnemies	
 		{ 
 			get { return m_cumulativeEnemies; } 
-			set { m_cumulativeEnemies = value; CheckAchievement(12, m_cumulativeEnemies); CheckObjective(12, m_cumulativeEnemies); } 
+			set { m_cumulativeEnemies = value; CheckAchievement(12, m_cumulativeEnemies); CheckObjective(DataObjective.REQ_TYPE_ENEMY_CUMULATIVE, m_cumulativeEnemies); } 
 		}
 		
 		
 		public int totalCoins
 		{
 			get{ return m_totalCoins;}	
-			set { m_totalCoins = value; CheckAchievement(5, m_totalCoins); CheckObjective(1,m_totalCoins);} 
+			set { m_totalCoins = value; CheckAchievement(5, m_totalCoins); CheckObjective(DataObjective.REQ_TYPE_COIN,m_totalCoins);} 
 		}
 		
 		public int countForBonusCoins 
@@ -191,16 +191,16 @@ namespace Game
 			m_comboCoins	= 0;
 			m_countForBonusCoins = 0;
 		
-			m_cumulativeEnemies = Stats.instance.GetRegister(22);			
+			m_cumulativeEnemies = Stats.instance.GetRegister(Stats.REG_ENEMIES_DESTROYED);			
 			m_newDistanceRecord = false;
-			m_firstGameEver = Stats.instance.GetRegister(29)==0;			
+			m_firstGameEver = Stats.instance.GetRegister(Stats.REG_FIRST_GAME_EVER)==0;			
 			
 			m_newCoinRecord = false;	
 			m_newStarRecord = false;			
 			m_newEnemyRecord = false;	
 			m_newHazardRecord = false;
 			
-			m_objectives = Stats.instance.GetRegister(28); // get objectives save);
+			m_objectives = Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED); // get objectives save);
 			m_firstObjectivePopup = true;
 			
 			OnInit();
@@ -214,7 +214,7 @@ namespace Game
 		public void CheckAchievement(int value, int counter)
 		{
 			//get rewards
-			int rewards = Stats.instance.GetRegister(10);
+			int rewards = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_OBTAINED);
 			
 			//check id in register value
 			bool found = (rewards & (1 << value)) > 0;
@@ -222,7 +222,7 @@ namespace Game
 			if(!found)
 			{				
 				//check register
-				int idLocal = (11 + value) - 1;
+				int idLocal = (Stats.REG_ACHIEVEMENT_COUNTER_1 + value) - 1;
 				int valueLocal = Stats.instance.GetRegister(idLocal);			
 				
 				if(counter > valueLocal)
@@ -236,7 +236,7 @@ namespace Game
 					rewards |= (1 << value);
 					
 					//resgister
-					Stats.instance.SetRegister(10, rewards);		
+					Stats.instance.SetRegister(Stats.REG_ACHIEVEMENT_OBTAINED, rewards);		
 					
 					Gui.GuiHud pHud = Gui.GuiHud.instance;
 					pHud.ShowPopupTrophy(value, true, true);
@@ -255,7 +255,7 @@ namespace Game
 				case 4: 	
 					break;
 				case 2:
-					value_achievment = Stats.instance.GetRegister(12);
+					value_achievment = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_2);
 					if(value_achievment != 0 && !m_newEnemyRecord && counter >= value_achievment)
 					{
 						m_newEnemyRecord = true;
@@ -263,15 +263,15 @@ namespace Game
 					}
 					break;
 				case 3:
-					value_achievment = Stats.instance.GetRegister(13);
+					value_achievment = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_3);
 					if(value_achievment != 0 && !m_newDistanceRecord && counter >= value_achievment)
 					{
-						AudioManager.instance.PlaySound( "vo_bh6_hiro_yes" , 2) ;							
+						AudioManager.instance.PlaySound( "vo_bh6_hiro_yes" , AudioManager.DEFAULT_FADE_TIME) ;							
 						m_newDistanceRecord = true;										
 					}
 					break;
 				case 5:
-					value_achievment = Stats.instance.GetRegister(15);
+					value_achievment = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_5);
 					if(value_achievment != 0 && !m_newCoinRecord && counter >= value_achievment)
 					{
 						m_newCoinRecord = true;
@@ -279,7 +279,7 @@ namespace Game
 					}
 					break;
 				case 11:
-					value_achievment = Stats.instance.GetRegister(21);
+					value_achievment = Stats.instance.GetRegister(Stats.REG_RECORD_COUNTER_STAR);
 					if(value_achievment != 0 && !m_newStarRecord && counter >= value_achievment)
 					{
 						m_newStarRecord = true;
@@ -287,7 +287,7 @@ namespace Game
 					}
 					break;
 				case 10:
-					value_achievment = Stats.instance.GetRegister(20);
+					value_achievment = Stats.instance.GetRegister(Stats.REG_ACHIEVEMENT_COUNTER_10);
 					if(value_achievment != 0 && !m_newHazardRecord && counter >= value_achievment)
 					{
 						m_newHazardRecord = true;
@@ -316,14 +316,14 @@ namespace Game
 							{
 								m_objectives |= 1 << GameDemo.settings.dataObjectives[i-1].reward;	
 							}
-							else if ( Stats.instance.GetRegister(30) == 1)
+							else if ( Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_FIRST_BOSS)
 							{
 								if(i >= 5 && i <= 6 && counter >= GameDemo.settings.dataObjectives[i-1].requirement)
 								{
 									m_objectives |= 1 << GameDemo.settings.dataObjectives[i-1].reward;	
 								}	
 							}
-							else if (Stats.instance.GetRegister(30) == 4)
+							else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_SECOND_BOSS)
 							{
 							if(i >= 7 && i <= 8 && counter >= GameDemo.settings.dataObjectives[i-1].requirement)
 							{
@@ -350,28 +350,28 @@ namespace Game
 		public virtual void OnBossDefeated()
 		{
 			
-			if(Stats.instance.GetRegister(30) != 6)
+			if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) != Stats.BOSS_STATE_FULL_DEFEAT_ONCE)
 			OnEndProgress();
 
-			m_bossDefeated = Stats.instance.GetRegister(31) + 1;
-			Stats.instance.SetRegister(31, m_bossDefeated);
+			m_bossDefeated = Stats.instance.GetRegister(Stats.REG_BOSS_COUNT) + 1;
+			Stats.instance.SetRegister(Stats.REG_BOSS_COUNT, m_bossDefeated);
 			CheckAchievement(9, m_bossDefeated);
 			SaveRegisterForPuzzle();
 			
 			// Check if loosed puzzle 
 			if(m_bossRef.fightLevel == 1)
 			{
-				if(Stats.instance.GetRegister(30) == 2)
+				if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_FIRST_BOSS_ACTIVE)
 				{
-					Stats.instance.SetRegister(30, 3);	
+					Stats.instance.SetRegister(Stats.REG_BOSS_STATE, Stats.BOSS_STATE_FIRST_BOSS_DEFEATED);	
 				}
 			 
 			}
 			else if(m_bossRef.fightLevel == 2)
 			{
-				if(Stats.instance.GetRegister(30) == 5)
+				if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_SECOND_BOSS_ACTIVE)
 				{
-					Stats.instance.SetRegister(30, 6);		
+					Stats.instance.SetRegister(Stats.REG_BOSS_STATE, Stats.BOSS_STATE_FULL_DEFEAT_ONCE);		
 				}
 			}
 		}
@@ -392,16 +392,16 @@ namespace Game
 		{			
 			 int stepRegister		= 6;
 			 int totalStepRegister 	= 	GameDemo.settings.dataPuzzle.Count * 2;
-			 int add_register 		= Stats.instance.GetRegister(25) + stepRegister;
-			 int current_register 	= Stats.instance.GetRegister(25);
+			 int add_register 		= Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE_PUZZLE2) + stepRegister;
+			 int current_register 	= Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE_PUZZLE2);
 			
 			//  Se o que vai adicionar não for maior que o total de subpuzzles
 			if(add_register < totalStepRegister)
 			{				
-				int id_puzzle_sub = Stats.instance.GetRegister(26);
+				int id_puzzle_sub = Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW);
 				id_puzzle_sub |= 1 << add_register;
-				Stats.instance.SetRegister(25, 1 + current_register);
-				Stats.instance.SetRegister(26, id_puzzle_sub);
+				Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE_PUZZLE2, 1 + current_register);
+				Stats.instance.SetRegister(Stats.REG_PIECES_TO_SHOW, id_puzzle_sub);
 				
 			}
 		}
@@ -442,15 +442,15 @@ namespace Game
 			// endGame;
 			if(m_firstGameEver)
 			{			
-				Stats.instance.SetRegister(29,1);
+				Stats.instance.SetRegister(Stats.REG_FIRST_GAME_EVER,1);
 			}
 			m_state = ST_END;
-			int pointsTotal = Stats.instance.GetRegister(2);
+			int pointsTotal = Stats.instance.GetRegister(Stats.REG_UPGRADE_POINTS);
 		
-			Stats.instance.SetRegister(2, m_game.hud.score + pointsTotal);
+			Stats.instance.SetRegister(Stats.REG_UPGRADE_POINTS, m_game.hud.score + pointsTotal);
 			
 			// checkObjective
-			int current_objective =  Stats.instance.GetRegister(28);
+			int current_objective =  Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED);
 		
 			UnityEngine.Debug.Log("End level created");		
 
@@ -459,21 +459,21 @@ namespace Game
 			{
 			
 				// show popup objectives
-				if(Stats.instance.GetRegister(30) == 0)
+				if(Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_INACTIVE)
 				{
-					Gui.GuiPopupObjectives.ID_OBJECTIVE = 100;
+					Gui.GuiPopupObjectives.ID_OBJECTIVE = Gui.GuiPopupObjectives.ID_OBJECTIVES_POWERUPS;
 					Gui.GuiGame.instance.AddPopup( typeof(Gui.GuiPopupObjectives), "Swf/bh6_gui_elements.swf:" + "mcGuiPopupMissions" + GameDemo.settings.suffixHebrew);	
 				}
-				else if ( Stats.instance.GetRegister(30) == 1)
+				else if ( Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_FIRST_BOSS)
 				{
 					
-					Gui.GuiPopupObjectives.ID_OBJECTIVE = 101;
+					Gui.GuiPopupObjectives.ID_OBJECTIVE = Gui.GuiPopupObjectives.ID_OBJECTIVES_BOSS1;
 					Gui.GuiGame.instance.AddPopup( typeof(Gui.GuiPopupObjectives), "Swf/bh6_gui_elements.swf:" + "mcGuiPopupMissionsBoss1" + GameDemo.settings.suffixHebrew);	
 				}	
-				else if ( Stats.instance.GetRegister(30) == 4)
+				else if ( Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_SECOND_BOSS)
 				{
 					
-					Gui.GuiPopupObjectives.ID_OBJECTIVE = 102;
+					Gui.GuiPopupObjectives.ID_OBJECTIVE = Gui.GuiPopupObjectives.ID_OBJECTIVES_BOSS2;
 					Gui.GuiGame.instance.AddPopup( typeof(Gui.GuiPopupObjectives), "Swf/bh6_gui_elements.swf:" + "mcGuiPopupMissionsBoss2" + GameDemo.settings.suffixHebrew);	
 				}	
 			}

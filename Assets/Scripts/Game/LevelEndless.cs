@@ -55,23 +55,23 @@ namespace Game {
             m_shakeTime = 0;
             m_starsCollection = new List<int>();
             m_powerUpsQuota = new List<int>();
-            int q = 0;
-            for (int i = 0; i < 4; i++) {
+            int quota = 0;
+            for (int i = 0; i < DataFriend.TOTAL_TYPES; i++) {
                 m_starsCollection.Add(0);
-                q = GameDemo.settings.dataFriends[i].quota;
+                quota = GameDemo.settings.dataFriends[i].quota;
                 
                 // Wasabi and honey own a quota reduction upgrade.-
-                if (i == 0 || i == 3) {
-                    m_powerUpsQuota.Add((int)Mathf.Floor(q * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1 + i) >= 2 ? GameDemo.settings.dataUpgrades[3 + i].bonus[1] : 1)));
+                if (i == DataFriend.TYPE_WASABI || i == DataFriend.TYPE_LEMON) {
+                    m_powerUpsQuota.Add((int)Mathf.Floor(quota * (Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1 + i) >= 2 ? GameDemo.settings.dataUpgrades[3 + i].bonus[1] : 1)));
                 } else {
-                    m_powerUpsQuota.Add(q);
+                    m_powerUpsQuota.Add(quota);
                 }
             }
             
             // Setup camera.-
             m_camera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
             m_cameraPosition = m_camera.transform.position;
-            float distanceCameraToPlayer = (float)(m_player.z - m_cameraPosition.z) / Mathf.Cos(m_camera.transform.rotation.eulerAngles.x * Mathf.Deg2Rad);
+            float distanceCameraToPlayer = (m_player.z - m_cameraPosition.z) / Mathf.Cos(m_camera.transform.rotation.eulerAngles.x * Mathf.Deg2Rad);
             m_playerLookAtOffsetY = m_cameraPosition.y - m_player.y - distanceCameraToPlayer * Mathf.Sin(m_camera.transform.rotation.eulerAngles.x * Mathf.Deg2Rad);
 
             m_timeToRestoreMusic = -1;
@@ -81,7 +81,7 @@ namespace Game {
             m_camera.transform.LookAt(m_playerLookAtPosition);
 
             // Is there any boss already?-
-            m_isBossInScene = Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 2 || Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 5;
+            m_isBossInScene = Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_FIRST_BOSS_ACTIVE || Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_SECOND_BOSS_ACTIVE;
             GameActor.SetBridgeMode(m_isBossInScene);
 
             // Setup terrain.-
@@ -92,22 +92,22 @@ namespace Game {
             m_nextIndexZonePredef = 0;
 
             // Presentation screens.-
-            if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 0) {
-                GuiPopupObjectives.ID_OBJECTIVE = 100;
+            if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_INACTIVE) {
+                GuiPopupObjectives.ID_OBJECTIVE = GuiPopupObjectives.ID_OBJECTIVES_POWERUPS;
                 GuiGame.instance.AddPopup(typeof(GuiPopupObjectives), "Swf/bh6_gui_elements.swf:mcGuiPopupMissions"+ GameDemo.settings.suffixHebrew);
                
                 // Create player.-
                 m_player.SetActive(false);
                 Update(0);
-            } else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 1) {
-                GuiPopupObjectives.ID_OBJECTIVE = 101;
+            } else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_FIRST_BOSS) {
+                GuiPopupObjectives.ID_OBJECTIVE = GuiPopupObjectives.ID_OBJECTIVES_BOSS1;
                 GuiGame.instance.AddPopup(typeof(GuiPopupObjectives), "Swf/bh6_gui_elements.swf:mcGuiPopupMissionsBoss1" + GameDemo.settings.suffixHebrew);
 
                 // Create player.-
                 m_player.SetActive(false);
                 Update(0);
-            } else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 4) {
-                GuiPopupObjectives.ID_OBJECTIVE = 102;
+            } else if (Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_TO_SECOND_BOSS) {
+                GuiPopupObjectives.ID_OBJECTIVE = GuiPopupObjectives.ID_OBJECTIVES_BOSS2;
                 GuiGame.instance.AddPopup(typeof(GuiPopupObjectives), "Swf/bh6_gui_elements.swf:mcGuiPopupMissionsBoss2" + GameDemo.settings.suffixHebrew);
 
                 // Create player.-
@@ -119,7 +119,7 @@ namespace Game {
 
             if (m_isBossInScene) {
                 string sound = "mus_bighero6_miniboss";
-                sound += Stats.instance.GetRegister(Stats.REG_BOSS_STATE)== 2 ? "1" : "2";
+                sound += Stats.instance.GetRegister(Stats.REG_BOSS_STATE)== Stats.BOSS_STATE_FIRST_BOSS_ACTIVE ? "1" : "2";
                 AudioManager.instance.PlaySound(sound, AudioManager.DEFAULT_FADE_TIME);
             } else {
                 AudioManager.instance.PlaySound("mus_bighero6_gameplay1", AudioManager.DEFAULT_FADE_TIME);
@@ -153,21 +153,21 @@ namespace Game {
 
             FriendPlayer friend = null;
             switch (idFriend) {
-                case 0:
+                case DataFriend.TYPE_WASABI:
                     friend = new FriendWasabi(m_game, m_player as PlayerEndless, GameDemo.settings.dataFriends[idFriend]);
-                    m_summons[0] = true;
+                    m_summons[DataFriend.TYPE_WASABI] = true;
                     break;
-                case 1:
+                case DataFriend.TYPE_FRED:
                     friend = new FriendFred(m_game, m_player as PlayerEndless, GameDemo.settings.dataFriends[idFriend]);
-                    m_summons[1] = true;
+                    m_summons[DataFriend.TYPE_FRED] = true;
                     break;
-                case 2:
+                case DataFriend.TYPE_TOMAGO:
                     friend = new FriendTomago(m_game, m_player as PlayerEndless, GameDemo.settings.dataFriends[idFriend]);
-                    m_summons[2] = true;
+                    m_summons[DataFriend.TYPE_TOMAGO] = true;
                     break;
-                case 3:
+                case DataFriend.TYPE_LEMON:
                     friend = new FriendHoney(m_game, m_player as PlayerEndless, GameDemo.settings.dataFriends[idFriend]);
-                    m_summons[3] = true;
+                    m_summons[DataFriend.TYPE_LEMON] = true;
                     break;
                 default:
                     friend = new FriendPlayer(m_game, m_player as PlayerEndless, GameDemo.settings.dataFriends[idFriend]);
@@ -302,10 +302,10 @@ namespace Game {
             m_game.AddActor(m_bossRef);
 
             if (fightLevel == 2) {  // Give extra quota.-
-                AddFriendQuota(0, 5);
-                AddFriendQuota(1, 5);
-                AddFriendQuota(2, 5);
-                AddFriendQuota(3, 5);
+                AddFriendQuota(DataFriend.TYPE_WASABI, 5);
+                AddFriendQuota(DataFriend.TYPE_FRED, 5);
+                AddFriendQuota(DataFriend.TYPE_TOMAGO, 5);
+                AddFriendQuota(DataFriend.TYPE_LEMON, 5);
             }
 
             m_game.hud.SetBossHudVisible(true);
@@ -313,7 +313,7 @@ namespace Game {
 
         protected void InitFights() {
             if (m_isBossInScene) {
-                int fightLevel = Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == 2 ? 1 : 2;
+                int fightLevel = Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_FIRST_BOSS_ACTIVE ? 1 : 2;
                 CreateBoss(fightLevel);
                 m_player.speedX *= 2;
                 m_player.speedZ *= 2 * PlayerData.speedFactor;
@@ -388,7 +388,7 @@ namespace Game {
         protected void OnEndClipEffect(ClipEffect efx) {
             if (m_state == ST_INTRO_FIGHT) {
                 InitFights();
-                CreateTutorial(1);
+                CreateTutorial(GuiPopupTutorial.ID_TUTORIAL_MOVE);
             }
         }
 

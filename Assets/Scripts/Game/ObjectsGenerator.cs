@@ -11,7 +11,7 @@ namespace Game
 	{
 		public static float PAGE_WIDTH = 800f;
 
-		public static float OFFSET_COLUMN = ObjectsGenerator.PAGE_WIDTH / 4f;
+		public static float OFFSET_COLUMN = ObjectsGenerator.PAGE_WIDTH / PAGE_COLUMNS;
 
 		public static float INIT_COLUMN = 0f;
 
@@ -92,8 +92,8 @@ namespace Game
 			this.m_uniqueEnemyId = 0;
 			this.m_isExtendedActionEnemyEnabled = false;
 			ObjectsGenerator.ZONE_SIZE = (float)GameDemo.settings.endlessZoneSize;
-			ObjectsGenerator.PAGE_WIDTH = (float)GameDemo.settings.endlessZoneWidth;
-			ObjectsGenerator.OFFSET_COLUMN = ObjectsGenerator.PAGE_WIDTH / 4f;
+			ObjectsGenerator.PAGE_WIDTH = GameDemo.settings.endlessZoneWidth;
+			ObjectsGenerator.OFFSET_COLUMN = ObjectsGenerator.PAGE_WIDTH / PAGE_COLUMNS;
 			this.m_nextRowZ = 0f;
 			this.m_countZones = 0;
 			this.m_isFollowPlayerBlocked = false;
@@ -121,20 +121,20 @@ namespace Game
 			this.m_currentFormat = this.m_dataZoneFormat.clone();
 			this.m_levelRef.player.speedX = this.m_currentSection.speedX * 0.5f;
 			this.m_levelRef.player.speedZ = this.m_currentSection.speedZ * 0.5f;
-			this.m_powerupsUnlocked = Stats.instance.GetRegister(28);
-			this.m_state = 0;
+			this.m_powerupsUnlocked = Stats.instance.GetRegister(Stats.REG_OBJECTIVES_UNLOCKED);
+			this.m_state = ST_INIT;
 		}
 
 		public void StartCreation()
 		{
-			if (this.m_state != 0)
+			if (this.m_state != ST_INIT)
 			{
 				return;
 			}
 			this.m_levelRef.player.speedX = this.m_currentSection.speedX;
 			this.m_levelRef.player.speedZ = this.m_currentSection.speedZ;
-			this.m_nextRowZ = this.m_camera.transform.position.z + (float)GameDemo.settings.cameraFarView;
-			this.m_state = 1;
+			this.m_nextRowZ = this.m_camera.transform.position.z + GameDemo.settings.cameraFarView;
+			this.m_state = ST_PROGRESS;
 		}
 
 		public int GetCountZonesCreated()
@@ -144,7 +144,7 @@ namespace Game
 
 		public bool IsCreationZoneEnabled()
 		{
-			return this.m_state == 1 && this.m_camera.transform.position.z + (float)GameDemo.settings.cameraFarView >= this.m_nextRowZ;
+			return this.m_state == ST_PROGRESS && this.m_camera.transform.position.z + GameDemo.settings.cameraFarView >= this.m_nextRowZ;
 		}
 
 		public void SetPaused(bool pause)
@@ -152,26 +152,26 @@ namespace Game
 			SApplication.Warn("ObjectsGenerator::SetPaused() - " + pause);
 			if (pause)
 			{
-				if (this.m_state == 2 || this.m_state != 1)
+				if (this.m_state == ST_PAUSED || this.m_state != ST_PROGRESS)
 				{
 					SApplication.Warn("return 1");
 					return;
 				}
 			}
-			else if (!pause && this.m_state != 2)
+			else if (!pause && this.m_state != ST_PAUSED)
 			{
 				SApplication.Warn("return 2");
 				return;
 			}
 			if (pause)
 			{
-				if (this.m_state != 1)
+				if (this.m_state != ST_PROGRESS)
 				{
 					SApplication.Warn("return 3");
 					return;
 				}
 				SApplication.Warn("ST_PAUSED");
-				this.m_state = 2;
+				this.m_state = ST_PAUSED;
 				this.m_cameraZBeforePaused = this.m_camera.transform.position.z;
 			}
 			else
@@ -187,13 +187,13 @@ namespace Game
 					}
 				}
 				SApplication.Warn("ST_PROGRESS");
-				this.m_state = 1;
+				this.m_state = ST_PROGRESS;
 			}
 		}
 
 		public void CancelGeneration()
 		{
-			this.m_state = 3;
+			this.m_state = ST_END;
 		}
 
 		public void CheckToLockColumn(int idLock, int column)
@@ -240,10 +240,10 @@ namespace Game
 				}
 				for (int j = 0; j < this.m_currentSection.chanceHazards.Count; j++)
 				{
-					KeyValuePair<int, float> keyValuePair2 = this.m_currentSection.chanceHazards.ElementAt(j);
-					this.m_currentSection.chanceHazards[keyValuePair2.Key] = this.UpdateSectionProperty(keyValuePair2.Value, this.m_dataZone.sectionFactor.chanceHazards[keyValuePair2.Key], this.m_dataZone.sectionLimit.chanceHazards[keyValuePair2.Key]);
+					KeyValuePair<int, float> keyValuePair = this.m_currentSection.chanceHazards.ElementAt(j);
+					this.m_currentSection.chanceHazards[keyValuePair.Key] = this.UpdateSectionProperty(keyValuePair.Value, this.m_dataZone.sectionFactor.chanceHazards[keyValuePair.Key], this.m_dataZone.sectionLimit.chanceHazards[keyValuePair.Key]);
 				}
-				for (int k = 0; k < 4; k++)
+				for (int k = 0; k < DataZoneFormat.TOTAL_INDEX; k++)
 				{
 					this.m_currentFormat.dtObjectsFormat[k].same_lane = (int)this.UpdateSectionProperty((float)this.m_currentFormat.dtObjectsFormat[k].same_lane, this.m_currentFormat.dtObjectsFormat[k].same_lane_factor, -1f);
 					this.m_currentFormat.dtObjectsFormat[k].one_lane = (int)this.UpdateSectionProperty((float)this.m_currentFormat.dtObjectsFormat[k].one_lane, this.m_currentFormat.dtObjectsFormat[k].one_lane_factor, -1f);
@@ -259,13 +259,13 @@ namespace Game
 		{
 			this.m_itemsSection = new List<List<SeedItem>>();
 			int i;
-			for (i = 0; i < 6; i++)
+			for (i = 0; i < DataItem.TOTAL_ITEMS; i++)
 			{
 				this.m_itemsSection.Add(new List<SeedItem>());
 			}
 			this.m_hazardsSection = new List<List<SeedEnemy>>();
 			int j;
-			for (j = 0; j < 5; j++)
+			for (j = 0; j < DataHazard.TOTAL_HAZARDS; j++)
 			{
 				this.m_hazardsSection.Add(new List<SeedEnemy>());
 			}
@@ -284,7 +284,7 @@ namespace Game
 		private void GenerateRowObjects(DataSection dataSection)
 		{
 			int roll = 0;
-			int objectType = 2;
+			int objectType = OBJ_EMPTY;
 			int hazardCount = 0;
 			int enemyCount = 0;
 			int itemCount = 0;
@@ -297,7 +297,7 @@ namespace Game
 			int queuedCount = 0;
 			for (int j = this.m_queueFormat.Count - 1; j >= 0; j--)
 			{
-				if (this.m_queueFormat[j] != 0 && queuedCount < this.m_rowBuffer.Count && j == 0)
+				if (this.m_queueFormat[j] != 0 && queuedCount < this.m_rowBuffer.Count && j == DataZoneFormat.INDEX_COINS)
 				{
 					seedItem = this.CreateCoin(0f, 0f, dataSection);
 					if (seedItem != null)
@@ -312,39 +312,39 @@ namespace Game
 			}
 			List<int> thresholds = new List<int>();
 			int totalProb = 0;
-			for (int l = 0; l < 3; l++)
+			for (int type = 0; type < TOTAL_OBJECTS; type++)
 			{
-				switch (l)
+				switch (type)
 				{
-				case 0:
+				case OBJ_ITEM:
 					totalProb += (int)dataSection.probItems;
 					break;
-				case 1:
+				case OBJ_HAZARD:
 					totalProb += (int)dataSection.probHazards;
 					break;
-				case 2:
+				case OBJ_EMPTY:
 					totalProb += (int)dataSection.probEmpty;
 					break;
 				}
 				thresholds.Add(totalProb);
 			}
-			for (int m = queuedCount; m < this.m_rowBuffer.Count; m++)
+			for (int column = queuedCount; column < this.m_rowBuffer.Count; column++)
 			{
-				if (this.m_rowBuffer[m] == null && totalProb > 0)
+				if (this.m_rowBuffer[column] == null && totalProb > 0)
 				{
-					objectType = 2;
+					objectType = OBJ_EMPTY;
 					roll = SCommon.GetRandom(1, thresholds[thresholds.Count - 1] + 1);
-					for (int n = 0; n < thresholds.Count; n++)
+					for (int type = 0; type < thresholds.Count; type++)
 					{
-						if (thresholds[n] >= roll)
+						if (thresholds[type] >= roll)
 						{
-							if (n != 1 || enemyCount <= 0)
+							if (type != OBJ_HAZARD || enemyCount <= 0)
 							{
-								if (n != 1 || hazardCount < this.m_rowBuffer.Count - 1)
+								if (type != OBJ_HAZARD || hazardCount < this.m_rowBuffer.Count - 1)
 								{
-									if (n != 0 || itemCount <= 0)
+									if (type != OBJ_ITEM || itemCount <= 0)
 									{
-										objectType = n;
+										objectType = type;
 										break;
 									}
 								}
@@ -354,12 +354,12 @@ namespace Game
 					}
 					switch (objectType)
 					{
-					case 0:
+					case OBJ_ITEM:
 						seedItem = this.CreateItem(0f, 0f, objectType, dataSection);
 						if (seedItem != null)
 						{
 							int id = seedItem.data.id;
-							if (id >= 1 && id <= 4 && (this.m_powerupsUnlocked & 1 << id) <= 0)
+							if (id >= DataItem.ITEM_STAR1 && id <= DataItem.ITEM_STAR4 && (this.m_powerupsUnlocked & 1 << id) <= 0)
 							{
 								seedItem.Free();
 								seedItem = null;
@@ -370,24 +370,24 @@ namespace Game
 							itemCount++;
 							if (this.m_indexCoin == -1)
 							{
-								this.m_indexCoin = m;
-								this.m_rowBuffer[m] = seedItem;
+								this.m_indexCoin = column;
+								this.m_rowBuffer[column] = seedItem;
 							}
 							else
 							{
 								int offset = 0;
-								if (seedItem.data.id == 0)
+								if (seedItem.data.id == DataItem.ITEM_COIN)
 								{
-									offset = this.GetOffsetLane(this.m_currentFormat.dtObjectsFormat[0]);
+									offset = this.GetOffsetLane(this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_COINS]);
 								}
 								else
 								{
-									offset = this.GetOffsetLane(this.m_currentFormat.dtObjectsFormat[1]);
+									offset = this.GetOffsetLane(this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_STARS]);
 								}
 								if (offset != 0)
 								{
 									int newIndex = this.m_indexCoin + offset;
-									if (newIndex >= 0 && newIndex < 4)
+									if (newIndex >= 0 && newIndex < PAGE_COLUMNS)
 									{
 										this.m_indexCoin = newIndex;
 									}
@@ -396,45 +396,45 @@ namespace Game
 										this.m_indexCoin -= offset;
 									}
 								}
-								if (this.m_indexCoin == m)
+								if (this.m_indexCoin == column)
 								{
-									this.m_rowBuffer[m] = seedItem;
+									this.m_rowBuffer[column] = seedItem;
 								}
 								else
 								{
 									SeedGameActor swapped = this.m_rowBuffer[this.m_indexCoin];
 									this.m_rowBuffer[this.m_indexCoin] = seedItem;
-									this.m_rowBuffer[m] = swapped;
+									this.m_rowBuffer[column] = swapped;
 								}
 							}
 							int queueLength = 0;
-							if (seedItem.data.id == 0)
+							if (seedItem.data.id == DataItem.ITEM_COIN)
 							{
-								queueLength = SCommon.GetRandom(this.m_currentFormat.dtObjectsFormat[0].queue_min, this.m_currentFormat.dtObjectsFormat[0].queue_max + 1);
-								this.m_queueFormat[0] = queueLength;
+								queueLength = SCommon.GetRandom(this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_COINS].queue_min, this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_COINS].queue_max + 1);
+								this.m_queueFormat[DataZoneFormat.INDEX_COINS] = queueLength;
 							}
 							else
 							{
-								queueLength = SCommon.GetRandom(this.m_currentFormat.dtObjectsFormat[1].queue_min, this.m_currentFormat.dtObjectsFormat[1].queue_max + 1);
-								this.m_queueFormat[1] = queueLength;
+								queueLength = SCommon.GetRandom(this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_STARS].queue_min, this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_STARS].queue_max + 1);
+								this.m_queueFormat[DataZoneFormat.INDEX_STARS] = queueLength;
 							}
 							this.m_itemsSection[seedItem.data.id].Add(seedItem);
 						}
 						break;
-					case 1:
+					case OBJ_HAZARD:
 						seedEnemy = this.CreateHazard(0f, 0f, dataSection, hazardCount);
 						if (seedEnemy != null)
 						{
 							bool hasBonus = false;
 							roll = SCommon.GetRandom(0, 101);
-							if (seedEnemy.IsType(2u))
+							if (seedEnemy.IsType(GameDemo.TYPE_OBJ_ENEMY))
 							{
-								hasBonus = (roll <= this.m_currentFormat.dtObjectsFormat[3].star);
+								hasBonus = (roll <= this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_ENEMIES].star);
 								enemyCount++;
 							}
-							else if (seedEnemy.IsType(4u))
+							else if (seedEnemy.IsType(GameDemo.TYPE_OBJ_OBSTACLE))
 							{
-								hasBonus = (roll <= this.m_currentFormat.dtObjectsFormat[2].star);
+								hasBonus = (roll <= this.m_currentFormat.dtObjectsFormat[DataZoneFormat.INDEX_HAZARDS].star);
 								hazardCount++;
 							}
 							if (hasBonus)
@@ -447,7 +447,7 @@ namespace Game
 							}
 							this.m_hazardsSection[seedEnemy.data.id].Add(seedEnemy);
 						}
-						this.m_rowBuffer[m] = seedEnemy;
+						this.m_rowBuffer[column] = seedEnemy;
 						break;
 					}
 				}
@@ -472,7 +472,7 @@ namespace Game
 			{
 				this.m_seedContainer.Add(row);
 			}
-			this.m_nextRowZ += (float)GameDemo.settings.endlessObjectsDispersion;
+			this.m_nextRowZ += GameDemo.settings.endlessObjectsDispersion;
 		}
 
 		private int GetOffsetLane(DataObjectFormat format)
@@ -499,7 +499,7 @@ namespace Game
 			List<int> keys = new List<int>();
 			int total = 0;
 			Dictionary<int, float> chances = null;
-			if (type == 0)
+			if (type == OBJ_ITEM)
 			{
 				chances = data.chanceItems;
 			}
@@ -536,8 +536,7 @@ namespace Game
 
 		private SeedItem CreateCoin(float px, float pz, DataSection data)
 		{
-			SeedItem result = new SeedItem(this.m_game, this.m_levelRef.player as PlayerEndless, px, this.m_levelRef.player.y, pz, GameDemo.settings.dataItems[0]);
-			return result;
+			return new SeedItem(this.m_game, this.m_levelRef.player as PlayerEndless, px, this.m_levelRef.player.y, pz, GameDemo.settings.dataItems[DataItem.ITEM_COIN]);
 		}
 
 		private SeedItem CreateStar(float px, float pz, DataSection data)
@@ -547,7 +546,7 @@ namespace Game
 			int total = 0;
 			foreach (KeyValuePair<int, float> keyValuePair in data.chanceItems)
 			{
-				if (keyValuePair.Key >= 1 && keyValuePair.Key <= 4)
+				if (keyValuePair.Key >= DataItem.ITEM_STAR1 && keyValuePair.Key <= DataItem.ITEM_STAR4)
 				{
 					thresholds.Add(total += (int)keyValuePair.Value);
 					keys.Add(keyValuePair.Key);
@@ -595,7 +594,7 @@ namespace Game
 			{
 				if (thresholds[i] >= random)
 				{
-					if ((keys[i] == 2 || keys[i] == 3 || keys[i] == 4) && countHazards > 0)
+					if ((keys[i] == DataHazard.HAZARD_SHOOTER || keys[i] == DataHazard.HAZARD_SHOOTER2 || keys[i] == DataHazard.HAZARD_METAL2) && countHazards > 0)
 					{
 						break;
 					}
@@ -610,10 +609,10 @@ namespace Game
 			SeedEnemy result = null;
 			switch (GameDemo.settings.dataHazards[selectedId].typeHazard)
 			{
-			case 0:
+			case DataHazard.TYPE_HAZARD:
 				result = new SeedEnemy(this.m_game, this.m_levelRef.player as PlayerEndless, px, this.m_levelRef.player.y, pz, GameDemo.settings.dataHazards[selectedId]);
 				break;
-			case 1:
+			case DataHazard.TYPE_ENEMY:
 				result = new SeedEnemyBot(this.m_game, this.m_levelRef.player as PlayerEndless, px, this.m_levelRef.player.y, pz, GameDemo.settings.dataHazards[selectedId]);
 				break;
 			}
@@ -657,7 +656,7 @@ namespace Game
 			}
 			else
 			{
-				this.m_isExtendedActionEnemyEnabled = ((PlayerEndless)this.m_levelRef.player).distanceTraveled >= (float)GameDemo.settings.distanceEnemyExtendedActions;
+				this.m_isExtendedActionEnemyEnabled = ((PlayerEndless)this.m_levelRef.player).distanceTraveled >= GameDemo.settings.distanceEnemyExtendedActions;
 				if (!this.m_isFollowPlayerBlocked && random >= 50)
 				{
 					enemy.SetFollowPlayerProperties((float)SCommon.GetRandom(GameDemo.settings.enemyRelativeDistanceMin, GameDemo.settings.enemyRelativeDistanceMax), (float)SCommon.GetRandom(GameDemo.settings.enemyRelativeTimeMin, GameDemo.settings.enemyRelativeTimeMax));
@@ -711,22 +710,21 @@ namespace Game
 
 		public void Update(float dt)
 		{
-			int state = this.m_state;
-			if (state == 1)
+			if (this.m_state == ST_PROGRESS)
 			{
 				if (this.IsCreationZoneEnabled())
 				{
 					this.CreateNextZone();
 				}
-				if (this.m_seedContainer.Count > 0 && this.m_seedContainer[0][0].position.z <= this.m_camera.transform.position.z + (float)GameDemo.settings.cameraFarView)
+				if (this.m_seedContainer.Count > 0 && this.m_seedContainer[0][0].position.z <= this.m_camera.transform.position.z + GameDemo.settings.cameraFarView)
 				{
 					for (int i = this.m_seedContainer[0].Count - 1; i >= 0; i--)
 					{
 						if (!this.m_lockColumns.ContainsValue(this.m_seedContainer[0][i].column))
 						{
-							if (this.m_seedContainer[0][i].IsType(6u))
+							if (this.m_seedContainer[0][i].IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE))
 							{
-								if (this.m_seedContainer[0][i].IsType(2u))
+								if (this.m_seedContainer[0][i].IsType(GameDemo.TYPE_OBJ_ENEMY))
 								{
 									this.SetEnemyActionProperties((SeedEnemyBot)this.m_seedContainer[0][i]);
 								}

@@ -223,7 +223,7 @@ namespace Minigame
             //Show message; when done, start game
             m_effectMessage = GuiManager.instance.effectManager.Add("Swf/bh6_gui_elements.swf:mcGuiMinigamesMessages01" + Game.GameDemo.settings.suffixHebrew, 0f, 0f, m_hud.clip, 1, OnEndMessage);
 
-            if (Game.Stats.instance.GetRegister(0) > 0)
+            if (Game.Stats.instance.GetRegister(Game.Stats.REG_MAX_LEVEL_PLAYED) > 0)
                 m_effectMessage.AddGuiControl("text", "mcGuiMinigameMessage01", "", "STR_MINIGAME_INTRO2");
             else
                 m_effectMessage.AddGuiControl("text", "mcGuiMinigameMessage01", "", "STR_MINIGAME_INTRO1");
@@ -248,7 +248,7 @@ namespace Minigame
             m_baymaxAppear.SetActive(true);
 
             AudioManager.instance.PlaySoundRandomly("vo_bighero6_minigame_appear", "vo_bighero6_minigame_appear2");
-            AudioManager.instance.PlaySound("snd_bighero6_minigame_appear", 2);
+            AudioManager.instance.PlaySound("snd_bighero6_minigame_appear", AudioManager.DEFAULT_FADE_TIME);
 
             m_timerToStart = 0f;
             m_effectMessage = null;
@@ -284,7 +284,7 @@ namespace Minigame
             switch (idEvent)
             {
                 case EV_TIME_TO_WIN:
-                    AudioManager.instance.PlaySound("snd_bighero6_clearmission", 2);
+                    AudioManager.instance.PlaySound("snd_bighero6_clearmission", AudioManager.DEFAULT_FADE_TIME);
                     m_effectMessage = GuiManager.instance.effectManager.Add("Swf/bh6_gui_elements.swf:mcGuiMinigamesMessages01" + Game.GameDemo.settings.suffixHebrew, 0f, 0f, m_hud.clip, 1, OnEndLastMessage);
                     m_effectMessage.AddGuiControl("text", "mcGuiMinigameMessage01", "", "STR_MINIGAME_YOU_WIN");
                     m_effectMessage.AddGuiControl("text", "mcGuiMinigameMessage01_2", "", "STR_MINIGAME_YOU_WIN2");
@@ -479,9 +479,9 @@ namespace Minigame
                 if (m_correctOrder && piece.order != m_order)
                     m_correctOrder = false;
 
-                int derp = SCommon.GetRandom(1, 5);
-                string drp = derp == 1 ? "" : derp.ToString();
-                AudioManager.instance.PlaySound("snd_bighero6_minigame_armor" + drp, 2);
+                int variant = SCommon.GetRandom(1, 5);
+                string variantSuffix = variant == 1 ? "" : variant.ToString();
+                AudioManager.instance.PlaySound("snd_bighero6_minigame_armor" + variantSuffix, AudioManager.DEFAULT_FADE_TIME);
 
                 m_events.CancelEvent(EV_SHOW_HINT, false);
 
@@ -596,7 +596,7 @@ namespace Minigame
         {
             m_events.CancelEvent(EV_SHOW_HINT, false);
             m_state = State.ST_OUT_ORDER;
-            AudioManager.instance.PlaySound("snd_bighero6_minigame_armorpop", 2);
+            AudioManager.instance.PlaySound("snd_bighero6_minigame_armorpop", AudioManager.DEFAULT_FADE_TIME);
             GUI.Label(new Rect(20, 20, 300, 100), "GAME OVER: not in order");
             m_baymaxLose.SetActive(true);
             m_hud.DisplaySkipButton(false);
@@ -612,7 +612,7 @@ namespace Minigame
             m_events.CancelEvent(EV_SHOW_HINT, false);
             m_state = State.ST_WIN;
             AudioManager.instance.PlaySoundRandomly("vo_bighero6_minigame_correct", "vo_bighero6_minigame_correct2");
-            AudioManager.instance.PlaySound("snd_bighero6_passby", 2);
+            AudioManager.instance.PlaySound("snd_bighero6_passby", AudioManager.DEFAULT_FADE_TIME);
             GUI.Label(new Rect(20, 20, 300, 100), "YOU WIN");
             m_baymaxWin.SetActive(true);
             m_hud.DisplaySkipButton(false);
