@@ -104,13 +104,13 @@ namespace Tests
             {
                 player.Wait(1f);
                 Assert.Equal(new[] { "Hiro", "14", "CA" }, new[] { GameDemo.wsUserName, GameDemo.wsUserAge, GameDemo.wsUserState });
-                Assert.False(GameDemo.wsRegistergEnabled);   // the data disables the web service
+                Assert.False(GameDemo.wsRegisterEnabled);   // the data disables the web service
                 SetSetting("wsEnabled", 1f);
                 GameDemo.InitWebServicesRegistration();
-                Assert.True(GameDemo.wsRegistergEnabled);
+                Assert.True(GameDemo.wsRegisterEnabled);
                 GameDemo.SaveWebServicesRegistration(false);
                 GameDemo.InitWebServicesRegistration();
-                Assert.False(GameDemo.wsRegistergEnabled);
+                Assert.False(GameDemo.wsRegisterEnabled);
                 Assert.Equal("Hiro", GameDemo.wsUserName);
             }
         }

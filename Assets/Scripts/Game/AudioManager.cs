@@ -169,7 +169,7 @@ namespace Game
 		/// <param name="idSound">Sound's Id that it's defined in XML Sounds.Sound.name</param>
 		/// <param name="fadeTime">Time of fade-in</param>
 		/// <returns>Return a AudioSource</returns>
-		public AudioSource PlaySound(string idSound, int fadeTime = 2)
+		public AudioSource PlaySound(string idSound, int fadeTime = DEFAULT_FADE_TIME)
 		{
 			if (!m_dataSounds.ContainsKey(idSound))
 			{

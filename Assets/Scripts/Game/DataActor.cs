@@ -13,7 +13,7 @@ namespace Game
 		public String[] totalSkinPaths;
 		public float width;
 		public float depth;
-		public string strHitEfffect;
+		public string strHitEffect;
 		
 		public DataActor(int index, Hashtable table, float factorDistance)
 		{
@@ -25,7 +25,7 @@ namespace Game
 			skinPath = totalSkinPaths.Length>0?totalSkinPaths[0]:"";
 			width	= SCommon.GetFloat(table,"w") * factorDistance;
 			depth	= SCommon.GetFloat(table,"d") * factorDistance;
-			strHitEfffect	= SCommon.GetString(table,"hf");
+			strHitEffect	= SCommon.GetString(table,"hf");
 		}
 	}
 	

@@ -74,12 +74,12 @@ namespace Game
                 weaponOffset = new Vector3();
 
             string freq = SCommon.GetString(table, "sf");
-            string[] shootoffset2 = freq.Split(new char[] { ';' });
+            string[] shootFreqs = freq.Split(new char[] { ';' });
 
-            if (shootoffset2.Length >= 2)
+            if (shootFreqs.Length >= 2)
             {
-                shootFreqMin = int.Parse(shootoffset2[0]);
-                shootFreqMax = int.Parse(shootoffset2[1]);
+                shootFreqMin = int.Parse(shootFreqs[0]);
+                shootFreqMax = int.Parse(shootFreqs[1]);
             }
 		}
 	}

@@ -39,16 +39,16 @@ namespace Game
 			switch(type)
 			{
 			case REQ_TYPE_DISTANCE:
-				register = 13;
+				register = Stats.REG_ACHIEVEMENT_COUNTER_3;
 				break;
             case REQ_TYPE_COIN:
-                register = 15;
+                register = Stats.REG_ACHIEVEMENT_COUNTER_5;
 				break;
 			case REQ_TYPE_ENEMY_CUMULATIVE:
-				register = 22;
+				register = Stats.REG_ENEMIES_DESTROYED;
 				break;
 			case REQ_TYPE_ENEMY:
-				register = 12;
+				register = Stats.REG_ACHIEVEMENT_COUNTER_2;
 				break;
 			default:
 				register = -1;

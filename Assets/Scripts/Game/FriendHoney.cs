@@ -18,7 +18,7 @@ namespace Game
 		public FriendHoney(GameDemo game,PlayerEndless player,DataFriend data)
 			:base(game,player,data)
 		{
-			m_regenerationRate = data.damage * GameActor.ANGULAR_SPEED;
+			m_regenerationRate = data.damage * 0.001f;
 			if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_4) >= 1)
 				m_regenerationRate *= GameDemo.settings.dataUpgrades[6].bonus[0];
 		}

@@ -45,20 +45,20 @@ namespace Game
 			GotoState(GameActor.ST_INIT);
 			
 			m_transform.localScale = m_transform.localScale * m_data.scale;
-			AudioManager.instance.PlaySound("snd_bighero6_friend_appear",2);
+			AudioManager.instance.PlaySound("snd_bighero6_friend_appear",AudioManager.DEFAULT_FADE_TIME);
 			
-			int storageIndex = Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE);
-			if( storageIndex < GameDemo.settings.dataPuzzle.Count )
+			int currentPiece = Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE);
+			if( currentPiece < GameDemo.settings.dataPuzzle.Count )
 			{
-				int requirement = GameDemo.settings.dataPuzzle[storageIndex].requirement;
+				int requirement = GameDemo.settings.dataPuzzle[currentPiece].requirement;
 				int value = Stats.instance.GetRegister(Stats.REG_CURRENT_PIECE_COUNTER);
 				value ++;
 				if( value >= requirement )
 				{
 					int gotten = Stats.instance.GetRegister(Stats.REG_PIECES_TO_SHOW);
-					gotten |= (1 << storageIndex);
+					gotten |= (1 << currentPiece);
 					
-					Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE, 1+ storageIndex);
+					Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE, 1+ currentPiece);
 					Stats.instance.SetRegister(Stats.REG_CURRENT_PIECE_COUNTER, 0);
 					Stats.instance.SetRegister(Stats.REG_PIECES_TO_SHOW, gotten);
 					
@@ -141,7 +141,7 @@ namespace Game
 		{
 			switch(m_data.type)
 			{
-			case 0:
+			case DataFriend.TYPE_WASABI:
 				break;
 			}
 		}

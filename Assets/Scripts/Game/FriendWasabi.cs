@@ -95,10 +95,10 @@ namespace Game
 						{
 							if( m_game.actors[i].health == 0.0f)
 							{
-								enemies.Enemy alien = (enemies.Enemy)m_game.actors[i];
+								enemies.Enemy enemy = (enemies.Enemy)m_game.actors[i];
 								if( Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_1) >= 3 && SCommon.GetRandom(0,100) >= GameDemo.settings.dataUpgrades[3].bonus[2])
-				                	alien.itemBonus = DataItem.ITEM_SHIELD;
-								alien.strHitEffect = FX_HIT_WASABI_SLASH;
+				                	enemy.itemBonus = DataItem.ITEM_SHIELD;
+								enemy.strHitEffect = FX_HIT_WASABI_SLASH;
 							}
 						}						
 					}

@@ -181,12 +181,12 @@ namespace Game
 			return m_isCollisionEnabled && actor.isCollisionEnabled && m_boundsBodyDepth.Overlaps(actor.boundsBodyDepth);
 		}
 
-		public virtual bool OnHit(GameActor abusive, float damage)
+		public virtual bool OnHit(GameActor attacker, float damage)
 		{
 			return false;
 		}
 
-		public virtual bool OnContinuousHit(GameActor abusive, float damage)
+		public virtual bool OnContinuousHit(GameActor attacker, float damage)
 		{
 			return false;
 		}

@@ -50,7 +50,7 @@ namespace Game {
         public static int indexScene = 0;
         public static int indexLevel = 0;
         public static int scoreBonus = 0;
-        public static bool wsRegistergEnabled = false;
+        public static bool wsRegisterEnabled = false;
         // Achievements XML.-
         public static string wsUserName = "Alex";
         public static string wsUserAge = "35";
@@ -93,15 +93,15 @@ namespace Game {
         }
 
         public static void InitWebServicesRegistration() {
-            wsRegistergEnabled  = m_data.wsEnabled ? SStorage.LoadInt(WS_REGISTER_ENABLED, 0) != 0 : false;
+            wsRegisterEnabled   = m_data.wsEnabled ? SStorage.LoadInt(WS_REGISTER_ENABLED, 0) != 0 : false;
             wsUserName          = SStorage.LoadString(WS_USER_NAME, "");
             wsUserAge           = SStorage.LoadString(WS_USER_AGE, "");
             wsUserState         = SStorage.LoadString(WS_USER_STATE, "");
         }
 
         public static void SaveWebServicesRegistration(bool registerOn) {
-            wsRegistergEnabled = registerOn;
-            if (wsRegistergEnabled) {
+            wsRegisterEnabled = registerOn;
+            if (wsRegisterEnabled) {
                 SStorage.SaveInt(WS_REGISTER_ENABLED, 1);
                 SStorage.SaveString(WS_USER_NAME, wsUserName);
                 SStorage.SaveString(WS_USER_AGE, wsUserAge);

@@ -37,22 +37,22 @@ namespace Game
 			String boneName = "";
 			switch(m_data.id)
 			{
-			case 1:
+			case DataItem.ITEM_STAR1:
 				fxItem = EFFECT_ITEM_WASABI;		
 				boneName = COIN_BONE_1;	
 				break;
 			
-			case 2:
+			case DataItem.ITEM_STAR2:
 				fxItem = EFFECT_ITEM_FRED;
 				boneName = COIN_BONE_2;		
 				break;
 			
-			case 3:
+			case DataItem.ITEM_STAR3:
 				fxItem = EFFECT_ITEM_TOMAGO;
 				boneName = COIN_BONE_3;		
 				break;
 			
-			case 4:
+			case DataItem.ITEM_STAR4:
 				fxItem = EFFECT_ITEM_HONEY;
 				boneName = COIN_BONE_4;		
 				break;
@@ -73,27 +73,27 @@ namespace Game
 			return m_data.id;
 		}
 		
-		public override bool OnHit(GameActor abusive,float damage)
+		public override bool OnHit(GameActor attacker,float damage)
 		{
-			if( abusive.IsType(GameDemo.TYPE_OBJ_BULLET))
+			if( attacker.IsType(GameDemo.TYPE_OBJ_BULLET))
 			{
-				armory.Bullet bullet = (armory.Bullet)abusive;
+				armory.Bullet bullet = (armory.Bullet)attacker;
 				if( bullet.weaponSource.owner is FriendPlayer)
 				{
 					m_health = 0.0f;
 					
 					float distance = m_data.value;
-					if( m_data.id == 0 && Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 3)
+					if( m_data.id == DataItem.ITEM_COIN && Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_3) >= 3)
 					{
 						distance *= GameDemo.settings.dataUpgrades[5].bonus[2];
 					}
 					
 					if( m_player.OnItemGrabbed(m_data.id,distance,false))
 					{
-						if( m_data.id == 0)
+						if( m_data.id == DataItem.ITEM_COIN)
 							AudioManager.instance.PlaySound("snd_bighero6_coins",AudioManager.DEFAULT_FADE_TIME);
-						if( m_data.strHitEfffect.Length>0)
-							 m_game.PlayFx(m_data.strHitEfffect,m_transform.position, m_transform.rotation);
+						if( m_data.strHitEffect.Length>0)
+							 m_game.PlayFx(m_data.strHitEffect,m_transform.position, m_transform.rotation);
 						m_state = ST_TRANSITION_END;
 						isAwaitingDeletion = true;
 					}
@@ -135,11 +135,11 @@ namespace Game
 				{
 					if(m_player.OnItemGrabbed(m_data.id,m_data.value,true))
 					{
-						if( m_data.id == 0)
+						if( m_data.id == DataItem.ITEM_COIN)
 							AudioManager.instance.PlaySound("snd_bighero6_coins",AudioManager.DEFAULT_FADE_TIME);
 						
-						if( m_data.strHitEfffect.Length>0)
-							m_game.AttachFx(ref m_fxItemGrabbed,m_data.strHitEfffect,m_player.boneSpine,true);
+						if( m_data.strHitEffect.Length>0)
+							m_game.AttachFx(ref m_fxItemGrabbed,m_data.strHitEffect,m_player.boneSpine,true);
 						
 						m_state = ST_TRANSITION_END;
 						isAwaitingDeletion = true;	
@@ -148,7 +148,7 @@ namespace Game
 				if( (m_player.z - 30) > z)
 				{
 					m_state = ST_TRANSITION_END;
-					if( m_data.id == 0)
+					if( m_data.id == DataItem.ITEM_COIN)
 					{
 						m_game.level.comboCoins = 0;
 						m_game.level.countForBonusCoins = 0;

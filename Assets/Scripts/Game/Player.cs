@@ -50,7 +50,7 @@ public class Player: GameActor, SIEventObserver
 	public Player(GameDemo game, Level level, Vector3 position, Quaternion rotation): base(game, position.x, position.y, position.z, "")
 	{
 		m_game 				= game;
-		m_typeActor			= 1u;
+		m_typeActor			= GameDemo.TYPE_OBJ_PLAYER;
 		m_initHealth		= PlayerData.health;
 		
 		m_level				= level;
@@ -66,7 +66,7 @@ public class Player: GameActor, SIEventObserver
 		m_game.hud.SetPlayerHealth(1f, false);
 		
 		InitAnimationStates();
-		GotoState(1);
+		GotoState(ST_NORMAL);
 		
 		float w  = Screen.width/3;
 		float h  = Screen.height/3;

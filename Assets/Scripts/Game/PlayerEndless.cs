@@ -321,14 +321,14 @@ namespace Game {
             m_weapons = new List<Handgun>();
             m_weapons.Add(new Handgun(game, this, this, PlayerData.offsetArmRight, GameDemo.settings.dataWeapons[0], 
                             "dummy_object"));
-            m_weapons[0].SetTargets(6);
-            m_weapons[0].OnBulletReturned = new Handgun.CallbackAttack(this.OnHandReturned);
-            m_weapons[0].clip.SetActive(false);
+            m_weapons[WEAPON_RIGHT].SetTargets(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE);
+            m_weapons[WEAPON_RIGHT].OnBulletReturned = new Handgun.CallbackAttack(this.OnHandReturned);
+            m_weapons[WEAPON_RIGHT].clip.SetActive(false);
             m_weapons.Add(new Handgun(game, this, this, PlayerData.offsetArmLeft, GameDemo.settings.dataWeapons[1], 
                             "dummy_object"));
-            m_weapons[1].SetTargets(6);
-            m_weapons[1].OnBulletReturned = new Handgun.CallbackAttack(this.OnHandReturned);
-            m_weapons[1].clip.SetActive(false);
+            m_weapons[WEAPON_LEFT].SetTargets(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE);
+            m_weapons[WEAPON_LEFT].OnBulletReturned = new Handgun.CallbackAttack(this.OnHandReturned);
+            m_weapons[WEAPON_LEFT].clip.SetActive(false);
             m_boundsBodyDepth = new Rect((m_position.x - (PlayerData.collisionBodyWidth * 0.5f)), (m_position.z - 
                         (PlayerData.collisionBodyDepth * 0.5f)), PlayerData.collisionBodyWidth, PlayerData.collisionBodyDepth);
             m_pauseAdvance = false;
@@ -350,8 +350,8 @@ namespace Game {
             m_currentDistanceMeters = 0;
             m_coins = 0;
             m_oldSpeedForPitch = 0f;
-            m_bonusSpeed = (((Stats.instance.GetRegister(3) >= 1) ? GameDemo.settings.dataUpgrades[0].bonus[0] : 1f) * 
-                        ((Stats.instance.GetRegister(3) >= 2) ? GameDemo.settings.dataUpgrades[0].bonus[1] : 1f));
+            m_bonusSpeed = (((Stats.instance.GetRegister(Stats.REG_SPEED_UPGRADES) >= 1) ? GameDemo.settings.dataUpgrades[0].bonus[0] : 1f) * 
+                        ((Stats.instance.GetRegister(Stats.REG_SPEED_UPGRADES) >= 2) ? GameDemo.settings.dataUpgrades[0].bonus[1] : 1f));
             m_factorSpeed = m_bonusSpeed;
             m_fxHit = null;
             m_fxTurbineFootLeft = null;
@@ -359,21 +359,21 @@ namespace Game {
             m_fxCoinBonus = null;
             m_fxDash = null;
             m_fxTransitionFrenzy = null;
-            GotoState(1);
+            GotoState(GameActor.ST_NORMAL);
             m_boneFootLeft = m_clip.transform.Find(BONE_FOOT_LEFT);
             m_boneFootRight = m_clip.transform.Find(BONE_FOOT_RIGHT);
             m_game.AttachFx(ref m_fxTurbineFootLeft, FX_TURBINE_FOOT, m_boneFootLeft, true);
             m_game.AttachFx(ref m_fxTurbineFootRight, FX_TURBINE_FOOT, m_boneFootRight, true);
             m_game.AttachFx(ref m_fxHandLeft, "player/aniPlayerHandL", m_boneHandLeft, true);
             m_game.AttachFx(ref m_fxHandRight, "player/aniPlayerHandR", m_boneHandRight, true);
-            m_waitingBoss = ((Stats.instance.GetRegister(30) == 6));
+            m_waitingBoss = ((Stats.instance.GetRegister(Stats.REG_BOSS_STATE) == Stats.BOSS_STATE_FULL_DEFEAT_ONCE));
             m_audioSource = AudioManager.instance.PlaySound("snd_bighero6_wind_loop", AudioManager.DEFAULT_FADE_TIME);
             if ((m_audioSource != null)) {
                 m_audioSource.pitch = 0f;
             }
-            m_armorFactor = (((Stats.instance.GetRegister(5) >= 1) ? GameDemo.settings.dataUpgrades[2].bonus[0] : 1f) * 
-                        ((Stats.instance.GetRegister(5) >= 2) ? GameDemo.settings.dataUpgrades[2].bonus[1] : 1f) * 
-                        ((Stats.instance.GetRegister(5) >= 3) ? GameDemo.settings.dataUpgrades[2].bonus[2] : 1f));
+            m_armorFactor = (((Stats.instance.GetRegister(Stats.REG_DEFENSE_UPGRADES) >= 1) ? GameDemo.settings.dataUpgrades[2].bonus[0] : 1f) * 
+                        ((Stats.instance.GetRegister(Stats.REG_DEFENSE_UPGRADES) >= 2) ? GameDemo.settings.dataUpgrades[2].bonus[1] : 1f) * 
+                        ((Stats.instance.GetRegister(Stats.REG_DEFENSE_UPGRADES) >= 3) ? GameDemo.settings.dataUpgrades[2].bonus[2] : 1f));
         }
         
         public void SetLimitMovement(float left, float right) {
@@ -390,7 +390,7 @@ namespace Game {
         }
         
         public void SetPlayerAppear() {
-            GotoState(4);
+            GotoState(GameActor.ST_INIT);
         }
         
         public override void SetHealth(float health) {
@@ -421,17 +421,17 @@ namespace Game {
         }
         
         protected override void InitAnimationStates() {
-            AddState(1, ANIM_STAND, 0, false);
-            AddState(6, ANIM_HIT, 1, false);
-            AddState(50, ANIM_ATTACK_LEFT, 1, false);
-            AddState(52, ANIM_ATTACK_RIGHT, 1, false);
-            AddState(4, ANIM_APPEAR, 0, true);
-            AddState(59, ANIM_DEFEAT, 0, true);
+            AddState(GameActor.ST_NORMAL, ANIM_STAND, 0, false);
+            AddState(6, ANIM_HIT, GameActor.ST_NORMAL, false);
+            AddState(ST_ATTACK_LEFT, ANIM_ATTACK_LEFT, GameActor.ST_NORMAL, false);
+            AddState(ST_ATTACK_RIGHT, ANIM_ATTACK_RIGHT, GameActor.ST_NORMAL, false);
+            AddState(GameActor.ST_INIT, ANIM_APPEAR, 0, true);
+            AddState(ST_DEFEAT, ANIM_DEFEAT, 0, true);
             AddState(ST_DEFEAT_WIN, ANIM_DEFEAT_WIN, 0, true);
             AddState(ST_FRENZY, ANIM_FRENZY, 0, false);
             AddState(ST_FRENZY_START, ANIM_FRENZY_START, ST_FRENZY, true);
-            AddState(ST_FRENZY_END, ANIM_FRENZY_END, 1, true);
-            AddState(60, ANIM_WIN, 0, true);
+            AddState(ST_FRENZY_END, ANIM_FRENZY_END, GameActor.ST_NORMAL, true);
+            AddState(ST_WIN, ANIM_WIN, 0, true);
         }
         
         protected override void CreateCharacter(Vector3 position, Quaternion rotation) {
@@ -441,7 +441,7 @@ namespace Game {
         
         public void SetInFrenzyMode(bool enable, bool isBonus = false) {
             if ((((enable == true) 
-                        && (((m_state != 1) 
+                        && (((m_state != GameActor.ST_NORMAL) 
                             && (m_state != ST_FRENZY)) 
                             && (m_state != ST_FRENZY_START))))) {
                 // not now
@@ -467,7 +467,7 @@ namespace Game {
                         (m_level as LevelEndless).ShowFrenzyMessage(new ClipEffect.CallbackEffect(this.OnIntroMessageBonusFrenzyCompleted));
                     } else {
                         (m_level as LevelEndless).ShowFrenzyMessage(new ClipEffect.CallbackEffect(this.OnIntroMessageFrenzyCompleted));
-                        m_game.level.CheckObjective(EV_DISAPPEARS_OBJECTS, 1);
+                        m_game.level.CheckObjective(DataObjective.REQ_TYPE_FRENZYMODE, 1);
                     }
                 }
             }
@@ -478,13 +478,13 @@ namespace Game {
                 m_game.AttachFx(ref m_fxTransitionFrenzy, isBonus ? FX_BOOST_END : FX_FRENZY_END, m_boneSpine, true);
                 for (int i = 0; (i < m_game.actors.Count); i = (i + 1)) {
                     if ((m_game.actors[i].isAwaitingDeletion == false)) {
-                        if ((((m_game.actors[i].IsType(6) == true) 
-                                    && (m_game.actors[i].IsType(64) == false)))) {
+                        if ((((m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE) == true) 
+                                    && (m_game.actors[i].IsType(GameDemo.TYPE_OBJ_BOSS) == false)))) {
                             if ((m_position.z + PlayerData.frenzyExplotionRatio) > m_game.actors[i].z) {
                                 m_game.actors[i].OnHit(this, m_game.actors[i].health);
                             }
                         }
-                        else if (m_game.actors[i].IsType(16)) {
+                        else if (m_game.actors[i].IsType(GameDemo.TYPE_OBJ_BULLET)) {
                             if ((((Bullet)(m_game.actors[i])).weaponSource.owner != this)) {
                                 m_game.actors[i].isAwaitingDeletion = true;
                             }
@@ -509,7 +509,7 @@ namespace Game {
                 SApplication.DestroyAndNull(ref m_fxFireHandsLeft);
                 SApplication.DestroyAndNull(ref m_fxFireHandsRight);
             }
-            float factorDamage = ((Stats.instance.GetRegister(7) >= 3) ? GameDemo.settings.dataUpgrades[4].bonus[2] : 1f);
+            float factorDamage = ((Stats.instance.GetRegister(Stats.REG_POWERUP_UPGRADE_2) >= 3) ? GameDemo.settings.dataUpgrades[4].bonus[2] : 1f);
             for (int i = 0; (i < m_weapons.Count); i = (i + 1)) {
                 m_weapons[i].SetFistsOnFire(value);
                 m_weapons[i].SetFactorDamage(value ? factorDamage : 1f);
@@ -548,7 +548,7 @@ namespace Game {
         }
         
         protected override void CheckControls() {
-            if ((m_state == 4)) {
+            if ((m_state == GameActor.ST_INIT)) {
                 return;
             }
             if ((m_isInCompetition == false)) {
@@ -592,14 +592,14 @@ namespace Game {
                     AudioManager.instance.StopSound("snd_bighero6_turn");
                 }
             }
-            bool doDeny = false;
+            bool attackHandled = false;
             switch (m_state) {
-            case 1:
+            case GameActor.ST_NORMAL:
                 if ((m_currentFriend == null)) {
                     if ((Input.GetKeyDown(GameDemo.settings.idKeyShoot) 
                                 || CheckTouchBoundaries(KeyCode.Space))) {
                         OnAttack();
-                        doDeny = true;
+                        attackHandled = true;
                     }
                 }
                 else {
@@ -608,18 +608,18 @@ namespace Game {
                         if ((m_currentFriend.OnAttack() == false)) {
                             OnAttack();
                         }
-                        doDeny = true;
+                        attackHandled = true;
                     }
                 }
                 break;
             }
-            if (doDeny) {
+            if (attackHandled) {
                 return;
             }
             if (((m_currentFriend == null) 
                         && (this.isInFrenzyMode == false))) {
                 if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupWasabi)) {
-                    m_currentFriend = (m_level as LevelEndless).TryActivateFriend(0);
+                    m_currentFriend = (m_level as LevelEndless).TryActivateFriend(DataFriend.TYPE_WASABI);
                     if ((m_currentFriend != null)) {
                         m_currentFriend.AttachToBone(m_bonePowerupRight);
                         Gui.GuiHud.instance.ShowPopupPowerup(1, true);
@@ -629,7 +629,7 @@ namespace Game {
                 }
                 else {
                     if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupFred)) {
-                        m_currentFriend = (m_level as LevelEndless).TryActivateFriend(1);
+                        m_currentFriend = (m_level as LevelEndless).TryActivateFriend(DataFriend.TYPE_FRED);
                         if ((m_currentFriend != null)) {
                             m_currentFriend.AttachToBone(m_bonePowerupRight);
                             Gui.GuiHud.instance.ShowPopupPowerup(2, true);
@@ -639,7 +639,7 @@ namespace Game {
                     }
                     else {
                         if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupTomago)) {
-                            m_currentFriend = (m_level as LevelEndless).TryActivateFriend(2);
+                            m_currentFriend = (m_level as LevelEndless).TryActivateFriend(DataFriend.TYPE_TOMAGO);
                             if ((m_currentFriend != null)) {
                                 m_currentFriend.AttachToBone(m_bonePowerupLeft);
                                 Gui.GuiHud.instance.ShowPopupPowerup(3, true);
@@ -649,7 +649,7 @@ namespace Game {
                         }
                         else {
                             if (Input.GetKeyDown(GameDemo.settings.idKeyPowerupHoney)) {
-                                m_currentFriend = (m_level as LevelEndless).TryActivateFriend(3);
+                                m_currentFriend = (m_level as LevelEndless).TryActivateFriend(DataFriend.TYPE_LEMON);
                                 if ((m_currentFriend != null)) {
                                     m_currentFriend.AttachToBone(m_bonePowerupLeft);
                                     Gui.GuiHud.instance.ShowPopupPowerup(4, true);
@@ -687,16 +687,16 @@ namespace Game {
                 AudioManager.instance.PlaySound("snd_bighero6_power_warning", AudioManager.DEFAULT_FADE_TIME);
                 string fxToPlay = "effects/";
                 switch (m_currentFriend.GetId()) {
-                case 0:
+                case DataFriend.TYPE_WASABI:
                     fxToPlay = (fxToPlay + "baymax_wasabi_alert");
                     break;
-                case 1:
+                case DataFriend.TYPE_FRED:
                     fxToPlay = (fxToPlay + "baymax_fred_alert");
                     break;
-                case 2:
+                case DataFriend.TYPE_TOMAGO:
                     fxToPlay = (fxToPlay + "baymax_tomago_alert");
                     break;
-                case 3:
+                case DataFriend.TYPE_LEMON:
                     fxToPlay = (fxToPlay + "baymax_honeylemon_alert");
                     break;
                 default:
@@ -711,16 +711,16 @@ namespace Game {
             if ((m_currentFriend == friend)) {
                 string strFx = "effects/";
                 switch (m_currentFriend.GetId()) {
-                case 0:
+                case DataFriend.TYPE_WASABI:
                     strFx = (strFx + "baymax_wasabi_end");
                     break;
-                case 1:
+                case DataFriend.TYPE_FRED:
                     strFx = (strFx + "baymax_fred_end");
                     break;
-                case 2:
+                case DataFriend.TYPE_TOMAGO:
                     strFx = (strFx + "baymax_tomago_end");
                     break;
-                case 3:
+                case DataFriend.TYPE_LEMON:
                     strFx = (strFx + "baymax_honeylemon_end");
                     break;
                 default:
@@ -812,7 +812,7 @@ namespace Game {
         }
         
         public void OnBossDefeatCompleted() {
-            GotoState(60);
+            GotoState(ST_WIN);
             m_events.ScheduleEvent(EV_HACK_DEFEAT, (m_clip.animation[m_animations[m_state].animation].length * 1000f));
             m_isCollisionEnabled = false;
             m_events.ScheduleEvent(EV_VO_SWEET, 1833.0f);
@@ -822,8 +822,8 @@ namespace Game {
         public override void OnEvent(int idEvent, params object[] eventParams) {
             switch (idEvent) {
             case EV_ATTACK_RIGHT:
-                m_weapons[0].Shoot();
-                m_weapons[0].SetMountOffset(new Vector3(8.65f, 2.76f, 24.73f));
+                m_weapons[WEAPON_RIGHT].Shoot();
+                m_weapons[WEAPON_RIGHT].SetMountOffset(new Vector3(8.65f, 2.76f, 24.73f));
                 m_fxHandRight.SetActive(false);
                 if ((m_fxFireHandsRight != null)) {
                     m_fxFireHandsRight.SetActive(false);
@@ -831,8 +831,8 @@ namespace Game {
                 AudioManager.instance.PlaySound("snd_bighero6_shoot_basic", AudioManager.DEFAULT_FADE_TIME);
                 break;
             case EV_ATTACK_LEFT:
-                m_weapons[1].Shoot();
-                m_weapons[1].SetMountOffset(new Vector3(-8.83f, 2.76f, 24.73f));
+                m_weapons[WEAPON_LEFT].Shoot();
+                m_weapons[WEAPON_LEFT].SetMountOffset(new Vector3(-8.83f, 2.76f, 24.73f));
                 m_fxHandLeft.SetActive(false);
                 if ((m_fxFireHandsLeft != null)) {
                     m_fxFireHandsLeft.SetActive(false);
@@ -867,7 +867,7 @@ namespace Game {
                 AudioManager.instance.PlaySound("snd_bighero6_powermode_off", AudioManager.DEFAULT_FADE_TIME);
                 AudioManager.instance.PlaySound("vo_bh6_hiro_full_thrust", AudioManager.DEFAULT_FADE_TIME);
                 Time.timeScale = 1f;
-                m_factorSpeed = (GameDemo.settings.playerFrenzySpeedFactor * ((Stats.instance.GetRegister(3) >= 3) ? GameDemo.settings.dataUpgrades[0].bonus[2] : 1f));
+                m_factorSpeed = (GameDemo.settings.playerFrenzySpeedFactor * ((Stats.instance.GetRegister(Stats.REG_SPEED_UPGRADES) >= 3) ? GameDemo.settings.dataUpgrades[0].bonus[2] : 1f));
                 m_game.AttachFx(ref m_fxShield, idEvent == EV_BOOST_INTRO ? FX_BOOST_MODE : FX_SHIELD, m_boneSpine, false);
                 if ((AudioManager.instance.IsPlayingSound("snd_bighero6_power_mode_loop") == false)) {
                     AudioManager.instance.PlaySound("snd_bighero6_power_mode_loop", AudioManager.DEFAULT_FADE_TIME);
@@ -880,9 +880,9 @@ namespace Game {
                 Time.timeScale = 1f;
                 break;
             case EV_HACK_DEFEAT:
-                if (((m_state == 59) 
+                if (((m_state == ST_DEFEAT) 
                             || (((m_state == ST_DEFEAT_WIN) 
-                                || (m_state == 60))))) {
+                                || (m_state == ST_WIN))))) {
                     this.OnEndAnimation();
                 }
                 break;
@@ -909,18 +909,18 @@ namespace Game {
         }
         
         protected void OnHandReturned(Handgun weapon) {
-            if ((m_weapons[0] == weapon)) {
+            if ((m_weapons[WEAPON_RIGHT] == weapon)) {
                 m_fxHandRight.SetActive(true);
-                m_weapons[0].SetMountOffset(PlayerData.offsetArmRight);
+                m_weapons[WEAPON_RIGHT].SetMountOffset(PlayerData.offsetArmRight);
                 AudioManager.instance.PlaySound("snd_bighero6_shoot_basic_rearm", AudioManager.DEFAULT_FADE_TIME);
                 if ((m_fxFireHandsRight != null)) {
                     m_fxFireHandsRight.SetActive(true);
                 }
             }
             else {
-                if ((m_weapons[1] == weapon)) {
+                if ((m_weapons[WEAPON_LEFT] == weapon)) {
                     m_fxHandLeft.SetActive(true);
-                    m_weapons[1].SetMountOffset(PlayerData.offsetArmLeft);
+                    m_weapons[WEAPON_LEFT].SetMountOffset(PlayerData.offsetArmLeft);
                     AudioManager.instance.PlaySound("snd_bighero6_shoot_basic_rearm", AudioManager.DEFAULT_FADE_TIME);
                     if ((m_fxFireHandsLeft != null)) {
                         m_fxFireHandsLeft.SetActive(true);
@@ -930,45 +930,45 @@ namespace Game {
         }
         
         protected override void OnAttack() {
-            if (m_weapons[0].IsReady()) {
+            if (m_weapons[WEAPON_RIGHT].IsReady()) {
                 m_events.ScheduleEvent(EV_ATTACK_RIGHT, 166.6f);
-                GotoState(52);
+                GotoState(ST_ATTACK_RIGHT);
             }
             else {
-                if (m_weapons[1].IsReady()) {
+                if (m_weapons[WEAPON_LEFT].IsReady()) {
                     m_events.ScheduleEvent(EV_ATTACK_LEFT, 166.6f);
-                    GotoState(50);
+                    GotoState(ST_ATTACK_LEFT);
                 }
             }
         }
         
-        public override bool OnHit(GameActor abusive, float damage) {
+        public override bool OnHit(GameActor attacker, float damage) {
             if ((((m_state == 6) 
                         || ((m_isCollisionEnabled == false)) 
                         || ((m_isInCompetition == false))))) {
                 return false;
             }
             if (((m_dashActivated == true) 
-                        && ((abusive != null) 
-                        && (abusive.IsType(16) == true)))) {
+                        && ((attacker != null) 
+                        && (attacker.IsType(GameDemo.TYPE_OBJ_BULLET) == true)))) {
                 return false;
             }
             if ((m_shieldEnabled == true)) {
-                if ((abusive != null)) {
-                    abusive.OnHit(this, abusive.health);
+                if ((attacker != null)) {
+                    attacker.OnHit(this, attacker.health);
                 }
                 return false;
             }
-            if ((abusive != null)) {
-                if (((abusive.IsType(6) == true) 
-                            && (abusive.IsType(64) == false))) {
-                    abusive.OnHit(this, abusive.health);
+            if ((attacker != null)) {
+                if (((attacker.IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE) == true) 
+                            && (attacker.IsType(GameDemo.TYPE_OBJ_BOSS) == false))) {
+                    attacker.OnHit(this, attacker.health);
                     (m_level as LevelEndless).DoCameraShake(2);
                 }
                 else {
                     (m_level as LevelEndless).DoCameraShake(1);
                 }
-                AudioManager.instance.PlaySound((abusive.IsType(16)) ? "snd_bighero6_player_hit_bullet" : "snd_bighero6_player_hit", AudioManager.DEFAULT_FADE_TIME);
+                AudioManager.instance.PlaySound((attacker.IsType(GameDemo.TYPE_OBJ_BULLET)) ? "snd_bighero6_player_hit_bullet" : "snd_bighero6_player_hit", AudioManager.DEFAULT_FADE_TIME);
             }
             if (isInvulnerable) {
                 GotoState(6);
@@ -982,7 +982,7 @@ namespace Game {
                 }
                 AudioManager.instance.PlaySound("snd_bighero6_die", AudioManager.DEFAULT_FADE_TIME);
                 m_game.AttachFx(ref m_fxHit, FX_HIT_PLAYER_FINISHER, m_boneHead, true);
-                GotoState(m_level.newDistanceRecord ? 103 : 59);
+                GotoState(m_level.newDistanceRecord ? ST_DEFEAT_WIN : ST_DEFEAT);
                 m_events.ScheduleEvent(EV_HACK_DEFEAT, (m_clip.animation[m_animations[m_state].animation].length * 1000f));
                 AudioManager.instance.PlaySoundRandomly("vo_bh6_hiro_shouts_baymax", "vo_bh6_baymax_oh_no");
                 m_events.ScheduleEvent(EV_PLAY_SOUND_GOUP, (m_state == ST_DEFEAT_WIN) ? 2500f : 1200.0f);
@@ -998,7 +998,7 @@ namespace Game {
                 m_level.OnEndProgress();
             }
             else {
-                if ((SCommon.GetRandom(0, ST_FRENZY) < EV_DISAPPEARS_OBJECTS)) {
+                if ((SCommon.GetRandom(0, 100) < 10)) {
                     AudioManager.instance.PlaySound("vo_bh6_hiro_steady_big_guy_001", AudioManager.DEFAULT_FADE_TIME);
                 }
                 m_game.AttachFx(ref m_fxHit, FX_HIT_PLAYER, m_boneHead, true);
@@ -1010,15 +1010,15 @@ namespace Game {
         public bool OnItemGrabbed(int type, float value, bool countForBonusCoins = true) {
             bool isValid = true;
             switch (type) {
-            case 1:
-            case 2:
-            case 3:
-            case 4:
+            case DataItem.ITEM_STAR1:
+            case DataItem.ITEM_STAR2:
+            case DataItem.ITEM_STAR3:
+            case DataItem.ITEM_STAR4:
                 AudioManager.instance.PlaySound("snd_bighero6_power_coin", AudioManager.DEFAULT_FADE_TIME);
                 m_game.level.totalStars = (m_game.level.totalStars + ((int)(value)));
                 (m_level as LevelEndless).AddFriendQuota((type - 1), ((int)(value)));
                 break;
-            case 5:
+            case DataItem.ITEM_SHIELD:
                 m_game.level.shields += (int)value;
                 if ((m_game.level.shields >= GameDemo.settings.playerFrenzyQuota)) {
                     m_game.level.shields = (m_game.level.shields
@@ -1027,7 +1027,7 @@ namespace Game {
                 }
                 AudioManager.instance.PlaySound("snd_bighero6_shield", AudioManager.DEFAULT_FADE_TIME);
                 break;
-            case 0:
+            case DataItem.ITEM_COIN:
                 m_coins += ((int)(value));
                 m_game.hud.SetPoints(m_coins);
                 m_game.level.totalCoins = (m_game.level.totalCoins + ((int)(value)));
@@ -1056,12 +1056,12 @@ namespace Game {
         
         protected override void OnEndAnimation() {
             switch (m_state) {
-            case 4:
-                GotoState(1);
+            case GameActor.ST_INIT:
+                GotoState(GameActor.ST_NORMAL);
                 break;
             case ST_DEFEAT_WIN:
-            case 59:
-            case 60:
+            case ST_DEFEAT:
+            case ST_WIN:
                 AudioManager.instance.StopSound("snd_bighero6_wind_loop");
                 m_events.CancelEvent(EV_HACK_DEFEAT, false);
                 m_events.ScheduleEvent(EV_WAIT_END, 500.0f);
@@ -1145,7 +1145,7 @@ namespace Game {
                     m_game.hud.SetDistance(m_currentDistanceMeters);
                     m_game.level.CheckAchievement(3, m_currentDistanceMeters);
                     m_game.level.CheckAchievement(8, m_currentDistanceMeters);
-                    m_game.level.CheckObjective(0, m_currentDistanceMeters);
+                    m_game.level.CheckObjective(DataObjective.REQ_TYPE_DISTANCE, m_currentDistanceMeters);
                     if (((m_waitingBoss == true) 
                                 && (m_currentDistance >= GameDemo.settings.distanceBossFight))) {
                         (m_level as LevelEndless).OnPlayerReachedTheBoss();
@@ -1155,7 +1155,7 @@ namespace Game {
                 m_boundsBodyDepth.x = (m_position.x - (m_boundsBodyDepth.width * 0.5f));
                 m_boundsBodyDepth.y = (m_position.z + (m_boundsBodyDepth.height * 0.1f));
                 if (((m_flagFrenzy == true) 
-                            && (m_state == 1))) {
+                            && (m_state == GameActor.ST_NORMAL))) {
                     SetInFrenzyMode(true);
                     m_flagFrenzy = false;
                 }
@@ -1163,7 +1163,7 @@ namespace Game {
                             && (m_oldSpeedForPitch != this.forwardSpeed))) {
                     m_audioSource.pitch = ((((this.forwardSpeed - m_startSpeedZ) 
                                     * 3.5f) / (GameDemo.settings.dataZones.sectionLimit.speedZ - m_startSpeedZ)) 
-                                + 0.5f);
+                                + INIT_SOUND_PITCH);
                     m_oldSpeedForPitch = this.forwardSpeed;
                 }
             }

@@ -117,10 +117,10 @@ namespace Game {
                 SegmentBridge.StartSection();
                 
                 // Instanciar el mar
-                Vector3 playerPos = m_level.cameraPosition;
-                playerPos.y = 0f;
+                Vector3 seaPosition = m_level.cameraPosition;
+                seaPosition.y = 0f;
                 if (m_sea == null)
-                    m_sea = SApplication.Instantiate("scenes/water_plane2", playerPos);
+                    m_sea = SApplication.Instantiate("scenes/water_plane2", seaPosition);
             }
         }
 

@@ -18,8 +18,7 @@ namespace Game
 
 		public override GameActor Instantiate()
 		{
-			Item actor = new Item(m_game,m_player,m_position.x,m_position.y,m_position.z,m_data);
-			return actor;
+			return new Item(m_game,m_player,m_position.x,m_position.y,m_position.z,m_data);
 		}
 		
 		public override void Free()

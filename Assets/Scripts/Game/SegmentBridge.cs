@@ -35,7 +35,7 @@ namespace Game {
                         m_sections.Add(i);
                     }
 
-                    for (int i = 0; i < 2; ++i) {
+                    for (int i = 0; i < INDEX_START_LOOP; ++i) {
                         m_sections.Add(i);
                     }
                 }

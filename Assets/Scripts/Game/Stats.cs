@@ -166,8 +166,7 @@ public class Stats
     public bool GetTutorial(int idTutorial)
     {
 
-        bool status = ((idTutorial > 0 && idTutorial <= GameDemo.TOTAL_TUTORIALS) && (m_tutorials[idTutorial - 1] == 1 ) );
-        return status;
+        return ((idTutorial > 0 && idTutorial <= GameDemo.TOTAL_TUTORIALS) && (m_tutorials[idTutorial - 1] == 1 ) );
     }
 
     /**

@@ -59,7 +59,7 @@ namespace Game.armory
 		}
 
 		// shot by the player's shield: the bullet is destroyed
-		public override bool OnHit(GameActor abusive, float damage)
+		public override bool OnHit(GameActor attacker, float damage)
 		{
 			isAwaitingDeletion = true;
 			return true;

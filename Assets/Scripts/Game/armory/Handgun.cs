@@ -20,7 +20,7 @@ namespace Game.armory
 
 		public Handgun(GameDemo game, PlayerEndless player, GameActor owner, Vector3 mountPosition, DataWeapon dtWeapon, string skinPath) : base(game, player, owner, mountPosition, dtWeapon, skinPath)
 		{
-			m_state = 1;
+			m_state = ST_NORMAL;
 			m_bulletRef = null;
 			m_leftHand = PlayerData.offsetArmRight != mountPosition;
 			m_range = m_data.range * (Stats.instance.GetRegister(Stats.REG_STRENGTH_UPGRADES) >= 1 ? GameDemo.settings.dataUpgrades[1].bonus[0] : 1f);
@@ -30,7 +30,7 @@ namespace Game.armory
 
 		public bool IsReady()
 		{
-			return m_state == 1;
+			return m_state == ST_NORMAL;
 		}
 
 		public void SetFactorDamage(float factor)
@@ -92,9 +92,9 @@ namespace Game.armory
 					OnRangeBullet(bullet);
 				}
 			}
-			else if (m_owner == m_player && m_player.currentFriend != null && m_player.currentFriend.GetId() == 3 && target.IsType(2u) && (target as Enemy).typeHazard == 3 && Obnotia.Utils.SCommon.GetRandom(0, 100) < 10)
+			else if (m_owner == m_player && m_player.currentFriend != null && m_player.currentFriend.GetId() == DataFriend.TYPE_LEMON && target.IsType(GameDemo.TYPE_OBJ_ENEMY) && (target as Enemy).typeHazard == DataHazard.HAZARD_SHOOTER2 && Obnotia.Utils.SCommon.GetRandom(0, 100) < 10)
 			{
-				AudioManager.instance.PlaySound("vo_bh6_honeylemon_amazing", 2);
+				AudioManager.instance.PlaySound("vo_bh6_honeylemon_amazing", AudioManager.DEFAULT_FADE_TIME);
 			}
 		}
 
@@ -132,7 +132,7 @@ namespace Game.armory
 
 			if (m_bulletRef != null && m_bulletRef.isAwaitingDeletion)
 			{
-				m_state = 1;
+				m_state = ST_NORMAL;
 			}
 
 			base.Update(dt);

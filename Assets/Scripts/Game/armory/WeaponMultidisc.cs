@@ -90,12 +90,12 @@ namespace Game.armory
 		{
 			List<GameActor> targets = new List<GameActor>();
 			List<GameActor> enemies = new List<GameActor>();
-			List<GameActor> supers = new List<GameActor>();
+			List<GameActor> selected = new List<GameActor>();
 			for (int i = 0; i < m_game.actors.Count; i++)
 			{
 				if (m_game.actors[i].IsType(m_targets) && !m_game.actors[i].isAwaitingDeletion && m_game.actors[i].health > 0 && m_globalActionArea.Contains(new Vector2(m_game.actors[i].position.x, m_game.actors[i].position.z)) && !IsTargetActor(m_game.actors[i]))
 				{
-					if (m_game.actors[i].IsType(6u))
+					if (m_game.actors[i].IsType(GameDemo.TYPE_OBJ_ENEMY | GameDemo.TYPE_OBJ_OBSTACLE))
 						enemies.Add(m_game.actors[i]);
 					else
 						targets.Add(m_game.actors[i]);
@@ -105,33 +105,33 @@ namespace Game.armory
 			{
 				for (int i = 0; i < count; i++)
 				{
-					supers.Add(enemies[0]);
+					selected.Add(enemies[0]);
 					enemies.RemoveAt(0);
 					if (enemies.Count == 0)
 						break;
 				}
 			}
-			count -= supers.Count;
+			count -= selected.Count;
 			if (targets.Count > 0)                      // Choose randomly because the target list can has a lot of targets and Baymax always hit the closer target.
 			{
 				int rnd = 0;
 				for (int i = 0; i < count; i++)
 				{
 					rnd = Obnotia.Utils.SCommon.GetRandom(0, targets.Count);
-					supers.Add(targets[rnd]);
+					selected.Add(targets[rnd]);
 					targets.RemoveAt(rnd);
 					if (targets.Count == 0)
 						break;
 				}
 			}
-			return supers;
+			return selected;
 		}
 
 		public override void OnTargetReached(Bullet bullet, GameActor target)
 		{
 			bullet.isAwaitingDeletion = false;
 			(bullet as BulletDisc).SetActorTarget(null);
-			(bullet as BulletDisc).SetIdle(true, AMPLITUDE_BRIDGE);
+			(bullet as BulletDisc).SetIdle(true, 500f);
 			if (target.health > 0)
 			{
 				(bullet.motion as HomingMove).GotoTarget(null, (bullet.motion as HomingMove).GetCurrentDirection() * -1);
@@ -246,7 +246,7 @@ namespace Game.armory
 				if (m_motion != null)
 				{
 					Vector3 offset = new Vector3();
-					if (target != null && target.IsType(64u))
+					if (target != null && target.IsType(GameDemo.TYPE_OBJ_BOSS))
 						offset = target.GetBoundsPosition() - target.position;
 					(m_motion as HomingMove).SetActorTarget(target, offset);
 					m_targetRef = target;

@@ -51,7 +51,7 @@ namespace Game.enemies
 			get { return m_itemBonus; }
 			set 
 			{
-				if (value >= 0 && value < 6)
+				if (value >= 0 && value < DataItem.TOTAL_ITEMS)
 					m_itemBonus = value;
 			} 
 		}
@@ -72,9 +72,9 @@ namespace Game.enemies
 			m_data = data;
 			m_player = player;
 			m_events = new Obnotia.Core.SEventGenerator(this);
-			m_typeActor = 4;
+			m_typeActor = GameDemo.TYPE_OBJ_OBSTACLE;
 			m_health = m_data.health;
-			m_strHitEffect = m_data.strHitEfffect;
+			m_strHitEffect = m_data.strHitEffect;
 			m_itemBonus = -1;
 			m_uniqueId = -1;
 			m_motion = null;
@@ -88,7 +88,7 @@ namespace Game.enemies
 
 			CreateCharacter(m_position, Quaternion.Euler(new Vector3(0, 180, 0)));
 
-			GotoState(1);
+			GotoState(GameActor.ST_NORMAL);
 
 			m_boundsBodyDepth.Set(0, 0, data.width, data.depth);
 
@@ -101,7 +101,7 @@ namespace Game.enemies
 				
 				m_events.ScheduleEvent(EV_NEXT_SHOOT, Obnotia.Utils.SCommon.GetRandom(m_data.shootFreqMin, m_data.shootFreqMax + 1));
 
-				if (m_data.id == 4)
+				if (m_data.id == DataHazard.HAZARD_METAL2)
 				{
 					m_clip.SetActive(false);
 					m_isCollisionEnabled = false;
@@ -164,9 +164,9 @@ namespace Game.enemies
 		{
 			isAwaitingDeletion = true;
 
-			if (m_data.id == 0 || m_data.id == 4)
+			if (m_data.id == DataHazard.HAZARD_METAL || m_data.id == DataHazard.HAZARD_METAL2)
 				m_game.PlayFx(FX_METAL_DISAPPEAR, m_transform.position, m_transform.rotation);
-			else if (m_data.id == 1)
+			else if (m_data.id == DataHazard.HAZARD_TURBINE)
 				m_game.PlayFx(FX_TURBINE_DISAPPEAR, m_transform.position, m_transform.rotation);
 		}
 
@@ -174,7 +174,7 @@ namespace Game.enemies
 
 		protected virtual void InitCharacterStates()
 		{
-			AddState(1, m_data.animBase + "_stand", 0);
+			AddState(GameActor.ST_NORMAL, m_data.animBase + "_stand", 0);
 		}
 
 		protected virtual void CreateCharacter(Vector3 position, Quaternion rotation)
@@ -204,7 +204,7 @@ namespace Game.enemies
 
 				case EV_NEXT_SHOOT:
 
-					if (m_data.id == 4)
+					if (m_data.id == DataHazard.HAZARD_METAL2)
 					{
 						m_efxAppear = m_game.PlayFx(FX_APPEAR, m_transform.position, m_transform.rotation);
 						m_events.ScheduleEvent(EV_APPEAR, 800);
@@ -212,7 +212,7 @@ namespace Game.enemies
 					else
 					{
 						Bullet bullet = m_weapon.ShootDirection(new Vector3(0, 0, -1), 0);
-						bullet.SetTargetsId(1u);
+						bullet.SetTargetsId(GameDemo.TYPE_OBJ_PLAYER);
 
 						m_events.ScheduleEvent(EV_NEXT_SHOOT, Obnotia.Utils.SCommon.GetRandom(m_data.shootFreqMin, m_data.shootFreqMax+1));
 					}
@@ -222,8 +222,8 @@ namespace Game.enemies
 					m_clip.SetActive(true);
 					m_isCollisionEnabled = true;
 
-					Bullet bullet2 = m_weapon.ShootDirection(new Vector3(0, 0, -1), 0);
-					bullet2.SetTargetsId(1u);
+					Bullet appearBullet = m_weapon.ShootDirection(new Vector3(0, 0, -1), 0);
+					appearBullet.SetTargetsId(GameDemo.TYPE_OBJ_PLAYER);
 					m_events.ScheduleEvent(EV_RELOAD, 750);
 					break;
 
@@ -252,7 +252,7 @@ namespace Game.enemies
 			m_events.CancelEvent(EV_RELOAD);
 		}
 
-		public override bool OnHit(GameActor abusive, float damage)
+		public override bool OnHit(GameActor attacker, float damage)
 		{
 			if (!m_isCollisionEnabled || !m_isInCompetition)
 				return false;
@@ -271,7 +271,7 @@ namespace Game.enemies
 				m_stateRangeCollision = ST_COLLISION_OUT;
 				CancelHorizontalMovement();
 
-				AudioManager.instance.PlaySound("snd_bighero6_enemy_defeat", 2);
+				AudioManager.instance.PlaySound("snd_bighero6_enemy_defeat", AudioManager.DEFAULT_FADE_TIME);
 				OnDestroy();
 
 				if (m_itemBonus >= 0)
@@ -284,13 +284,13 @@ namespace Game.enemies
 			return true;
 		}
 
-		public override bool OnContinuousHit(GameActor abusive, float damage)
+		public override bool OnContinuousHit(GameActor attacker, float damage)
 		{
 			if (!m_isCollisionEnabled || !m_isInCompetition)
 				return false;
 
 			if (m_health - damage <= 0)
-				OnHit(abusive, damage);
+				OnHit(attacker, damage);
 			else m_health -= damage;
 
 			return true;
@@ -301,13 +301,13 @@ namespace Game.enemies
 			m_game.level.totalHazards++;
 			
 			SetActorClip(m_skinPath+"_defeat");
-			AddState(7, m_data.animBase + "_defeat", 0, true);
-			GotoState(7);
+			AddState(GameActor.ST_DESTROYED, m_data.animBase + "_defeat", 0, true);
+			GotoState(GameActor.ST_DESTROYED);
 		}
 
 		protected override void OnEndAnimation()
 		{
-			if (m_state == 7)
+			if (m_state == GameActor.ST_DESTROYED)
 				isAwaitingDeletion = true;
 		}
 

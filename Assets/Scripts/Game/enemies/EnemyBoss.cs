@@ -30,36 +30,36 @@ namespace Game.enemies
         protected const int ACTION_ATTACK_FOR_WASABI = 13;
         protected const int ACTION_ATTACK_FOR_TOMAGO = 14;
         protected const int ACTION_END_COMPETITION = 15;
-        protected const int ACTION_STAND_SHOOT = 0x10;
+        protected const int ACTION_STAND_SHOOT = 16;
         protected const int EV_TARGET_TIME = 100;
-        protected const int EV_SHOOT_LEFT = 0x65;
-        protected const int EV_SHOOT_RIGHT = 0x66;
-        protected const int EV_SHOOT_DUAL = 0x67;
-        protected const int EV_CHARGE_COMPLETED = 0x68;
-        protected const int EV_COMPLETE_SHOOT_DUAL = 0x69;
-        protected const int EV_COMPLETE_ATTACK = 0x6a;
-        protected const int EV_ANIM_SHOOT_RIGHT = 0x6b;
-        protected const int EV_ALERT_DEFEAT = 0x6c;
-        protected const int EV_WAIT_INIT = 0x6d;
+        protected const int EV_SHOOT_LEFT = 101;
+        protected const int EV_SHOOT_RIGHT = 102;
+        protected const int EV_SHOOT_DUAL = 103;
+        protected const int EV_CHARGE_COMPLETED = 104;
+        protected const int EV_COMPLETE_SHOOT_DUAL = 105;
+        protected const int EV_COMPLETE_ATTACK = 106;
+        protected const int EV_ANIM_SHOOT_RIGHT = 107;
+        protected const int EV_ALERT_DEFEAT = 108;
+        protected const int EV_WAIT_INIT = 109;
         protected const int EV_DISAPPEAR_COMPLETE = 110;
-        protected const int EV_VO_DEFEATED = 0x6f;
-        protected const int EV_SHOOT_BEAM = 0x71;
-        protected const int EV_BEAM_PAUSE_LEFT = 0x72;
-        protected const int EV_BEAM_PAUSE_RIGHT = 0x73;
-        protected const int EV_BEAM_PAUSE_END = 0x74;
-        protected const int EV_WAIT_FRED_SHOOTERS = 0x75;
-        protected const int EV_WAIT_FRED_ATTACK = 0x76;
-        protected const int EV_WAIT_WASABI_SHOOTERS = 0x77;
+        protected const int EV_VO_DEFEATED = 111;
+        protected const int EV_SHOOT_BEAM = 113;
+        protected const int EV_BEAM_PAUSE_LEFT = 114;
+        protected const int EV_BEAM_PAUSE_RIGHT = 115;
+        protected const int EV_BEAM_PAUSE_END = 116;
+        protected const int EV_WAIT_FRED_SHOOTERS = 117;
+        protected const int EV_WAIT_FRED_ATTACK = 118;
+        protected const int EV_WAIT_WASABI_SHOOTERS = 119;
         protected const int EV_WAIT_WASABI_ATTACK = 120;
-        protected const int EV_WAIT_TOMAGO_SHOOTERS = 0x79;
-        protected const int EV_WAIT_TOMAGO_ATTACK = 0x7a;
-        protected const int EV_CONTINUOS_HIT_EFFECT = 0x7b;
+        protected const int EV_WAIT_TOMAGO_SHOOTERS = 121;
+        protected const int EV_WAIT_TOMAGO_ATTACK = 122;
+        protected const int EV_CONTINUOS_HIT_EFFECT = 123;
         protected const int ST_SHOOT_LEFT = 100;
-        protected const int ST_SHOOT_RIGHT = 0x65;
-        protected const int ST_SHOOT_DUAL = 0x66;
-        protected const int ST_HIT_LEFT = 0x67;
-        protected const int ST_HIT_RIGHT = 0x68;
-        protected const int ST_HIT_CENTER = 0x69;
+        protected const int ST_SHOOT_RIGHT = 101;
+        protected const int ST_SHOOT_DUAL = 102;
+        protected const int ST_HIT_LEFT = 103;
+        protected const int ST_HIT_RIGHT = 104;
+        protected const int ST_HIT_CENTER = 105;
         private const string FX_TARGET_RED = "effects/boss_target";
         private const string FX_TARGET_GREEN = "effects/boss_target_green";
         private const string FX_TARGET_ORANGE = "effects/boss_target_orange";
@@ -122,30 +122,30 @@ namespace Game.enemies
 
         public EnemyBoss(GameDemo game, PlayerEndless player, float x, float y, float z, int indexBoss) : base(game, player, x, y, z, BossData.dataList[indexBoss].hazardData)
         {
-            this.m_typeActor |= 0x40;
+            this.m_typeActor |= GameDemo.TYPE_OBJ_BOSS;
             this.m_bossData = BossData.dataList[indexBoss];
-            this.m_boneTargetCentral = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_light_00");
-            this.m_boneTargetLeft = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_03/Bone_boss_body_back_r/Bone_boss_rocket_r/Bone_boss_link_r_04/Bone_boss_r_light_04");
-            this.m_boneTargetRight = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_03/Bone_boss_body_back_l/Bone_boss_rocket_l/Bone_boss_link_l_04/Bone_boss_l_light_04");
-            this.m_boneTurbineLeft = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_03/Bone_boss_body_back_r/Bone_boss_rocket_r/Bone_boss_rocket_r_fire");
-            this.m_boneTurbineRight = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_03/Bone_boss_body_back_l/Bone_boss_rocket_l/Bone_boss_rocket_l_fire");
-            this.m_boneWeaponLeft = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_02/Bone_boss_uparm_l/Bone_boss_arm_l/Bone_boss_link_l_02/Bone_boss_arm_l_light_02");
-            this.m_boneWeaponRight = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_02/Bone_boss_uparm_r/Bone_boss_arm_r/Bone_boss_link_r_02/Bone_boss_arm_r_light_02");
-            this.m_boneBody = SApplication.FindBone(this.m_clip, "Point_boss_base/Bone_boss_body_01/Bone_boss_body_02");
+            this.m_boneTargetCentral = SApplication.FindBone(this.m_clip, BONE_TARGET_CENTRAL);
+            this.m_boneTargetLeft = SApplication.FindBone(this.m_clip, BONE_TARGET_LEFT);
+            this.m_boneTargetRight = SApplication.FindBone(this.m_clip, BONE_TARGET_RIGHT);
+            this.m_boneTurbineLeft = SApplication.FindBone(this.m_clip, BONE_TURBINE_LEFT);
+            this.m_boneTurbineRight = SApplication.FindBone(this.m_clip, BONE_TURBINE_RIGHT);
+            this.m_boneWeaponLeft = SApplication.FindBone(this.m_clip, BONE_WEAPON_LEFT);
+            this.m_boneWeaponRight = SApplication.FindBone(this.m_clip, BONE_WEAPON_RIGHT);
+            this.m_boneBody = SApplication.FindBone(this.m_clip, BONE_BODY);
             this.m_boundsTargetCentral = this.m_bossData.collisionTargetCenter;
             this.m_boundsTargetLeft = this.m_bossData.collisionTargetLeft;
             this.m_boundsTargetRight = this.m_bossData.collisionTargetRight;
             this.m_boundsCollisionBeam = new Rect(0f, 0f, 1f * GameDemo.settings.bonusFactorDistance, 3f * GameDemo.settings.bonusFactorDistance);
-            this.m_stateAction = 1;
+            this.m_stateAction = ACTION_INIT;
             this.m_stateSubAction = 0;
             this.m_currentTarget = -1;
             this.m_fightLevel = indexBoss + 1;
             this.m_extraFollowPlayerDistance = 0f;
-            this.m_game.AttachFx(ref this.m_fxTargetRed, "effects/boss_target", this.m_boneTargetCentral, false);
-            this.m_game.AttachFx(ref this.m_fxTargetGreen, "effects/boss_target_green", this.m_boneTargetCentral, false);
-            this.m_game.AttachFx(ref this.m_fxTargetOrange, "effects/boss_target_orange", this.m_boneTargetCentral, false);
-            this.m_game.AttachFx(ref this.m_fxTargetYellow, "effects/boss_target_yellow", this.m_boneTargetCentral, false);
-            this.m_game.AttachFx(ref this.m_fxTargetLightblue, "effects/boss_target_lightblue", this.m_boneTargetCentral, false);
+            this.m_game.AttachFx(ref this.m_fxTargetRed, FX_TARGET_RED, this.m_boneTargetCentral, false);
+            this.m_game.AttachFx(ref this.m_fxTargetGreen, FX_TARGET_GREEN, this.m_boneTargetCentral, false);
+            this.m_game.AttachFx(ref this.m_fxTargetOrange, FX_TARGET_ORANGE, this.m_boneTargetCentral, false);
+            this.m_game.AttachFx(ref this.m_fxTargetYellow, FX_TARGET_YELLOW, this.m_boneTargetCentral, false);
+            this.m_game.AttachFx(ref this.m_fxTargetLightblue, FX_TARGET_LIGHTBLUE, this.m_boneTargetCentral, false);
             this.m_fxTargetRed.SetActive(false);
             this.m_fxTargetGreen.SetActive(false);
             this.m_fxTargetOrange.SetActive(false);
@@ -165,8 +165,8 @@ namespace Game.enemies
                 this.m_secondaryWeapon = new Weapon(this.m_game, this.m_player, this, this.m_data.weaponOffset, GameDemo.settings.dataWeapons[this.m_data.totalWeapons[1]], "dummy_object");
                 this.m_secondaryWeapon.clip.SetActive(false);
             }
-            this.m_game.AttachFx(ref this.m_efxTurbineLeft, "effects/boss_turbine", this.m_boneTurbineLeft, false);
-            this.m_game.AttachFx(ref this.m_efxTurbineRight, "effects/boss_turbine", this.m_boneTurbineRight, false);
+            this.m_game.AttachFx(ref this.m_efxTurbineLeft, FX_TURBINE_BOSS, this.m_boneTurbineLeft, false);
+            this.m_game.AttachFx(ref this.m_efxTurbineRight, FX_TURBINE_BOSS, this.m_boneTurbineRight, false);
         }
 
         public override void SetHorizontalMovement(float limitLeft, float limitRight)
@@ -192,7 +192,7 @@ namespace Game.enemies
 
         public override void SetInitAlignedMovement(Vector3 positionTarget)
         {
-            this.m_events.CancelEvent(2, false);
+            this.m_events.CancelEvent(EV_NEXT_SHOOT, false);
             if (positionTarget == base.m_position)
             {
                 return;
@@ -201,11 +201,11 @@ namespace Game.enemies
             {
                 this.m_motion.Free();
             }
-            base.m_stateRangeCollision = 5;
+            base.m_stateRangeCollision = ST_COLLISION_ALIGNING;
             this.m_alignedSpeedVector = (positionTarget - base.m_position).normalized;
             this.m_alignedPositionTarget = positionTarget;
-            this.SetStateAction(2);
-            AudioManager.instance.PlaySound("snd_bh6_boss_presence", 2);
+            this.SetStateAction(ACTION_APPEAR);
+            AudioManager.instance.PlaySound("snd_bh6_boss_presence", AudioManager.DEFAULT_FADE_TIME);
         }
 
         public override void RemoveDisappearing()
@@ -247,14 +247,14 @@ namespace Game.enemies
 
         protected override void InitCharacterStates()
         {
-            base.AddState(1, this.m_data.animBase + "_stand", 0, false);
-            base.AddState(100, this.m_data.animBase + "_shootleft", 1, false);
-            base.AddState(0x65, this.m_data.animBase + "_shootright", 1, false);
-            base.AddState(0x66, this.m_data.animBase + "_shootdual", 1, false);
-            base.AddState(0x33, this.m_data.animBase + "_stand", 0, false);
-            base.AddState(0x67, this.m_data.animBase + "_hitright", 1, false);
-            base.AddState(0x68, this.m_data.animBase + "_hitleft", 1, false);
-            base.AddState(0x69, this.m_data.animBase + "_hitfront", 1, false);
+            base.AddState(GameActor.ST_NORMAL, this.m_data.animBase + "_stand", 0, false);
+            base.AddState(ST_SHOOT_LEFT, this.m_data.animBase + "_shootleft", GameActor.ST_NORMAL, false);
+            base.AddState(ST_SHOOT_RIGHT, this.m_data.animBase + "_shootright", GameActor.ST_NORMAL, false);
+            base.AddState(ST_SHOOT_DUAL, this.m_data.animBase + "_shootdual", GameActor.ST_NORMAL, false);
+            base.AddState(ST_STAND_BACK, this.m_data.animBase + "_stand", 0, false);
+            base.AddState(ST_HIT_LEFT, this.m_data.animBase + "_hitright", GameActor.ST_NORMAL, false);
+            base.AddState(ST_HIT_RIGHT, this.m_data.animBase + "_hitleft", GameActor.ST_NORMAL, false);
+            base.AddState(ST_HIT_CENTER, this.m_data.animBase + "_hitfront", GameActor.ST_NORMAL, false);
         }
 
         protected override bool GotoState(int state)
@@ -263,10 +263,10 @@ namespace Game.enemies
             {
                 switch (this.m_state)
                 {
-                    case 100:
-                    case 0x65:
-                    case 0x66:
-                        AudioManager.instance.PlaySound("snd_bh6_boss_shoot_normal", 2);
+                    case ST_SHOOT_LEFT:
+                    case ST_SHOOT_RIGHT:
+                    case ST_SHOOT_DUAL:
+                        AudioManager.instance.PlaySound("snd_bh6_boss_shoot_normal", AudioManager.DEFAULT_FADE_TIME);
                         break;
                 }
                 return true;
@@ -276,7 +276,7 @@ namespace Game.enemies
 
         protected void SelectTarget(int target)
         {
-            if ((target >= 0) && (target < 3))
+            if ((target >= 0) && (target < TOTAL_TARGETS))
             {
                 this.m_currentTarget = target;
                 GameObject specificFxTarget = this.GetSpecificFxTarget();
@@ -291,40 +291,40 @@ namespace Game.enemies
                     {
                         this.m_fxTarget.SetActive(true);
                     }
-                    Transform boneTargetCentral = this.m_boneTargetCentral;
+                    Transform boneTarget = this.m_boneTargetCentral;
                     switch (this.m_currentTarget)
                     {
-                        case 0:
-                            boneTargetCentral = this.m_boneTargetCentral;
+                        case TARGET_CENTER:
+                            boneTarget = this.m_boneTargetCentral;
                             break;
 
-                        case 1:
-                            boneTargetCentral = this.m_boneTargetLeft;
+                        case TARGET_LEFT:
+                            boneTarget = this.m_boneTargetLeft;
                             break;
 
-                        case 2:
-                            boneTargetCentral = this.m_boneTargetRight;
+                        case TARGET_RIGHT:
+                            boneTarget = this.m_boneTargetRight;
                             break;
                     }
-                    this.m_fxTarget.transform.position = boneTargetCentral.position;
-                    this.m_fxTarget.transform.parent = boneTargetCentral;
+                    this.m_fxTarget.transform.position = boneTarget.position;
+                    this.m_fxTarget.transform.parent = boneTarget;
                 }
             }
         }
 
         protected void SelectNextTarget(bool isRecursive = false)
         {
-            if (this.m_currentTarget + 1 >= 3)
+            if (this.m_currentTarget + 1 >= TOTAL_TARGETS)
             {
-                this.m_currentTarget = 0;
+                this.m_currentTarget = TARGET_CENTER;
             }
             else
             {
                 this.m_currentTarget++;
             }
-            if (this.m_currentTarget == 0)
+            if (this.m_currentTarget == TARGET_CENTER)
             {
-                if ((this.m_stateAction == 12) || (this.m_stateAction == 8))
+                if ((this.m_stateAction == ACTION_ATTACK_FOR_LEMMON) || (this.m_stateAction == ACTION_ATTACK_WEAK))
                 {
                     this.SelectNextTarget(isRecursive);
                     return;
@@ -333,8 +333,8 @@ namespace Game.enemies
             this.SelectTarget(this.m_currentTarget);
             if (isRecursive)
             {
-                this.m_events.CancelEvent(100, false);
-                this.m_events.ScheduleEvent(100, this.m_bossData.intervalTarget, new object[0]);
+                this.m_events.CancelEvent(EV_TARGET_TIME, false);
+                this.m_events.ScheduleEvent(EV_TARGET_TIME, this.m_bossData.intervalTarget, new object[0]);
             }
         }
 
@@ -345,7 +345,7 @@ namespace Game.enemies
                 this.m_currentTarget = -1;
                 this.m_fxTarget.SetActive(false);
                 this.m_fxTarget = null;
-                this.m_events.CancelEvent(100, false);
+                this.m_events.CancelEvent(EV_TARGET_TIME, false);
             }
         }
 
@@ -354,26 +354,26 @@ namespace Game.enemies
             GameObject fxTarget = null;
             switch (this.m_stateAction)
             {
-                case 3:
-                case 7:
-                case 8:
-                case 0x10:
+                case ACTION_STAND:
+                case ACTION_ATTACK_STRONG:
+                case ACTION_ATTACK_WEAK:
+                case ACTION_STAND_SHOOT:
                     fxTarget = this.m_fxTargetRed;
                     break;
 
-                case 11:
+                case ACTION_ATTACK_FOR_FRED:
                     fxTarget = this.m_fxTargetYellow;
                     break;
 
-                case 12:
+                case ACTION_ATTACK_FOR_LEMMON:
                     fxTarget = this.m_fxTargetGreen;
                     break;
 
-                case 13:
+                case ACTION_ATTACK_FOR_WASABI:
                     fxTarget = this.m_fxTargetLightblue;
                     break;
 
-                case 14:
+                case ACTION_ATTACK_FOR_TOMAGO:
                     fxTarget = this.m_fxTargetOrange;
                     break;
             }
@@ -389,18 +389,18 @@ namespace Game.enemies
                 this.m_stateSubAction = 0;
                 switch (this.m_stateAction)
                 {
-                    case 1:
+                    case ACTION_INIT:
                         this.m_currentViewPoint = this.m_clip.transform.forward;
                         break;
 
-                    case 2:
-                    case 9:
-                    case 10:
-                    case 15:
+                    case ACTION_APPEAR:
+                    case ACTION_TRANSITION_DISAPPEAR:
+                    case ACTION_DISAPPEAR:
+                    case ACTION_END_COMPETITION:
                         break;
  
-                    case 3:
-                    case 0x10:
+                    case ACTION_STAND:
+                    case ACTION_STAND_SHOOT:
                         {
                             if (this.m_movementLimitRight > this.m_movementLimitLeft)
                             {
@@ -410,22 +410,22 @@ namespace Game.enemies
                             {
                                 this.SetHorizontalMovement(base.m_position.x - (this.m_bossData.displacementHorizontal * 0.5f), base.m_position.x + (this.m_bossData.displacementHorizontal * 0.5f));
                             }
-                            if (this.m_events.GetRemainingTime(100) == 0f)
+                            if (this.m_events.GetRemainingTime(EV_TARGET_TIME) == 0f)
                             {
                                 this.SelectNextTarget(true);
                             }
-                            if (((this.m_state != 0x69) && (this.m_state != 0x67)) && (this.m_state != 0x68))
+                            if (((this.m_state != ST_HIT_CENTER) && (this.m_state != ST_HIT_LEFT)) && (this.m_state != ST_HIT_RIGHT))
                             {
-                                this.GotoState(1);
+                                this.GotoState(GameActor.ST_NORMAL);
                             }
                             break;
                         }
-                    case 4:
-                    case 5:
-                    case 6:
+                    case ACTION_TRANSITION_ATTACK_STRONG:
+                    case ACTION_TRANSITION_ATTACK_WEAK:
+                    case ACTION_TRANSITION_ATTACK_HEALTH:
                         {
                             this.CancelTarget();
-                            if ((previousAction == 3) || (previousAction == 0x10))
+                            if ((previousAction == ACTION_STAND) || (previousAction == ACTION_STAND_SHOOT))
                             {
                                 this.m_events.CancelAllEvents();
                                 this.m_motion.Free();
@@ -439,54 +439,54 @@ namespace Game.enemies
                             }
                             break;
                         }
-                    case 7:
+                    case ACTION_ATTACK_STRONG:
                         {
                             GameObject chargeFx = SApplication.Instantiate(FX_CHARGE_BULLET, this.m_boneWeaponRight.position);
                             chargeFx.transform.parent = this.m_boneWeaponRight;
                             chargeFx = SApplication.Instantiate(FX_CHARGE_BULLET, this.m_boneWeaponLeft.position);
                             chargeFx.transform.parent = this.m_boneWeaponLeft;
-                            this.m_events.ScheduleEvent(0x68, this.m_bossData.dualChargeTime, new object[0]);
+                            this.m_events.ScheduleEvent(EV_CHARGE_COMPLETED, this.m_bossData.dualChargeTime, new object[0]);
                             break;
                         }
-                    case 8:
+                    case ACTION_ATTACK_WEAK:
                         this.SelectNextTarget(true);
-                        this.GotoState(100);
-                        this.m_events.ScheduleEvent(0x65, 50f, new object[0]);
+                        this.GotoState(ST_SHOOT_LEFT);
+                        this.m_events.ScheduleEvent(EV_SHOOT_LEFT, 50f, new object[0]);
                         break;
 
-                    case 11:
-                    case 12:
-                    case 13:
-                    case 14:
+                    case ACTION_ATTACK_FOR_FRED:
+                    case ACTION_ATTACK_FOR_LEMMON:
+                    case ACTION_ATTACK_FOR_WASABI:
+                    case ACTION_ATTACK_FOR_TOMAGO:
                         break;
                 }
-                if (this.m_stateAction == 11)
+                if (this.m_stateAction == ACTION_ATTACK_FOR_FRED)
                 {
                     SApplication.Warn("ACTION_ATTACK_FOR_FRED");
-                    this.m_timeCurrentStateAction = GameDemo.settings.GetDataFriend(1).timeAction;
+                    this.m_timeCurrentStateAction = GameDemo.settings.GetDataFriend(DataFriend.TYPE_FRED).timeAction;
                     this.m_extraFollowPlayerDistance = 0f;
-                    this.SelectTarget(0);
+                    this.SelectTarget(TARGET_CENTER);
                 }
-                else if (this.m_stateAction == 12)
+                else if (this.m_stateAction == ACTION_ATTACK_FOR_LEMMON)
                 {
                     SApplication.Warn("ACTION_ATTACK_FOR_LEMMON");
                     GameObject chargeBeamFx = SApplication.Instantiate(FX_CHARGE_BEAM, this.m_boneTargetCentral.position);
                     chargeBeamFx.transform.parent = this.m_boneTargetCentral;
-                    this.m_events.ScheduleEvent(0x71, 3000f, new object[0]);
-                    AudioManager.instance.PlaySound("snd_bh6_boss_laser_buildup", 2);
+                    this.m_events.ScheduleEvent(EV_SHOOT_BEAM, 3000f, new object[0]);
+                    AudioManager.instance.PlaySound("snd_bh6_boss_laser_buildup", AudioManager.DEFAULT_FADE_TIME);
                     this.SelectNextTarget(true);
                 }
-                else if (this.m_stateAction == 13)
+                else if (this.m_stateAction == ACTION_ATTACK_FOR_WASABI)
                 {
                     SApplication.Warn("ACTION_ATTACK_FOR_WASABI");
-                    this.m_timeCurrentStateAction = GameDemo.settings.GetDataFriend(0).timeAction;
-                    this.SelectTarget(0);
+                    this.m_timeCurrentStateAction = GameDemo.settings.GetDataFriend(DataFriend.TYPE_WASABI).timeAction;
+                    this.SelectTarget(TARGET_CENTER);
                 }
-                else if (this.m_stateAction == 14)
+                else if (this.m_stateAction == ACTION_ATTACK_FOR_TOMAGO)
                 {
                     SApplication.Warn("ACTION_ATTACK_FOR_TOMAGO");
-                    this.m_timeCurrentStateAction = GameDemo.settings.GetDataFriend(2).timeAction;
-                    this.SelectTarget(0);
+                    this.m_timeCurrentStateAction = GameDemo.settings.GetDataFriend(DataFriend.TYPE_TOMAGO).timeAction;
+                    this.SelectTarget(TARGET_CENTER);
                 }
             }
         }
@@ -496,15 +496,15 @@ namespace Game.enemies
             Transform parent = null;
             switch (target)
             {
-                case 0:
+                case TARGET_CENTER:
                     parent = this.m_boneTargetCentral;
                     break;
 
-                case 1:
+                case TARGET_LEFT:
                     parent = this.m_boneTargetLeft;
                     break;
 
-                case 2:
+                case TARGET_RIGHT:
                     parent = this.m_boneTargetRight;
                     break;
             }
@@ -517,23 +517,23 @@ namespace Game.enemies
 
         protected void AddRowEnemies(DataHazard data, int amount, float pz)
         {
-            if (amount > 4)
+            if (amount > ObjectsGenerator.PAGE_COLUMNS)
             {
-                amount = 4;
+                amount = ObjectsGenerator.PAGE_COLUMNS;
             }
-            List<int> list = new List<int>();
-            for (int i = 0; i < 4; i++)
+            List<int> freeColumns = new List<int>();
+            for (int i = 0; i < ObjectsGenerator.PAGE_COLUMNS; i++)
             {
-                list.Add(i);
+                freeColumns.Add(i);
             }
             SeedEnemyBot seedEnemyBot = null;
             int column = 0;
             int index = 0;
             for (int j = 0; j < amount; j++)
             {
-                index = SCommon.GetRandom(0, list.Count);
-                column = list[index];
-                list.RemoveAt(index);
+                index = SCommon.GetRandom(0, freeColumns.Count);
+                column = freeColumns[index];
+                freeColumns.RemoveAt(index);
                 seedEnemyBot = new SeedEnemyBot(this.m_game, this.m_player, ObjectsGenerator.INIT_COLUMN + (ObjectsGenerator.OFFSET_COLUMN * column), this.m_player.y, pz, data);
                 seedEnemyBot.SetColumn(column);
                 seedEnemyBot.SetItemBonus(1 + SCommon.GetRandom(0, 4));
@@ -543,14 +543,14 @@ namespace Game.enemies
 
         protected void AddRowHazards(DataHazard data, int amount, float pz)
         {
-            if (amount > 4)
+            if (amount > ObjectsGenerator.PAGE_COLUMNS)
             {
-                amount = 4;
+                amount = ObjectsGenerator.PAGE_COLUMNS;
             }
-            List<int> list = new List<int>();
-            for (int i = 0; i < 4; i++)
+            List<int> freeColumns = new List<int>();
+            for (int i = 0; i < ObjectsGenerator.PAGE_COLUMNS; i++)
             {
-                list.Add(i);
+                freeColumns.Add(i);
             }
             SeedEnemy seedEnemy = null;
 
@@ -558,9 +558,9 @@ namespace Game.enemies
             int index = 0;
             for (int j = 0; j < amount; j++)
             {
-                index = SCommon.GetRandom(0, list.Count);
-                column = list[index];
-                list.RemoveAt(index);
+                index = SCommon.GetRandom(0, freeColumns.Count);
+                column = freeColumns[index];
+                freeColumns.RemoveAt(index);
                 seedEnemy = new SeedEnemy(this.m_game, this.m_player, ObjectsGenerator.INIT_COLUMN + (ObjectsGenerator.OFFSET_COLUMN * column), this.m_player.y, pz, data);
                 seedEnemy.SetItemBonus(1 + SCommon.GetRandom(0, 4));
                 this.m_game.AddActor(seedEnemy.Instantiate());
@@ -574,7 +574,7 @@ namespace Game.enemies
             GameObject shootBeamFx;
             switch (idEvent)
             {
-                case 100:
+                case EV_TARGET_TIME:
                     if ((this.m_fxTarget != null) && this.m_fxTarget.activeSelf)
                     {
                         this.SelectNextTarget(true);
@@ -582,24 +582,24 @@ namespace Game.enemies
                     }
                     break;
 
-                case 0x65:
+                case EV_SHOOT_LEFT:
                     this.m_weapon.SetPosition(this.m_boneWeaponLeft.position.x, base.GetLinealY(this.m_boneWeaponLeft.position.y), this.m_boneWeaponLeft.position.z);
                     this.ShootToPlayer();
-                    this.m_events.ScheduleEvent(0x6b, this.m_bossData.nextShootTime, new object[0]);
+                    this.m_events.ScheduleEvent(EV_ANIM_SHOOT_RIGHT, this.m_bossData.nextShootTime, new object[0]);
                     return;
-                case 0x6b:
-                    this.GotoState(0x65);
-                    this.m_events.ScheduleEvent(0x66, 50f, new object[0]);
+                case EV_ANIM_SHOOT_RIGHT:
+                    this.GotoState(ST_SHOOT_RIGHT);
+                    this.m_events.ScheduleEvent(EV_SHOOT_RIGHT, 50f, new object[0]);
                     return;
 
-                case 0x66:
+                case EV_SHOOT_RIGHT:
                     this.m_weapon.SetPosition(this.m_boneWeaponRight.position.x, base.GetLinealY(this.m_boneWeaponRight.position.y), this.m_boneWeaponRight.position.z);
                     this.ShootToPlayer();
-                    this.m_events.ScheduleEvent(0x6a, this.m_bossData.nextShootTime, new object[0]);
+                    this.m_events.ScheduleEvent(EV_COMPLETE_ATTACK, this.m_bossData.nextShootTime, new object[0]);
                     return;
 
-                case 0x6a:
-                    if (this.m_stateAction == 0x10)
+                case EV_COMPLETE_ATTACK:
+                    if (this.m_stateAction == ACTION_STAND_SHOOT)
                     {
                         this.m_motion.ResetInitPosition(base.m_position);
                         if ((base.m_position.x - this.m_movementLimitLeft) > (this.m_movementLimitRight - base.m_position.x))
@@ -613,39 +613,39 @@ namespace Game.enemies
                     }
                     else
                     {
-                        this.SetStateAction(3);
+                        this.SetStateAction(ACTION_STAND);
                     }
                     return;
 
-                case 0x68:
-                    this.GotoState(0x66);
-                    this.m_events.ScheduleEvent(0x67, 50f, new object[0]);
+                case EV_CHARGE_COMPLETED:
+                    this.GotoState(ST_SHOOT_DUAL);
+                    this.m_events.ScheduleEvent(EV_SHOOT_DUAL, 50f, new object[0]);
                     return;
 
-                case 0x67:
+                case EV_SHOOT_DUAL:
                     this.m_secondaryWeapon.SetPosition(this.m_boneWeaponLeft.position.x, base.GetLinealY(this.m_boneWeaponLeft.position.y), this.m_boneWeaponLeft.position.z);
                     direction = base.m_player.position - this.m_position;
                     direction.x = 0f;
                     bullet = this.m_secondaryWeapon.ShootDirection(direction, 0f);
-                    bullet.SetTargetsId(1);
+                    bullet.SetTargetsId(GameDemo.TYPE_OBJ_PLAYER);
                     this.m_secondaryWeapon.SetPosition(this.m_boneWeaponRight.position.x, base.GetLinealY(this.m_boneWeaponRight.position.y), this.m_boneWeaponRight.position.z);
                     direction = base.m_player.position - this.m_position;
                     direction.x = 0f;
                     bullet = this.m_secondaryWeapon.ShootDirection(direction, 0f);
-                    bullet.SetTargetsId(1);
-                    this.m_events.ScheduleEvent(0x69, this.m_bossData.dualShootTime, new object[0]);
+                    bullet.SetTargetsId(GameDemo.TYPE_OBJ_PLAYER);
+                    this.m_events.ScheduleEvent(EV_COMPLETE_SHOOT_DUAL, this.m_bossData.dualShootTime, new object[0]);
                     return;
 
-                case 0x69:
-                    this.SetStateAction(8);
+                case EV_COMPLETE_SHOOT_DUAL:
+                    this.SetStateAction(ACTION_ATTACK_WEAK);
                     return;
 
-                case 0x6c:
-                    base.m_stateRangeCollision = 4;
+                case EV_ALERT_DEFEAT:
+                    base.m_stateRangeCollision = ST_COLLISION_OUT;
                     if (this.m_fightLevel == 1)
                     {
-                        this.SetStateAction(10);
-                        this.m_events.ScheduleEvent(110, 4000f, new object[0]);
+                        this.SetStateAction(ACTION_DISAPPEAR);
+                        this.m_events.ScheduleEvent(EV_DISAPPEAR_COMPLETE, 4000f, new object[0]);
                     }
                     else
                     {
@@ -657,65 +657,65 @@ namespace Game.enemies
                         SApplication.DestroyAndNull(ref this.m_fxTargetOrange);
                         SApplication.DestroyAndNull(ref this.m_fxTargetYellow);
                         SApplication.DestroyAndNull(ref this.m_fxTargetLightblue);
-                        AudioManager.instance.PlaySound("snd_bighero6_enemy_defeat", 2);
+                        AudioManager.instance.PlaySound("snd_bighero6_enemy_defeat", AudioManager.DEFAULT_FADE_TIME);
                         base.SetActorClip(base.m_skinPath + "_defeat");
-                        base.AddState(7, this.m_data.animBase + "_defeat", 0, false);
-                        this.GotoState(7);
-                        this.m_events.ScheduleEvent(110, this.m_clip.animation[this.m_animations[this.m_state].animation].length * 1000f, new object[0]);
+                        base.AddState(GameActor.ST_DESTROYED, this.m_data.animBase + "_defeat", 0, false);
+                        this.GotoState(GameActor.ST_DESTROYED);
+                        this.m_events.ScheduleEvent(EV_DISAPPEAR_COMPLETE, this.m_clip.animation[this.m_animations[this.m_state].animation].length * 1000f, new object[0]);
                     }
                     return;
 
-                case 0x6d:
-                    this.SetStateAction(1);
+                case EV_WAIT_INIT:
+                    this.SetStateAction(ACTION_INIT);
                     return;
 
-                case 110:
+                case EV_DISAPPEAR_COMPLETE:
                     base.m_game.level.OnBossDefeatedCompleted();
                     this.isAwaitingDeletion = true;
                     return;
 
-                case 0x6f:
+                case EV_VO_DEFEATED:
                     AudioManager.instance.PlaySoundRandomly(new string[] { "vo_bh6_honeylemon_amazing", "vo_bh6_fred_howcool", "vo_bh6_hiro_yes", "vo_bighero6_minigame_miss2" });
                     return;
 
-                case 0x71:
+                case EV_SHOOT_BEAM:
                     AudioManager.instance.StopSound("snd_bh6_boss_laser_buildup");
                     shootBeamFx = SApplication.Instantiate(FX_SHOOT_BEAM, this.m_boneTargetCentral.position);
                     shootBeamFx.transform.parent = this.m_boneTargetCentral;
                     this.m_effectBeam = SApplication.Instantiate(FX_BEAM, this.m_boneTargetCentral.position);
                     this.m_effectBeam.transform.rotation = Quaternion.Euler(new Vector3(-15f, 45f, 0f));
                     this.m_effectBeam.transform.parent = this.m_boneTargetCentral;
-                    this.m_events.ScheduleEvent(0x72, this.m_bossData.beamLeftPause, new object[0]);
-                    AudioManager.instance.PlaySound("snd_bh6_boss_laser_sustain", 2);
+                    this.m_events.ScheduleEvent(EV_BEAM_PAUSE_LEFT, this.m_bossData.beamLeftPause, new object[0]);
+                    AudioManager.instance.PlaySound("snd_bh6_boss_laser_sustain", AudioManager.DEFAULT_FADE_TIME);
                     return;
 
-                case 0x72:
+                case EV_BEAM_PAUSE_LEFT:
                     this.m_currentBeamAngle = this.m_effectBeam.transform.rotation.eulerAngles;
                     this.m_initBeamAngle = this.m_currentBeamAngle.y;
                     this.m_currentBeamSpeed = -this.m_bossData.beamSpeed;
                     return;
 
-                case 0x73:
+                case EV_BEAM_PAUSE_RIGHT:
                     this.m_currentBeamAngle = this.m_effectBeam.transform.rotation.eulerAngles;
                     this.m_initBeamAngle = this.m_currentBeamAngle.y;
                     this.m_currentBeamSpeed = this.m_bossData.beamSpeed;
                     return;
 
-                case 0x74:
+                case EV_BEAM_PAUSE_END:
                     AudioManager.instance.StopSound("snd_bh6_boss_laser_sustain");
                     SApplication.DestroyAndNull(ref this.m_effectBeam);
-                    this.SetStateAction(0x10);
+                    this.SetStateAction(ACTION_STAND_SHOOT);
                     return;
 
-                case 0x75:
-                case 0x77:
-                case 0x79:
+                case EV_WAIT_FRED_SHOOTERS:
+                case EV_WAIT_WASABI_SHOOTERS:
+                case EV_WAIT_TOMAGO_SHOOTERS:
                     this.m_stateSubAction++;
                     return;
 
-                case 0x76:
-                case 120:
-                case 0x7a:
+                case EV_WAIT_FRED_ATTACK:
+                case EV_WAIT_WASABI_ATTACK:
+                case EV_WAIT_TOMAGO_ATTACK:
                     this.m_stateSubAction = 0;
                     return;
 
@@ -741,25 +741,25 @@ namespace Game.enemies
             if (this.m_health > 0f)
             {
                 this.CancelTarget();
-                this.SetStateAction(15);
+                this.SetStateAction(ACTION_END_COMPETITION);
             }
         }
 
-        public override bool OnHit(GameActor abusive, float damage)
+        public override bool OnHit(GameActor attacker, float damage)
         {
-            if ((this.m_isCollisionEnabled && this.m_isInCompetition) && (((this.m_state != 0x69) && (this.m_state != 0x67)) && (this.m_state != 0x68)))
+            if ((this.m_isCollisionEnabled && this.m_isInCompetition) && (((this.m_state != ST_HIT_CENTER) && (this.m_state != ST_HIT_LEFT)) && (this.m_state != ST_HIT_RIGHT)))
             {
-                if (abusive != null)
+                if (attacker != null)
                 {
-                    bool hitCenter = this.m_boundsTargetCentral.Overlaps(abusive.boundsBodyDepth);
-                    bool hitLeft = this.m_boundsTargetLeft.Overlaps(abusive.boundsBodyDepth);
-                    bool hitRight = this.m_boundsTargetRight.Overlaps(abusive.boundsBodyDepth);
+                    bool hitCenter = this.m_boundsTargetCentral.Overlaps(attacker.boundsBodyDepth);
+                    bool hitLeft = this.m_boundsTargetLeft.Overlaps(attacker.boundsBodyDepth);
+                    bool hitRight = this.m_boundsTargetRight.Overlaps(attacker.boundsBodyDepth);
                     if ((hitCenter || hitLeft) || hitRight)
                     {
-                        this.PlayHitEffect(hitCenter ? 0 : (hitLeft ? 1 : 2));
-                        if ((hitCenter && (this.m_currentTarget == 0)) || ((hitLeft && (this.m_currentTarget == 1)) || (hitRight && (this.m_currentTarget == 2))))
+                        this.PlayHitEffect(hitCenter ? TARGET_CENTER : (hitLeft ? TARGET_LEFT : TARGET_RIGHT));
+                        if ((hitCenter && (this.m_currentTarget == TARGET_CENTER)) || ((hitLeft && (this.m_currentTarget == TARGET_LEFT)) || (hitRight && (this.m_currentTarget == TARGET_RIGHT))))
                         {
-                            AudioManager.instance.PlaySound("snd_bh6_boss_hit", 2);
+                            AudioManager.instance.PlaySound("snd_bh6_boss_hit", AudioManager.DEFAULT_FADE_TIME);
                             float damageFactor = 1f;
                             if (this.m_fxTarget == this.m_fxTargetYellow)
                             {
@@ -768,7 +768,7 @@ namespace Game.enemies
                             else if (this.m_fxTarget == this.m_fxTargetLightblue)
                             {
                                 damageFactor = this.m_bossData.factorDamageWrongTarget;
-                                if (abusive.IsType(0x80) && (((FriendPlayer)abusive).GetId() == 0))
+                                if (attacker.IsType(GameDemo.TYPE_OBJ_FRIEND) && (((FriendPlayer)attacker).GetId() == DataFriend.TYPE_WASABI))
                                 {
                                     damageFactor = 1f;
                                 }
@@ -776,7 +776,7 @@ namespace Game.enemies
                             else if (this.m_fxTarget == this.m_fxTargetOrange)
                             {
                                 damageFactor = this.m_bossData.factorDamageWrongTarget;
-                                if (abusive.IsType(0x10) && ((Bullet)abusive).weaponSource.owner.IsType(0x80))
+                                if (attacker.IsType(GameDemo.TYPE_OBJ_BULLET) && ((Bullet)attacker).weaponSource.owner.IsType(GameDemo.TYPE_OBJ_FRIEND))
                                 {
                                     damageFactor = 1f;
                                 }
@@ -784,7 +784,7 @@ namespace Game.enemies
                             this.m_health -= damage * damageFactor;
                             float healthPercent = this.m_health / this.m_data.health;
                             this.m_game.hud.SetBossHealth(healthPercent);
-                            if ((this.m_stateAction == 3) || (this.m_stateAction == 0x10))
+                            if ((this.m_stateAction == ACTION_STAND) || (this.m_stateAction == ACTION_STAND_SHOOT))
                             {
                                 this.m_countTargetsHit++;
                                 if (this.m_countTargetsHit >= this.m_bossData.countWeakTargets)
@@ -792,27 +792,27 @@ namespace Game.enemies
                                     this.m_countTargetsHit = 0;
                                     if (this.m_fightLevel == 1)
                                     {
-                                        this.SetStateAction((this.m_health <= (this.m_bossData.factorHealthWarning * this.m_data.health)) ? 4 : 5);
+                                        this.SetStateAction((this.m_health <= (this.m_bossData.factorHealthWarning * this.m_data.health)) ? ACTION_TRANSITION_ATTACK_STRONG : ACTION_TRANSITION_ATTACK_WEAK);
                                     }
                                     else
                                     {
-                                        this.SetStateAction(6);
+                                        this.SetStateAction(ACTION_TRANSITION_ATTACK_HEALTH);
                                     }
                                 }
                             }
-                            if (((this.m_stateAction != 7) && (this.m_stateAction != 8)) && (this.m_stateAction != 12))
+                            if (((this.m_stateAction != ACTION_ATTACK_STRONG) && (this.m_stateAction != ACTION_ATTACK_WEAK)) && (this.m_stateAction != ACTION_ATTACK_FOR_LEMMON))
                             {
                                 if (hitCenter)
                                 {
-                                    this.GotoState(0x69);
+                                    this.GotoState(ST_HIT_CENTER);
                                 }
                                 else if (hitLeft)
                                 {
-                                    this.GotoState(0x67);
+                                    this.GotoState(ST_HIT_LEFT);
                                 }
                                 else if (hitRight)
                                 {
-                                    this.GotoState(0x68);
+                                    this.GotoState(ST_HIT_RIGHT);
                                 }
                             }
                             if (this.m_health <= 0f)
@@ -825,27 +825,27 @@ namespace Game.enemies
                             }
                             else if (!this.m_lowHealthVOPlayed && (this.m_health <= (0.4f * this.m_data.health)))
                             {
-                                AudioManager.instance.PlaySound("vo_bh6_fred_i_like", 2);
+                                AudioManager.instance.PlaySound("vo_bh6_fred_i_like", AudioManager.DEFAULT_FADE_TIME);
                                 this.m_lowHealthVOPlayed = true;
                             }
                         }
                         else
                         {
-                            if ((this.m_stateAction == 3) || (this.m_stateAction == 0x10))
+                            if ((this.m_stateAction == ACTION_STAND) || (this.m_stateAction == ACTION_STAND_SHOOT))
                             {
                                 this.m_countWrongTargetsHit++;
                                 if (this.m_countWrongTargetsHit >= this.m_bossData.countWrongTargets)
                                 {
                                     this.m_countWrongTargetsHit = 0;
-                                    this.SetStateAction((this.m_fightLevel == 1) ? 4 : 6);
+                                    this.SetStateAction((this.m_fightLevel == 1) ? ACTION_TRANSITION_ATTACK_STRONG : ACTION_TRANSITION_ATTACK_HEALTH);
                                 }
                             }
-                            AudioManager.instance.PlaySound("snd_bh6_boss_shield", 2);
+                            AudioManager.instance.PlaySound("snd_bh6_boss_shield", AudioManager.DEFAULT_FADE_TIME);
                         }
                     }
                     else
                     {
-                        AudioManager.instance.PlaySound("snd_bh6_boss_shield", 2);
+                        AudioManager.instance.PlaySound("snd_bh6_boss_shield", AudioManager.DEFAULT_FADE_TIME);
                     }
                 }
                 return true;
@@ -853,31 +853,31 @@ namespace Game.enemies
             return false;
         }
 
-        public override bool OnContinuousHit(GameActor abusive, float damage)
+        public override bool OnContinuousHit(GameActor attacker, float damage)
         {
             if (!this.m_isCollisionEnabled || !this.m_isInCompetition)
             {
                 return false;
             }
-            if (abusive != null)
+            if (attacker != null)
             {
-                bool hitCenter = this.m_boundsTargetCentral.Overlaps(abusive.boundsBodyDepth);
-                bool hitLeft = this.m_boundsTargetLeft.Overlaps(abusive.boundsBodyDepth);
-                bool hitRight = this.m_boundsTargetRight.Overlaps(abusive.boundsBodyDepth);
+                bool hitCenter = this.m_boundsTargetCentral.Overlaps(attacker.boundsBodyDepth);
+                bool hitLeft = this.m_boundsTargetLeft.Overlaps(attacker.boundsBodyDepth);
+                bool hitRight = this.m_boundsTargetRight.Overlaps(attacker.boundsBodyDepth);
                 if ((hitCenter || hitLeft) || hitRight)
                 {
-                    if (this.m_events.GetRemainingTime(0x7b) == 0f)
+                    if (this.m_events.GetRemainingTime(EV_CONTINUOS_HIT_EFFECT) == 0f)
                     {
-                        this.m_events.ScheduleEvent(0x7b, 500f, new object[0]);
-                        this.PlayHitEffect(hitCenter ? 0 : (hitLeft ? 1 : 2));
+                        this.m_events.ScheduleEvent(EV_CONTINUOS_HIT_EFFECT, 500f, new object[0]);
+                        this.PlayHitEffect(hitCenter ? TARGET_CENTER : (hitLeft ? TARGET_LEFT : TARGET_RIGHT));
                     }
-                    if ((hitCenter && (this.m_currentTarget == 0)) || ((hitLeft && (this.m_currentTarget == 1)) || (hitRight && (this.m_currentTarget == 2))))
+                    if ((hitCenter && (this.m_currentTarget == TARGET_CENTER)) || ((hitLeft && (this.m_currentTarget == TARGET_LEFT)) || (hitRight && (this.m_currentTarget == TARGET_RIGHT))))
                     {
                         float damageFactor = 1f;
                         if (this.m_fxTarget == this.m_fxTargetYellow)
                         {
                             damageFactor = this.m_bossData.factorDamageWrongTarget;
-                            if (abusive.IsType(0x80) && (((FriendPlayer)abusive).GetId() == 1))
+                            if (attacker.IsType(GameDemo.TYPE_OBJ_FRIEND) && (((FriendPlayer)attacker).GetId() == DataFriend.TYPE_FRED))
                             {
                                 damageFactor = 1f;
                             }
@@ -909,7 +909,7 @@ namespace Game.enemies
 
         public void OnCheatDestroy()
         {
-            if ((base.m_stateRangeCollision == 2) && (this.m_health > 0f))
+            if ((base.m_stateRangeCollision == ST_COLLISION_MIDDLE) && (this.m_health > 0f))
             {
                 this.m_health = 0f;
                 this.m_game.hud.SetBossHealth(0f);
@@ -925,23 +925,23 @@ namespace Game.enemies
             AudioManager.instance.StopSound("snd_bh6_boss_laser_buildup");
             AudioManager.instance.StopSound("snd_bh6_boss_laser_sustain");
             SApplication.DestroyAndNull(ref this.m_effectBeam);
-            AudioManager.instance.PlaySound("snd_bh6_boss_die", 2);
-            AudioManager.instance.PlaySound("snd_bh6_boss_warning", 2);
+            AudioManager.instance.PlaySound("snd_bh6_boss_die", AudioManager.DEFAULT_FADE_TIME);
+            AudioManager.instance.PlaySound("snd_bh6_boss_warning", AudioManager.DEFAULT_FADE_TIME);
             ((LevelEndless)base.m_game.level).DisappearAllObjects();
             base.m_game.level.OnBossDefeated();
-            this.m_events.ScheduleEvent(0x6f, AMPLITUDE_BRIDGE, new object[0]);
-            this.SetStateAction(9);
+            this.m_events.ScheduleEvent(EV_VO_DEFEATED, 500f, new object[0]);
+            this.SetStateAction(ACTION_TRANSITION_DISAPPEAR);
             this.CancelTarget();
-            this.m_game.AttachFx(ref this.m_fxAlertDefeat, "effects/boss_alert_defeat", this.m_boneBody, false);
-            this.m_events.ScheduleEvent(0x6c, 3000f, new object[0]);
+            this.m_game.AttachFx(ref this.m_fxAlertDefeat, FX_ALERT_DEFEAT, this.m_boneBody, false);
+            this.m_events.ScheduleEvent(EV_ALERT_DEFEAT, 3000f, new object[0]);
         }
 
         protected override void OnHorizontalMoveCompleted(Movement motion)
         {
-            if (this.m_stateAction == 0x10)
+            if (this.m_stateAction == ACTION_STAND_SHOOT)
             {
-                this.GotoState(100);
-                this.m_events.ScheduleEvent(0x65, 50f, new object[0]);
+                this.GotoState(ST_SHOOT_LEFT);
+                this.m_events.ScheduleEvent(EV_SHOOT_LEFT, 50f, new object[0]);
             }
             else
             {
@@ -955,32 +955,32 @@ namespace Game.enemies
             {
                 motion.SetAwaitingToDelete(true);
             }
-            if (this.m_stateAction == 4)
+            if (this.m_stateAction == ACTION_TRANSITION_ATTACK_STRONG)
             {
-                this.SetStateAction(7);
+                this.SetStateAction(ACTION_ATTACK_STRONG);
             }
-            else if (this.m_stateAction == 5)
+            else if (this.m_stateAction == ACTION_TRANSITION_ATTACK_WEAK)
             {
-                this.SetStateAction(8);
+                this.SetStateAction(ACTION_ATTACK_WEAK);
             }
-            else if (this.m_stateAction == 6)
+            else if (this.m_stateAction == ACTION_TRANSITION_ATTACK_HEALTH)
             {
-                float num = this.m_health / this.m_data.health;
-                if (num >= 0.75f)
+                float healthFactor = this.m_health / this.m_data.health;
+                if (healthFactor >= 0.75f)
                 {
-                    this.SetStateAction(13);
+                    this.SetStateAction(ACTION_ATTACK_FOR_WASABI);
                 }
-                else if (num >= 0.5f)
+                else if (healthFactor >= 0.5f)
                 {
-                    this.SetStateAction(11);
+                    this.SetStateAction(ACTION_ATTACK_FOR_FRED);
                 }
-                else if (num >= 0.25f)
+                else if (healthFactor >= 0.25f)
                 {
-                    this.SetStateAction(14);
+                    this.SetStateAction(ACTION_ATTACK_FOR_TOMAGO);
                 }
                 else
                 {
-                    this.SetStateAction(12);
+                    this.SetStateAction(ACTION_ATTACK_FOR_LEMMON);
                 }
             }
         }
@@ -988,32 +988,32 @@ namespace Game.enemies
         protected override void OnInitAlignedMoveCompleted(Movement motion)
         {
             this.m_isCollisionEnabled = true;
-            base.m_stateRangeCollision = 1;
+            base.m_stateRangeCollision = ST_COLLISION_FAR;
         }
 
         public override void UpdateStateRangeCollision(float dt)
         {
             switch (base.m_stateRangeCollision)
             {
-                case 1:
+                case ST_COLLISION_FAR:
                     if (this.m_followPlayerDistance > GameDemo.NEAR_PLAYER_DEPTH)
                     {
                         if ((base.m_position.z - base.m_player.z) <= this.m_followPlayerDistance)
                         {
                             this.z = base.m_player.z + this.m_followPlayerDistance;
-                            base.m_stateRangeCollision = 2;
-                            this.SetStateAction((this.m_fightLevel == 1) ? 3 : 0x10);
+                            base.m_stateRangeCollision = ST_COLLISION_MIDDLE;
+                            this.SetStateAction((this.m_fightLevel == 1) ? ACTION_STAND : ACTION_STAND_SHOOT);
                         }
                         break;
                     }
                     if ((this.m_boundsBodyDepth.y - base.m_player.boundsBodyDepth.yMax) <= GameDemo.NEAR_PLAYER_DEPTH)
                     {
-                        base.m_stateRangeCollision = 3;
+                        base.m_stateRangeCollision = ST_COLLISION_NEAR;
                         this.m_events.CancelAllEvents();
                     }
                     break;
 
-                case 2:
+                case ST_COLLISION_MIDDLE:
                     this.z = (base.m_player.z + this.m_followPlayerDistance) + this.m_extraFollowPlayerDistance;
                     break;
 
@@ -1025,14 +1025,14 @@ namespace Game.enemies
 
         protected void UpdateViewPoint(float dt)
         {
-            this.m_currentViewPoint.y += (((base.m_player.clip.transform.position.y + this.m_offsetPlayerY) - base.m_clip.transform.position.y) - this.m_currentViewPoint.y) * ANGULAR_SPEED * dt;
+            this.m_currentViewPoint.y += (((base.m_player.clip.transform.position.y + this.m_offsetPlayerY) - base.m_clip.transform.position.y) - this.m_currentViewPoint.y) * 0.001f * dt;
             this.m_currentViewPoint.z = base.m_player.clip.transform.position.z - base.m_clip.transform.position.z;
             base.m_clip.transform.forward = this.m_currentViewPoint;
         }
 
         public override void Update(float dt)
         {
-            if (this.m_state != 7)
+            if (this.m_state != GameActor.ST_DESTROYED)
             {
                 this.m_boundsTargetCentral.x = this.m_boneTargetCentral.position.x - (this.m_boundsTargetCentral.width * 0.5f);
                 this.m_boundsTargetCentral.y = this.m_boneTargetCentral.position.z - (this.m_boundsTargetCentral.height * 0.5f);
@@ -1045,8 +1045,8 @@ namespace Game.enemies
             }
             switch (this.m_stateAction)
             {
-                case 2:
-                    if (base.m_stateRangeCollision == 5)
+                case ACTION_APPEAR:
+                    if (base.m_stateRangeCollision == ST_COLLISION_ALIGNING)
                     {
                         this.SetSpeed(((this.m_alignedSpeedVector * 2f) * base.m_player.forwardSpeed));
                         base.SetPosition(base.m_position.x, base.m_position.y + (base.m_speedY * dt), base.m_position.z + (base.m_speedZ * dt));
@@ -1056,11 +1056,11 @@ namespace Game.enemies
                             this.OnInitAlignedMoveCompleted(null);
                             if (this.m_currentRotation.y == 180f)
                             {
-                                this.m_events.ScheduleEvent(0x6d, 1000f, new object[0]);
+                                this.m_events.ScheduleEvent(EV_WAIT_INIT, 1000f, new object[0]);
                             }
                         }
                     }
-                    else if (base.m_stateRangeCollision == 1)
+                    else if (base.m_stateRangeCollision == ST_COLLISION_FAR)
                     {
                         this.z += base.m_player.forwardSpeed * dt;
                     }
@@ -1071,9 +1071,9 @@ namespace Game.enemies
                         if (this.m_currentRotation.y > 180f)
                         {
                             this.m_currentRotation.y = 180f;
-                            if (this.m_stateRangeCollision == 1)
+                            if (this.m_stateRangeCollision == ST_COLLISION_FAR)
                             {
-                                this.m_events.ScheduleEvent(0x6d, 1000f, new object[0]);
+                                this.m_events.ScheduleEvent(EV_WAIT_INIT, 1000f, new object[0]);
                             }
                             AudioManager.instance.PlaySoundRandomly(new string[] { "vo_bighero6_minigame_correct", "vo_bh6_wasabi_heights", "vo_bh6_fred_underattack" });
                         }
@@ -1081,8 +1081,8 @@ namespace Game.enemies
                     }
                     break;
 
-                case 9:
-                case 15:
+                case ACTION_TRANSITION_DISAPPEAR:
+                case ACTION_END_COMPETITION:
                     if (this.m_extraFollowPlayerDistance < 0f)
                     {
                         this.m_extraFollowPlayerDistance += (this.m_data.speed * 4f) * dt;
@@ -1093,12 +1093,12 @@ namespace Game.enemies
                     }
                     break;
 
-                case 10:
+                case ACTION_DISAPPEAR:
                     {
                         this.y += (this.m_data.speed * 3f) * dt;
                         break;
                     }
-                case 11:
+                case ACTION_ATTACK_FOR_FRED:
                     if (this.m_timeCurrentStateAction <= 0f)
                     {
                         if (this.m_extraFollowPlayerDistance > 0f)
@@ -1119,7 +1119,7 @@ namespace Game.enemies
                         }
                         else
                         {
-                            this.SetStateAction(0x10);
+                            this.SetStateAction(ACTION_STAND_SHOOT);
                         }
                         break;
                     }
@@ -1130,7 +1130,7 @@ namespace Game.enemies
                         {
                             this.AddRowHazards(GameDemo.settings.GetDataHazard("metal"), SCommon.GetRandom(this.m_bossData.generateShootersMin, this.m_bossData.generateShootersMax + 1), base.m_position.z - (5f * GameDemo.settings.bonusFactorDistance));
                             this.m_stateSubAction = 2;
-                            this.m_events.ScheduleEvent(0x75, 2500f, new object[0]);
+                            this.m_events.ScheduleEvent(EV_WAIT_FRED_SHOOTERS, 2500f, new object[0]);
                         }
                         else if (this.m_stateSubAction == 3)
                         {
@@ -1139,7 +1139,7 @@ namespace Game.enemies
                             {
                                 this.m_extraFollowPlayerDistance = 0f;
                                 this.m_stateSubAction = 4;
-                                this.m_events.ScheduleEvent(0x76, 2000f, new object[0]);
+                                this.m_events.ScheduleEvent(EV_WAIT_FRED_ATTACK, 2000f, new object[0]);
                             }
                         }
                         break;
@@ -1152,7 +1152,7 @@ namespace Game.enemies
                     }
                     break;
 
-                case 12:
+                case ACTION_ATTACK_FOR_LEMMON:
                     if ((this.m_effectBeam != null) && (this.m_currentBeamSpeed != 0f))
                     {
                         this.m_currentBeamAngle.y += this.m_currentBeamSpeed * dt;
@@ -1162,14 +1162,14 @@ namespace Game.enemies
                             {
                                 this.m_currentBeamAngle.y = this.m_initBeamAngle - 90f;
                                 this.m_currentBeamSpeed = 0f;
-                                this.m_events.ScheduleEvent(0x73, this.m_bossData.beamRightPause, new object[0]);
+                                this.m_events.ScheduleEvent(EV_BEAM_PAUSE_RIGHT, this.m_bossData.beamRightPause, new object[0]);
                             }
                         }
                         else if ((this.m_currentBeamAngle.y - this.m_initBeamAngle) > 90f)
                         {
                             this.m_currentBeamAngle.y = this.m_initBeamAngle + 90f;
                             this.m_currentBeamSpeed = 0f;
-                            this.m_events.ScheduleEvent(0x74, this.m_bossData.beamEndPause, new object[0]);
+                            this.m_events.ScheduleEvent(EV_BEAM_PAUSE_END, this.m_bossData.beamEndPause, new object[0]);
                         }
                         this.m_effectBeam.transform.rotation = Quaternion.Euler(this.m_currentBeamAngle);
                         if (this.m_boundsCollisionBeam.Overlaps(base.m_player.boundsBodyDepth))
@@ -1179,7 +1179,7 @@ namespace Game.enemies
                     }
                     break;
 
-                case 13:
+                case ACTION_ATTACK_FOR_WASABI:
                     if (this.m_timeCurrentStateAction <= 0f)
                     {
                         if (this.m_extraFollowPlayerDistance > 0f)
@@ -1200,7 +1200,7 @@ namespace Game.enemies
                         }
                         else
                         {
-                            this.SetStateAction(0x10);
+                            this.SetStateAction(ACTION_STAND_SHOOT);
                         }
                         break;
                     }
@@ -1211,7 +1211,7 @@ namespace Game.enemies
                         {
                             this.AddRowHazards(GameDemo.settings.GetDataHazard("metal2"), SCommon.GetRandom(this.m_bossData.generateShootersMin, this.m_bossData.generateShootersMax + 1), base.m_position.z + (25f * GameDemo.settings.bonusFactorDistance));
                             this.m_stateSubAction = 2;
-                            this.m_events.ScheduleEvent(0x77, 1800f, new object[0]);
+                            this.m_events.ScheduleEvent(EV_WAIT_WASABI_SHOOTERS, 1800f, new object[0]);
                         }
                         else if (this.m_stateSubAction == 3)
                         {
@@ -1220,7 +1220,7 @@ namespace Game.enemies
                             {
                                 this.m_extraFollowPlayerDistance = -11f * GameDemo.settings.bonusFactorDistance;
                                 this.m_stateSubAction = 4;
-                                this.m_events.ScheduleEvent(120, 2500f, new object[0]);
+                                this.m_events.ScheduleEvent(EV_WAIT_WASABI_ATTACK, 2500f, new object[0]);
                             }
                         }
                         break;
@@ -1233,7 +1233,7 @@ namespace Game.enemies
                     }
                     break;
 
-                case 14:
+                case ACTION_ATTACK_FOR_TOMAGO:
                     if (this.m_timeCurrentStateAction <= 0f)
                     {
                         if (this.m_extraFollowPlayerDistance > 0f)
@@ -1246,7 +1246,7 @@ namespace Game.enemies
                         }
                         else
                         {
-                            this.SetStateAction(0x10);
+                            this.SetStateAction(ACTION_STAND_SHOOT);
                         }
                         break;
                     }
@@ -1257,7 +1257,7 @@ namespace Game.enemies
                         {
                             this.AddRowEnemies(GameDemo.settings.GetDataHazard("shooter2"), SCommon.GetRandom(this.m_bossData.generateShootersMin, this.m_bossData.generateShootersMax + 1), base.m_position.z);
                             this.m_stateSubAction = 2;
-                            this.m_events.ScheduleEvent(0x79, 2500f, new object[0]);
+                            this.m_events.ScheduleEvent(EV_WAIT_TOMAGO_SHOOTERS, 2500f, new object[0]);
                         }
                         else if (this.m_stateSubAction == 3)
                         {
@@ -1266,7 +1266,7 @@ namespace Game.enemies
                             {
                                 this.m_extraFollowPlayerDistance = 0f;
                                 this.m_stateSubAction = 4;
-                                this.m_events.ScheduleEvent(0x7a, 2000f, new object[0]);
+                                this.m_events.ScheduleEvent(EV_WAIT_TOMAGO_ATTACK, 2000f, new object[0]);
                             }
                         }
                         break;
@@ -1279,7 +1279,7 @@ namespace Game.enemies
                     }
                     break;
             }
-            if ((this.m_stateAction != 2) && (this.m_stateAction != 10))
+            if ((this.m_stateAction != ACTION_APPEAR) && (this.m_stateAction != ACTION_DISAPPEAR))
             {
                 this.UpdateViewPoint(dt);
             }

@@ -49,7 +49,7 @@ namespace Game.enemies
 
             AddState( GameActor.ST_EVENT_0, m_data.animBase+"_shoot", 0, true);
             AddState( GameActor.ST_INIT, m_data.animBase+"_appear", 0, false);
-            AddState( ST_APPEAR_TO_STAND,                   m_data.animBase+"_appeartostand", 1, true);
+            AddState( ST_APPEAR_TO_STAND,                   m_data.animBase+"_appeartostand", GameActor.ST_NORMAL, true);
             AddState( ST_STAND_BACK,                        m_data.animBase+"_standback", 0, false );
             AddState( ST_ATTACK_BACK,                       m_data.animBase+"_shootback", 0, true);
         }
@@ -74,7 +74,7 @@ namespace Game.enemies
             movLin.GotoPosition( position, 0);
             m_motion= movLin;
 
-            AudioManager.instance.PlaySound("snd_bighero6_enemy_appear01", 2);
+            AudioManager.instance.PlaySound("snd_bighero6_enemy_appear01", AudioManager.DEFAULT_FADE_TIME);
         }
 
 
@@ -167,7 +167,7 @@ namespace Game.enemies
                     break;
                 case EV_ATTACK:
                     ShootToPlayer();
-                    AudioManager.instance.PlaySound("snd_bighero6_enemy_shoot", 2);
+                    AudioManager.instance.PlaySound("snd_bighero6_enemy_shoot", AudioManager.DEFAULT_FADE_TIME);
                     if( m_stateRangeCollision== ST_COLLISION_MIDDLE || m_stateRangeCollision== ST_COLLISION_FAR)
                         m_events.ScheduleEvent( EV_NEXT_SHOOT, SCommon.GetRandom( m_data.shootFreqMin, m_data.shootFreqMax+1));                        
                     break;

@@ -36,7 +36,7 @@ namespace Game.enemies
 			m_data = data;
 			m_player = player;
 			m_itemBonus = -1;
-			m_typeActor = 4;
+			m_typeActor = GameDemo.TYPE_OBJ_OBSTACLE;
 			m_followPlayerDistance = -1;
 			m_followPlayerTime = -1;
 			m_isHorizontalMoveEnabled = false;

@@ -17,8 +17,8 @@ namespace Game.enemies
 		public override GameActor Instantiate()
 		{
 			Vector3 pos = m_position;
-			int factorLeft = (m_column<2.0f?-1:1);
-			if( m_column < 2.0f)
+			int factorLeft = (m_column<ObjectsGenerator.HALF_PAGE_COLUMNS?-1:1);
+			if( m_column < ObjectsGenerator.HALF_PAGE_COLUMNS)
 				factorLeft = -1;
 			int luckDice = SCommon.GetRandom(0,100);
 			if( luckDice >= 90)

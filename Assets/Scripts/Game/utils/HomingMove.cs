@@ -171,23 +171,23 @@ public class HomingMove : Movement
         }
 
 
-        Vector3 v2 = new Vector3( 
+        Vector3 toTarget = new Vector3( 
             ((m_actorTarget.x + m_actorTargetOffset.x) - x),
             ((m_actorTarget.y + m_actorTargetOffset.y) - y),
             ((m_actorTarget.z + m_actorTargetOffset.z) - z));
 
         //XY
-         GetNewUnitVector(m_direction.x, m_direction.y, 0, v2.x, v2.y, 0, PLANE_XY);
+         GetNewUnitVector(m_direction.x, m_direction.y, 0, toTarget.x, toTarget.y, 0, PLANE_XY);
         //XZ
-         GetNewUnitVector(m_direction.x, 0, m_direction.z, v2.x, 0, v2.z, PLANE_XZ);
+         GetNewUnitVector(m_direction.x, 0, m_direction.z, toTarget.x, 0, toTarget.z, PLANE_XZ);
         //YZ
-         GetNewUnitVector(0, m_direction.y, m_direction.z, 0, v2.y, v2.z, PLANE_YZ);
+         GetNewUnitVector(0, m_direction.y, m_direction.z, 0, toTarget.y, toTarget.z, PLANE_YZ);
 
 
          // TARGET OFFSET
-        float vx = Mathf.Abs(v2.x);
-        float vy = Mathf.Abs(v2.y); 
-        float vz = Mathf.Abs(v2.z);
+        float vx = Mathf.Abs(toTarget.x);
+        float vy = Mathf.Abs(toTarget.y); 
+        float vz = Mathf.Abs(toTarget.z);
 
         float max = Mathf.Max(new float[] { vx, vy, vz });
         if (max == 0)

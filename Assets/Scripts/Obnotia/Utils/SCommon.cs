@@ -122,8 +122,7 @@ namespace Obnotia.Utils
             for(int i=0; i<size; i++){
                 buffer[i] = i;
             }
-            SRandomSelectorInt res = new SRandomSelectorInt(buffer);
-            return res;
+            return new SRandomSelectorInt(buffer);
         }
         #endregion
 
@@ -134,7 +133,7 @@ namespace Obnotia.Utils
         /// <returns></returns>
         public static Quaternion RotateZ(float angleDegrees)
         {
-            float rad = 3.1415927f * angleDegrees / 360; // Z ccw
+            float rad = Mathf.PI * angleDegrees / 360; // Z ccw
             return new Quaternion(0, 0, Mathf.Sin(rad),  Mathf.Cos(rad));
         }
 
