@@ -44,7 +44,7 @@ namespace UnityEngine
                 for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                     if (File.Exists(Path.Combine(dir.FullName, "Assets", "game_config.json")))
                         return Path.Combine(dir.FullName, "Assets").Replace('\\', '/');
-            throw new DirectoryNotFoundException("Assets not found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
+            throw new DirectoryNotFoundException("Assets/game_config.json not found above " + Directory.GetCurrentDirectory() + " or " + AppContext.BaseDirectory);
         }
 
         internal static void Reset()
